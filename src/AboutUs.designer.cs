@@ -1,0 +1,12 @@
+using Foundation;
+
+namespace DravoTia
+{
+	[Register ("AboutUs")]
+	partial class AboutUs
+	{
+		void ReleaseDesignerOutlets ()
+		{
+		}
+	}
+}

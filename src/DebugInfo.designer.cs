@@ -1,0 +1,12 @@
+using Foundation;
+
+namespace DravoTia
+{
+	[Register ("DebugInfo")]
+	partial class DebugInfo
+	{
+		void ReleaseDesignerOutlets ()
+		{
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace DravoTia {
+    using AppKit;
+    using Foundation;
+
+    partial class MainWindow {
+        private void ReleaseDesignerOutlets ()
+        {
+        }
+    }
+}

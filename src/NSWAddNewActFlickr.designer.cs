@@ -1,0 +1,10 @@
+namespace DravoTia {
+    using AppKit;
+    using Foundation;
+
+    partial class NSWAddNewActFlickr {
+        private void ReleaseDesignerOutlets ()
+        {
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using Foundation;
+
+namespace DravoTia
+{
+	[Register("PbmScheduleBackupWindow")]
+	partial class PbmScheduleBackupWindow
+	{
+		void ReleaseDesignerOutlets()
+		{
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace DravoTia {
+    using AppKit;
+    using Foundation;
+
+    partial class TempOneNSfolderUc {
+        private void ReleaseDesignerOutlets ()
+        {
+        }
+    }
+}

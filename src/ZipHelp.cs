@@ -1,0 +1,9 @@
+namespace DravoTia
+{
+    class ZipHelp
+    {
+        public ZipHelp()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Foundation;
+
+namespace DravoTia
+{
+	partial class chooseGPalbums
+	{
+		void ReleaseDesignerOutlets ()
+		{
+		}
+	}
+}

@@ -1,0 +1,14 @@
+namespace DravoTia
+{
+	using WebKit;
+	using AppKit;
+	using Foundation;
+	using CoreGraphics;
+
+	public partial class cswPicassa
+	{
+		void ReleaseDesignerOutlets ()
+		{
+		}
+	}
+}

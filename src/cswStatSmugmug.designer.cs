@@ -1,0 +1,12 @@
+using Foundation;
+
+namespace DravoTia
+{
+	[Register ("cswStatSmugmug")]
+	partial class cswStatSmugmug
+	{
+		void ReleaseDesignerOutlets ()
+		{
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using Foundation;
+
+namespace DravoTia
+{
+	[Register ("cswStatsDropbox")]
+	partial class cswStatsDropbox
+	{
+		void ReleaseDesignerOutlets ()
+		{
+		}
+	}
+}

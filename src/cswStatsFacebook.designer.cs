@@ -1,0 +1,12 @@
+using Foundation;
+
+namespace DravoTia
+{
+	[Register ("cswStatsFacebook")]
+	partial class cswStatsFacebook
+	{
+		void ReleaseDesignerOutlets ()
+		{
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using Foundation;
+
+namespace DravoTia
+{
+	[Register ("cswStatsGoogleDrive")]
+	partial class cswStatsGoogleDrive
+	{
+		void ReleaseDesignerOutlets ()
+		{
+		}
+	}
+}

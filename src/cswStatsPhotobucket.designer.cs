@@ -1,0 +1,12 @@
+using Foundation;
+
+namespace DravoTia
+{
+	[Register ("cswStatsPhotobucket")]
+	partial class cswStatsPhotobucket
+	{
+		void ReleaseDesignerOutlets ()
+		{
+		}
+	}
+}

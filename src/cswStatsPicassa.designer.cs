@@ -1,0 +1,12 @@
+using Foundation;
+
+namespace DravoTia
+{
+	[Register ("cswStatsPicassa")]
+	partial class cswStatsPicassa
+	{
+		void ReleaseDesignerOutlets ()
+		{
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using Foundation;
+
+namespace DravoTia
+{
+	[Register ("cswStatsSkydrive")]
+	partial class cswStatsSkydrive
+	{
+		void ReleaseDesignerOutlets ()
+		{
+		}
+	}
+}

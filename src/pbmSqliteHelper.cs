@@ -1,0 +1,65 @@
+using System;
+using Mono.Data.Sqlite;
+using AppKit;
+using Foundation;
+using System.Data;
+using System.IO;
+
+
+namespace DravoTia
+{
+	public static class pbmSqliteHelper
+	{
+		private static string conStr = pbmAppDataFolderFileNameDb();
+
+		public static string pbmAppDataFolderFileNameDb()
+		{
+			string commonAppData = Path.Combine (AppDelegate.ContainerDirectory, "dravotiaDb.sqlite");
+			return "URI=file:" + commonAppData;
+		}
+
+		public static int insertDeleteUpdateQuery (string query)
+		{
+			lock (typeof(pbmSqliteHelper)) {
+				try {
+
+					staticGlobalConst.cmdForInsert.CommandText = query;
+
+					return staticGlobalConst.cmdForInsert.ExecuteNonQuery ();
+				} catch (Exception ex) {
+					throw ex;
+				}
+			}
+		}
+
+		public static DataSet readerQuery (string query)
+		{
+			lock (typeof(pbmSqliteHelper)) {
+
+				DataSet userDs = new DataSet ();
+				try {
+
+                    SqliteDataAdapter myDataAdapter = new SqliteDataAdapter (query, staticGlobalConst.conForDataset);
+
+					myDataAdapter.Fill (userDs);
+				} catch (Exception) {
+				}
+				return userDs;
+			}
+		}
+
+		public static object scalarQuery (string query)
+		{
+			lock (typeof(pbmSqliteHelper)) {
+				try {
+					staticGlobalConst.cmdForScalar.CommandText = query;
+
+					return staticGlobalConst.cmdForScalar.ExecuteScalar ();
+				} catch (Exception ex) {
+					throw ex;
+				}
+			}
+		}
+
+	}
+}
