@@ -16,7 +16,6 @@ using AppKit;
 using ObjCRuntime;
 using Dropbox.Api;
 using Dropbox.Api.Files;
-using DravoTia.Source;
 using System.Net.Http;
 using Newtonsoft.Json;
 

@@ -7,8 +7,6 @@ using System.IO;
 using System.Security.Cryptography;
 using Dropbox.Api;
 using Dropbox.Api.Files;
-using Dropbox.Api.Users;
-using Dropbox.Api.Stone;
 using System.Data.Linq;
 using System.Data.Linq.Mapping;
 using System.Linq.Expressions;

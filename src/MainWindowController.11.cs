@@ -1,19 +1,11 @@
 using System;
-using Google.Picasa;
 using NLog;
-using log4net.Layout;
-using log4net.Repository.Hierarchy;
-using log4net.Appender;
-using log4net.Core;
 using Google.GData.Client;
-using DirectoryScan;
-using BoxApiV2Samples;
 using Google.Apis.Drive.v2;
 using Google.Apis.Drive.v2.Data;
 using Foundation;
 using AppKit;
 using System.Drawing;
-using log4net;
 
 namespace DravoTia
 {

@@ -10,50 +10,24 @@ using Mono.Data.Sqlite;
 
 using FlickrNet;
 
-using BoxDotNet;
-using BoxDotNet.EventArgs;
-using BoxDotNet.Objects;
 
-using Dropbox;
-using DropNet;
 
-using PhotobucketLibrary;
 
 using RestSharp;
 
 using Facebook;
-using Facebook.Controllers;
 using System.Dynamic;
 
-using Xamarin.Mac;
 
-using pbmCslibrary;
-using pbmFacebook;
-using pbmSqlNamespace;
-using pbmInstagram;
 using Newtonsoft.Json;
-using Foursquare;
-using pCloudUploader.MacUploader;
-using VKLib;
-using DravoTia.utils;
 using RestSharp.Authenticators;
 using ExifLib;
-using DravoTia.BL;
 using System.Net.Mail;
-using DravoTia.HockeyKit.Mac;
-using TaskSchedular.Bl;
-using DravoTia.Services;
-using DravoTia.Services.Google;
-using DravoTia.Enums;
-using DravoTia.Entity;
-using DravoTia.Uploader.Mac;
 using AWSSDK;
-using AWSSDK.MacUploader;
 using Amazon.Util;
 using Amazon;
 using Amazon.S3;
 using Google.Apis.Drive.v2;
-using DravoTia.Logs;
 
 namespace DravoTia
 {

@@ -11,15 +11,11 @@ using System.IO;
 using Dropbox.Api;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using pbmEssentialLib;
-using DravoTia.Settings.Name;
 using System.Data;
-using pbmSettings;
 using DravoTia.belsaRen;
 using NLog;
 using System.Linq;
 using Mixpanel;
-using DravoTia.pbmGA;
 using System.ComponentModel;
 
 namespace DravoTia

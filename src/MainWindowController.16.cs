@@ -5,13 +5,9 @@ using CoreGraphics;
 using Foundation;
 using AppKit;
 using System.Data;
-using XnaFan.ImageComparison;
 using System.Net.Http;
 using System.Net.Security;
 using DravoTia.belsaRen;
-using DravoTia.HttpHelper;
-using DravoTia.indexOperation;
-using XmpCore;
 
 namespace DravoTia
 {

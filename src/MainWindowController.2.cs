@@ -1,5 +1,4 @@
 using System ;
-using System.Web.Services;
 using Google.GData.Client ;
 using FlickrNet ;
 using System.Diagnostics;

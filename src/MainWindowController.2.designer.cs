@@ -2,14 +2,10 @@ using System;
 
 using Foundation;
 using AppKit;
-using Xamarin.Mac;
 using System.Web;
 using System.ComponentModel;
 using System.Drawing;
 using System.Text.RegularExpressions;
-using DravoTia.Mac;
-using DravoTia.Facebook;
-using DravoTia.Transport.Mac;
 
 namespace DravoTia
 {

@@ -13,11 +13,9 @@ using System.Xml;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using CoreGraphics;
-using System.Json;
 using System.ComponentModel;
 using Mono.Data.Sqlite;
 
-using pbmSqLite;
 namespace DravoTia
 {
 	public partial class MainWindowController : NSWindowController

@@ -2,18 +2,12 @@ using System;
 using Foundation;
 using AppKit;
 using FlickrNet;
-using PicasaWebFramework;
-using DesktopSync;
 using Dropbox.Api;
 using System.Diagnostics;
 using System.ComponentModel;
 using System.Data;
 using System.Threading;
 using Mono.Data.Sqlite;
-using BoxSyncwrapper.Model;
-using BoxSyncwrapper;
-using Com.Foxykeep.Datadroid.Requestmanager;
-using System.util;
 using CoreGraphics;
 using Google.GData.Client;
 

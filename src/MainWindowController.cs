@@ -7,13 +7,9 @@ using System.Collections.Generic;
 using System.Web;
 
 using System.ComponentModel;
-using Photobucket;
 using RestSharp;
 
-using SmugMug.v2.Authentication;
-using SmugMug.v2.Types;
 
-using DravoTia.OAuth;
 using System.Security.Cryptography;
 
 using Dropbox.Api;
@@ -25,9 +21,7 @@ using Mono.Data.Sqlite;
 using CoreGraphics;
 
 using Google.GData.Client;
-using Google.GData.Extensions;
 
-using Edit = Google.GData.Client.Edit;
 using Google.GData.Photos;
 
 using CoreImage;
@@ -53,10 +47,8 @@ using System.Net.Http.Headers;
 
 using System.Data.Linq.Mapping;
 
-using log4net;
 using ExifLib;
 using NLog;
-using DravoTia.Migrate;
 using Google.Apis.Drive.v2;
 
 namespace DravoTia

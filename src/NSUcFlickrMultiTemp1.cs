@@ -2,11 +2,9 @@ namespace DravoTia
 {
 	using System;
 	using System.ComponentModel;
-	using System.Web.Services.Description;
 	using AppKit;
 	using CoreGraphics;
 	using Foundation;
-	using Google.Apis.Services;
 	using ObjCRuntime;
 
 	public partial class NSUcFlickrMultiTemp1 : NSView

@@ -13,11 +13,8 @@ namespace DravoTia
 	using System.IO;
 	using Google.GData.Client;
 	using Google.GData.Photos;
-	using Google.Picasa;
 	using System.Diagnostics;
 	using CoreGraphics;
-	using Google.Apis.Auth.OAuth2;
-	using Google.Apis.Util.Store;
 	using Google.Apis.Drive.v2;
 	public partial class cswGoogleDriveController : NSWindowController
 	{

@@ -10,7 +10,6 @@ namespace DravoTia
 	using WebKit;
 	using CoreGraphics;
 	using System.Web;
-	using System.Web.Services;
 	using Newtonsoft.Json;
 
 

@@ -14,7 +14,6 @@ namespace DravoTia
 	using System.IO;
 	using Google.GData.Client;
 	using Google.GData.Photos;
-	using Google.Picasa;
 	using AppKit;
 	using System.Diagnostics;
 	using CoreGraphics;

@@ -8,22 +8,15 @@ using System.Xml.XPath;
 
 
 
-using DravoTia.Localization;
 
 using System.Net.Http;
 using System.Web;
-using Google.Apis.Auth.OAuth2;
 using Google.Apis.Drive.v2;
-using Google.Apis.Services;
-using GoogleDriveUploader;
 using Newtonsoft.Json;
 
 using Google.GData.Photos;
-using Google.Picasa;
 using Google.GData.Client;
 
-using Flurl;
-using Flurl.Http;
 
 namespace DravoTia
 {

@@ -6,14 +6,10 @@ using AppKit;
 using System.Net.Http;
 using System.Web;
 using System.Xml.XPath;
-using Google.Apis.Auth.OAuth2;
 using Google.Apis.Drive.v2;
-using Google.Apis.Services;
-using GoogleDriveUploader;
 using Newtonsoft.Json;
 
 using Google.GData.Photos;
-using Google.Picasa;
 using Google.GData.Client;
 
 namespace DravoTia

@@ -20,7 +20,6 @@ using Google.GData.Client;
 using Google.GData.Photos;
 using RestSharp;
 using System.Net.Http;
-using OAuthProtocol;
 using PhotobucketNet;
 namespace DravoTia
 {    

@@ -13,9 +13,7 @@ using System.Xml.XPath;
 //this for Migration Manager
 using Amazon;
 using Amazon.S3;
-using Mono.System;
 
-using DravoTia.Localization;
 
 namespace DravoTia
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using OAuthProtocol;
 using AppKit;
 using System.Net;
 using System.Net.Mail;

@@ -9,7 +9,6 @@ namespace DravoTia
     using System.IO.Compression;
     using System.Net.Mail;
     using System.Text;
-    using pbm;
     using System.Xml;
     using DravoTia;
 

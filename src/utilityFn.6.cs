@@ -16,11 +16,8 @@ using AppKit;
 using Mixpanel;
 using System.Linq;
 using System.Runtime.InteropServices;
-using GoogleDrivePBM;
 using Newtonsoft.Json.Linq;
 using System.Data.Common;
-using NLogFolder;
-using DateTimeExtension;
 
 
 

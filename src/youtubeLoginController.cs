@@ -11,7 +11,6 @@ using WebKit;
 
 using Facebook;
 
-using DravoTia.Localization;
 
 namespace DravoTia
 {

@@ -10,7 +10,6 @@ using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 
 
-using log4net;
 using Microsoft.Win32;
 using File = Google.Apis.Drive.v2.Data.File;
 using Google.Apis.Drive.v2;

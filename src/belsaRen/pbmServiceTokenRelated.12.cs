@@ -2,7 +2,6 @@ namespace DravoTia.belsaRen
 {
     using Google.Apis.Drive.v2;
     using Google.Apis.Drive.v2.Data;
-    using Google.Apis.Upload;
     using Mono.Data.Sqlite;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;

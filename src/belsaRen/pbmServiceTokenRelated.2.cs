@@ -10,11 +10,9 @@ using RestSharp;
 using System.Text;
 using PhotobucketNet;
 using Dropbox.Api;
-using log4net;
 
 using System.Net.Http;
 using Dropbox.Api.Files;
-using Dropbox.Api.Sharing;
 using System.Net.Http.Headers;
 
 
@@ -27,8 +25,6 @@ using System.Runtime.Serialization.Json;
 using GoogleDrive1 = Google.Apis.Drive.v2.Data;
 using Google.Apis.Drive.v2.Data;
 using System.Diagnostics;
-using Dropbox.Api.Team;
-using OAuthProtocol;
 using ExifLib;
 using Google.GData.Client;
 using Google.GData.Photos;

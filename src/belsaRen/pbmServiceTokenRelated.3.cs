@@ -13,12 +13,10 @@ using Newtonsoft.Json.Linq;
 
 using Newtonsoft.Json;
 using System.Xml.XPath;
-using Google.Apis.Upload;
 using Google.Apis.Drive.v2.Data;
 using System.Security;
 using Google.GData.Photos;
 using Google.GData.Client;
-using Google.Apis.Services;
 using Google.Apis.Drive.v2;
 using UploadType = Google.Apis.Drive.v2.FilesResource.InsertMediaUpload;
 

@@ -12,8 +12,6 @@ using Google.GData.Client;
 using Google.GData.Photos;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using DravoTia.Services;
-using DravoTia.UI;
 using System.Globalization;
 using AppKit;
 using System.Runtime.InteropServices;

@@ -1,5 +1,4 @@
 using Google.Apis.Drive.v2;
-using Google.Apis.Services;
 using Google.GData.Client;
 using Google.GData.Photos;
 using Newtonsoft.Json.Linq;

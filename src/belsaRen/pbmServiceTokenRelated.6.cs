@@ -12,21 +12,15 @@ using OAuth;
 using Newtonsoft.Json;
 using RestSharp;
 using Newtonsoft.Json.Linq;
-using com.mxp1.pbmNewLib;
 using DotNetOpenAuth.OAuth;
 using DotNetOpenAuth.OAuth.ChannelElements;
-using DotNetOpenAuth.OAuth.Messages;
 using Dropbox.Api;
 using Dropbox.Api.Files;
-using BoxNetTest.BoxAccess;
 using Google.Apis.Drive.v2;
 using Google.Apis.Drive.v2.Data;
-using Google.Apis.Services;
 using System.Net.Http;
-using Google.Apis.Util;
 using System.Net.Http.Headers;
 using System.Xml;
-using Google.Apis.Download;
 
 namespace DravoTia.belsaRen
 {

@@ -15,16 +15,12 @@ using System.Timers;
 using System.Xml.Linq;
 using System.Xml.XPath;
 using Google.GData.Client;
-using Google.GData.Client.ResumableUpload;
-using Google.GData.Extensions;
 using Google.GData.Photos;
 using ExifLib;
 using Dropbox.Api.Files;
 using Dropbox.Api;
 using PhotobucketNet;
-using PhotobucketNet.Objects;
 using Microsoft.Win32;
-using Dropbox.Api.Team;
 using System.Xml.Serialization;
 using Newtonsoft.Json.Linq;
 

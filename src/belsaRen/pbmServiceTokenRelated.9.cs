@@ -4,9 +4,6 @@ using System.Linq;
 using System.Collections;
 using System.Data;
 using System.IO;
-using DravoTia.BLClass;
-using DravoTia.DBClass;
-using DravoTia.WinClass;
 using DravoTia.belsaRen;
 
 using Newtonsoft.Json;
@@ -15,7 +12,6 @@ using Newtonsoft.Json.Linq;
 //Box
 using BoxApi.V2;
 using BoxApi.V2.Model;
-using BoxApi.V2.Authentication;
 using BoxApi.V2.Authentication.OAuth2;
 
 //RestSharp
@@ -28,8 +24,6 @@ using Facebook;
 //Google
 using Google.GData.Photos;
 using Google.GData.Client;
-using Google.GData.Extensions.MediaRss;
-using Google.GData.Extensions;
 
 
 

@@ -6,7 +6,6 @@ using FlickrNet;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
-using OAuthManager;
 
 namespace DravoTia.belsaRen
 {
