@@ -79,7 +79,7 @@ namespace DravoTia
                 string dbFilePath = System.IO.Path.Combine(ContainerDirectory, "dravotiaDb.sqlite");
                 string resourceDb = System.IO.Path.Combine(NSBundle.MainBundle.ResourcePath, "dravotiaDb.sqlite");
 
-                staticGlobalConst.conForInsert = new SqliteConnection("URI=file:" + dbFilePath);
+                staticGlobalConst1.conForInsert = new SqliteConnection("URI=file:" + dbFilePath);
 
                 var fileContent = File.ReadAllBytes(resourceDb);
 
@@ -96,7 +96,7 @@ namespace DravoTia
 
                 mainWindowController = new MainWindowController(menu, statusItem);
                 mainWindowController.Window.MakeKeyAndOrderFront(this);
-                staticGlobalConst.pauseG = pause;
+                staticGlobalConst1.pauseG = pause;
 
                 ServicePointManager.ServerCertificateValidationCallback += (sender, certificate, chain, sslPolicyErrors) => sslPolicyErrors == SslPolicyErrors.None;
 
@@ -143,15 +143,15 @@ namespace DravoTia
 
                     if (res)
                     {
-                        if (staticGlobalConst.pbmUserObj == null) {
-                            if (staticGlobalConst.surveyUrl != "" && !staticGlobalConst.dravotiaExitSurveyDone) {
+                        if (staticGlobalConst1.pbmUserObj == null) {
+                            if (staticGlobalConst1.surveyUrl != "" && !staticGlobalConst1.dravotiaExitSurveyDone) {
                                 pbmSqliteHelper.insertDeleteUpdateQuery ("UPDATE pbmSetting SET dravotiaExitSurveyDone='1' where pbmSettingId = 1");
-                                System.Diagnostics.Process.Start (staticGlobalConst.surveyUrl);
+                                System.Diagnostics.Process.Start (staticGlobalConst1.surveyUrl);
                             }
-                        } else if (staticGlobalConst.pbmUserObj.subscriberTypeObj == SubscriberType.free) {
-                            if (staticGlobalConst.surveyUrl != "" && !staticGlobalConst.dravotiaExitSurveyDone) {
+                        } else if (staticGlobalConst1.pbmUserObj.subscriberTypeObj == pbmUser.subscriberType.STARTER) {
+                            if (staticGlobalConst1.surveyUrl != "" && !staticGlobalConst1.dravotiaExitSurveyDone) {
                                 pbmSqliteHelper.insertDeleteUpdateQuery ("UPDATE pbmSetting SET dravotiaExitSurveyDone='1' where pbmSettingId = 1");
-                                System.Diagnostics.Process.Start (staticGlobalConst.surveyUrl);
+                                System.Diagnostics.Process.Start (staticGlobalConst1.surveyUrl);
                             }
                         }
                         NSApplication.SharedApplication.Terminate(this);
@@ -193,12 +193,12 @@ namespace DravoTia
             {
                 pause.State = NSCellStateValue.Off;
                 pause.Title = "Pause";
-                staticGlobalConst.pbmUserObj.pauseUpload = false;
+                staticGlobalConst1.pbmUserObj.pauseUpload = false;
             }
             else
             {
                 pause.State = NSCellStateValue.On;
-                staticGlobalConst.pbmUserObj.pauseUpload = true;
+                staticGlobalConst1.pbmUserObj.pauseUpload = true;
                 pause.Title = "Resume";
             }
         }
@@ -215,9 +215,9 @@ namespace DravoTia
                 streamRd.Close();
 
                 JObject ipObj = JObject.Parse(responseString);
-                staticGlobalConst.countryName = ipObj["country"].ToString();
-                staticGlobalConst.cityName = ipObj["city"].ToString();
-                return staticGlobalConst.countryName;
+                staticGlobalConst1.countryName = ipObj["country"].ToString();
+                staticGlobalConst1.cityName = ipObj["city"].ToString();
+                return staticGlobalConst1.countryName;
             }
             catch (Exception)
             {

@@ -35,14 +35,6 @@ namespace DravoTia
     {
         #region User defined functions
 
-        private static string sqlEscape(object value)
-        {
-            // Doubles every single quote so a value can sit inside a single-quoted SQLite string
-            // literal; null becomes an empty string, which then matches only rows whose column is
-            // literally empty.
-            return value == null ? "" : value.ToString().Replace("'", "''");
-        }
-
         /// <summary>
         /// Rebuilds the dedupe status labels from the local SQLite tables. Every query is scoped to
         /// the logged-in user's email and, for linked services, to that service's default account

@@ -132,7 +132,7 @@ namespace DravoTia
 				Thread.Sleep(20000);
 				bgwUpload10.RunWorkerAsync(10);
 			}
-			else if (staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.FREE
+			else if (staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.STARTER
 			           && staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.STANDARD)
 			{
 				// All nine extra bars are shown even though this branch starts only workers 2..5,
@@ -253,7 +253,7 @@ namespace DravoTia
                     else if (
                             staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.isPaidAccount
                          && staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.photoMax != -1
-                         && (int)staticGlobalConst1.pbmUserObj.annualMonthlyTypeObj == (int)pbmServiceProvider.PBM_MONTHLY
+                         && (int)staticGlobalConst1.pbmUserObj.annualMonthlyTypeObj == (int)pbmUser.annualMonthlyType.MONTHLY
                          && staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.photoUsed >= staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.photoMax_monthly
                         )
                     {
@@ -704,7 +704,7 @@ namespace DravoTia
                     else if (
                             staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.isPaidAccount
                          && staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.videoMax != -1
-                         && (int)staticGlobalConst1.pbmUserObj.annualMonthlyTypeObj == (int)pbmServiceProvider.PBM_MONTHLY
+                         && (int)staticGlobalConst1.pbmUserObj.annualMonthlyTypeObj == (int)pbmUser.annualMonthlyType.MONTHLY
                          && staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.videoUsed >= staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.videoMax_monthly
                         )
                     {
@@ -817,7 +817,7 @@ namespace DravoTia
 								else if (
 									staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.isPaidAccount
 									&& staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.videoMax != -1
-									&& (int)staticGlobalConst1.pbmUserObj.annualMonthlyTypeObj == (int)pbmServiceProvider.PBM_MONTHLY
+									&& (int)staticGlobalConst1.pbmUserObj.annualMonthlyTypeObj == (int)pbmUser.annualMonthlyType.MONTHLY
 									&& staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.videoUsed >= staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.videoMax_monthly
 								)
 								{

@@ -43,7 +43,7 @@ namespace DravoTia
                         throw new pbmQuotaExpiredException("migrateLimit");
                     }
                     if (staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.isPaidAccount && staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.migrateMax != -1 &&
-                        (staticGlobalConst1.pbmUserObj.annualMonthlyTypeObj == annualMonthlyType.Monthly) &&
+                        (staticGlobalConst1.pbmUserObj.annualMonthlyTypeObj == pbmUser.annualMonthlyType.MONTHLY) &&
                         staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.migrateUsed >=
                          staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.migrateMax_monthly)
                     {
@@ -152,7 +152,7 @@ namespace DravoTia
                             throw new pbmQuotaExpiredException("migrateLimit");
                         }
                         if (staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.isPaidAccount && staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.migrateMax != -1 &&
-                            (staticGlobalConst1.pbmUserObj.annualMonthlyTypeObj == annualMonthlyType.Monthly) &&
+                            (staticGlobalConst1.pbmUserObj.annualMonthlyTypeObj == pbmUser.annualMonthlyType.MONTHLY) &&
                             staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.migrateUsed
                             >=
                             staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.migrateMax_monthly)
@@ -329,7 +329,7 @@ namespace DravoTia
                         utilityFn.sendDataToNurture("", "Free Video Limit");
                         throw new pbmQuotaExpiredException("videoLimit");
                     }
-                    if (staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.isPaidAccount && staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.videoMax != -1 && (staticGlobalConst1.pbmUserObj.annualMonthlyTypeObj == annualMonthlyType.Monthly) &&
+                    if (staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.isPaidAccount && staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.videoMax != -1 && (staticGlobalConst1.pbmUserObj.annualMonthlyTypeObj == pbmUser.annualMonthlyType.MONTHLY) &&
                         staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.videoUsed
                          >= staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.videoMax_monthly)
                     {

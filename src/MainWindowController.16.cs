@@ -137,15 +137,6 @@ namespace DravoTia
 		}
 
 		/// <summary>
-		/// Doubles single quotes so a value can sit inside a quoted SQLite literal; null becomes an
-		/// empty string through Convert.ToString.
-		/// </summary>
-		private static string sqlEscape (object value)
-		{
-			return Convert.ToString (value).Replace ("'", "''");
-		}
-
-		/// <summary>
 		/// Background worker for a move. Order matters: check quota, lock the folder views, count
 		/// existing links, optionally rebuild them and wait, then call migratePhotoVideo.
 		/// </summary>
@@ -227,7 +218,7 @@ namespace DravoTia
 
 				// Only users who are neither PAID nor STANDARD are asked whether to rebuild;
 				// everyone else always rebuilds.
-				if (staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.PAID &&
+				if (staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.ELITE &&
 					staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.STANDARD) {
 					if (migrateUrlCount > 0) {						
 						nint response;

@@ -60,7 +60,7 @@ namespace DravoTia
 					//for annual 
 					if (
 						staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.dedupeMax != -1 &&
-						staticGlobalConst1.pbmUserObj.annualMonthlyTypeObj == pbmUser.AnnualMonthlyType.ANNUAL &&
+						staticGlobalConst1.pbmUserObj.annualMonthlyTypeObj == pbmUser.annualMonthlyType.YEARLY &&
 						staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.dedupeUsed >= staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.dedupeMax_monthly
 						)
 					{
@@ -69,7 +69,7 @@ namespace DravoTia
 
 					if (
 						staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.dedupeMax != -1 &&
-						staticGlobalConst1.pbmUserObj.annualMonthlyTypeObj == pbmUser.AnnualMonthlyType.ANNUAL &&
+						staticGlobalConst1.pbmUserObj.annualMonthlyTypeObj == pbmUser.annualMonthlyType.YEARLY &&
 						staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.dedupeUsed >= staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.dedupeMax_monthly
 						)
 					{
@@ -150,7 +150,7 @@ namespace DravoTia
 
 				// Only FREE and STANDARD users always rebuild URLs. Other users are asked first if
 				// stored URLs already exist, and answering NO reuses the stored ones.
-				if (staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.FREE &&
+				if (staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.STARTER &&
 						staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.STANDARD
 						)
 				{
@@ -372,7 +372,7 @@ namespace DravoTia
 							//for annual 
 							if (
 								staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.dedupeMax != -1 &&
-								staticGlobalConst1.pbmUserObj.annualMonthlyTypeObj == pbmUser.AnnualMonthlyType.ANNUAL &&
+								staticGlobalConst1.pbmUserObj.annualMonthlyTypeObj == pbmUser.annualMonthlyType.YEARLY &&
 								staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.dedupeUsed >= staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.dedupeMax_monthly
 								)
 							{
@@ -381,7 +381,7 @@ namespace DravoTia
 						}
 
 						currCount++;
-						getStatusMessageAfterLoadInfo();
+						getStatusMessageAfterLoadInfo(null);
 
 						InvokeOnMainThread(() =>
 						{
@@ -463,7 +463,7 @@ namespace DravoTia
 										 , utilityFn.getDefaultUserId(dtHttpUrlRow["accountType"].ToString()), false, ""
 										 , dtHttpUrlRow["photoId"].ToString(), dtHttpUrlRow["folderId"].ToString()
 										 , dtHttpUrlRow["sourceActUserId"].ToString(), dtHttpUrlRow["accountType"].ToString()
-										 , dtHttpUrlRow["photoVideoTitle"].ToString()
+										 , dtHttpUrlRow["photoVideoTitle"].ToString(), 0, null
 										 );
 
 							pbmServiceTokenRelated.deDupe(dtHttpUrlRow["photoId"].ToString()

@@ -12,23 +12,6 @@ namespace DravoTia
 	[Register("MainWindowController")]
 	public partial class MainWindowController : NSWindowController
 	{
-        public BackgroundWorker bgwMigrate;
-        public BackgroundWorker bgwUploadVideo;
-        public BackgroundWorker bgwUploadPhoto;
-        public BackgroundWorker bgwDedupe;
-        NSTextField dedupeGopremium { get; set; }
-        NSTextField dedupeinvitetxt { get; set; }
-        NSTextField migrateGoPremium { get; set; }
-        NSTextField migrateinvitetxt { get; set; }
-        NSTextField nslblDedupeStatus1 { get; set; }
-        NSTextField nslblMigrateStatus1 { get; set; }
-        NSTextField nslblPhotoStatus1 { get; set; }
-        NSTextField nslblVideoStatus { get; set; }
-        NSTextField nslblVideoStatus1 { get; set; }
-        NSTextField photoGoPremium { get; set; }
-        NSTextField photoInvitetxt { get; set; }
-        NSTextField videoGoPremium { get; set; }
-        NSTextField videoinvitetxt { get; set; }
 
         public void getStatusMessageAfterLoadInfo(pbmFiles pbmFile)
         {

@@ -246,7 +246,7 @@ namespace DravoTia
 		private void Ui_pbFolder_Click(object sender, EventArgs e)
 		{
 			try {
-				pbmUser objPbmUser = staticGlobalConst.pbmUserObj;
+				pbmUser objPbmUser = staticGlobalConst1.pbmUserObj;
 			} catch (Exception error) { 
 				utilityFn.pushExeptionDataToLogentires (error.Message.ToString()+" > "+error.ToString()+" > "+error.StackTrace.ToString());
 				utilityFn.errorLogging (error);
@@ -280,7 +280,7 @@ namespace DravoTia
 
 		private void performRequiredFunctionsAfterLoadingActTab () {
 			try {
-				liDefaultToken lidToken = utilityFn.liDefaultTokenSearch ("SMUGMUG");
+				TokenCl lidToken = utilityFn.liDefaultTokenSearch ("SMUGMUG");
 				if (lidToken != null) {
 					belsaRen.pbmServiceTokenRelated.loadAlbumNew(lidToken);
 				}
@@ -298,7 +298,7 @@ namespace DravoTia
 		public TimeSpan getHowManyTrailDaysLeft(){
 			TimeSpan difInDays = new TimeSpan();
 			try{
-				difInDays = staticGlobalConst.trailEndDate - DateTime.Now;
+				difInDays = staticGlobalConst1.trailEndDate - DateTime.Now;
 				return difInDays;
 			}catch(Exception){
 				return difInDays;
@@ -340,23 +340,23 @@ namespace DravoTia
 		private void performRequiredFunctionsAfterLoginSuccess(){
 			try{
 				InvokeOnMainThread (delegate {
-					staticGlobalConst.pbmUserObj.loadQuotaInfo(staticGlobalConst.pbmUserObj.pbmAffiliateCode);
+					staticGlobalConst1.pbmUserObj.loadQuotaInfo(staticGlobalConst1.pbmUserObj.pbmAffiliateCode);
 					// ELITE is checked with a separate if. It never matches together with the
 					// branches above, so only one title is set here.
-					if(staticGlobalConst.pbmUserObj.subscriberTypeObj == pbmUser.subscriberType.FREE){
+					if(staticGlobalConst1.pbmUserObj.subscriberTypeObj == pbmUser.subscriberType.STARTER){
 						Window.Title = "DravoTia Free";
-					}else if(staticGlobalConst.pbmUserObj.subscriberTypeObj == pbmUser.subscriberType.STANDARD){
+					}else if(staticGlobalConst1.pbmUserObj.subscriberTypeObj == pbmUser.subscriberType.STANDARD){
 						Window.Title = "DravoTia Standard";
 					}
-					else if(staticGlobalConst.pbmUserObj.subscriberTypeObj == pbmUser.subscriberType.ADVANCED){
+					else if(staticGlobalConst1.pbmUserObj.subscriberTypeObj == pbmUser.subscriberType.ADVANCED){
 						Window.Title = "DravoTia Advanced";
 					}
-					if(staticGlobalConst.pbmUserObj.subscriberTypeObj == pbmUser.subscriberType.ELITE){
+					if(staticGlobalConst1.pbmUserObj.subscriberTypeObj == pbmUser.subscriberType.ELITE){
 						Window.Title = "DravoTia Elite";
 					}
 					// Advanced and Elite get these three options forced on and locked. Other plans
 					// only have them switched off and can still change them.
-					if(staticGlobalConst.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.ADVANCED && staticGlobalConst.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.ELITE){
+					if(staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.ADVANCED && staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.ELITE){
 						nschkboxactualupload.State = NSCellStateValue.Off;
 						nschkboxsuperfastupload.State = NSCellStateValue.Off;
 						nschkboxreupload.State = NSCellStateValue.Off;
@@ -385,7 +385,7 @@ namespace DravoTia
 					nspnlPbarDedupe.Hidden = true;
 					// The affiliate code is appended unescaped. An empty code gives a link to the
 					// bare loginuser path.
-					string upgradeURLString = "http://www.dravotia.com/loginuser/" + staticGlobalConst.pbmUserObj.pbmAffiliateCode;
+					string upgradeURLString = "http://www.dravotia.com/loginuser/" + staticGlobalConst1.pbmUserObj.pbmAffiliateCode;
 					NSMutableAttributedString astring = new NSMutableAttributedString ("Upgrade");
 					NSRange upgradeRange = new NSRange (0, astring.Length);
 					NSUrl targetUrl = new NSUrl (upgradeURLString);
@@ -409,27 +409,27 @@ namespace DravoTia
 					upgaccountlink.AllowsEditingTextAttributes = true;
 					this.mybusybox.Hidden = false;
 					// Reset so that waiters on this handle block until it is set again.
-					staticGlobalConst.stopWaitHandleLoadHttpUrl.Reset();	
+					staticGlobalConst1.stopWaitHandleLoadHttpUrl.Reset();	
 					// This runs after the plan titles above, so any unpaid account ends up with
 					// the "DravoTia Starter" title whatever its subscriber type.
-					if(staticGlobalConst.pbmUserObj.pbmQuotaInfoObj.isPaidAccount){
+					if(staticGlobalConst1.pbmUserObj.pbmQuotaInfoObj.isPaidAccount){
 						this.accupdatebox.Hidden = true;
 					}else{
 						this.accupdatebox.Hidden = false;
 
-						staticGlobalConst.albumDescripton = "";
+						staticGlobalConst1.albumDescripton = "";
 						Window.Title = "DravoTia Starter";
 					}
 				});	
 				var loginInfoJson = new Dictionary<string, string> {
-					{"loginEmail", staticGlobalConst.pbmUserObj.pbmLoginEmail},
+					{"loginEmail", staticGlobalConst1.pbmUserObj.pbmLoginEmail},
 				};
 				string jsonGet = JsonConvert.SerializeObject(loginInfoJson, Newtonsoft.Json.Formatting.Indented);
 				var pbmSourceJson = new Dictionary<string, string> {
 					{"pbmSource",""},
 				};
 				string jsonPost = JsonConvert.SerializeObject(pbmSourceJson, Newtonsoft.Json.Formatting.Indented);
-				string getResult1 = pbmWebServiceNew.NewAPICall(pbmWebServiceNew.DravotiaGet, "GET",staticGlobalConst.pbmUserObj.pbmAffiliateCode);
+				string getResult1 = pbmWebServiceNew.NewAPICall(pbmWebServiceNew.DravotiaGet, "GET",staticGlobalConst1.pbmUserObj.pbmAffiliateCode);
 				// A non-JSON reply, or a missing status or data field, throws. That throw is
 				// swallowed by the empty catch below, so the install report is simply skipped.
 				JObject getResult = JObject.Parse(getResult1);		
@@ -439,23 +439,23 @@ namespace DravoTia
 					// that only the platform is sent together with the version.
 					if(getResult["data"]["pbm_source"] .ToString()== ""){						
 						var loginInfoJsonUpdate = new Dictionary<string, string> {
-							{ "email",staticGlobalConst.pbmUserObj.pbmLoginEmail}
+							{ "email",staticGlobalConst1.pbmUserObj.pbmLoginEmail}
 						};
 						string jsonGetUpdate = JsonConvert.SerializeObject(loginInfoJsonUpdate, Newtonsoft.Json.Formatting.Indented);
 						var updJson = new Dictionary<string, string> {
-							{ "installed_pbm_version", staticGlobalConst.deviceType },
-							{ "pbm_source", staticGlobalConst.pbmSource  }
+							{ "installed_pbm_version", staticGlobalConst1.deviceType },
+							{ "pbm_source", staticGlobalConst1.pbmSource  }
 						};
 						string jsonPostUpdate = JsonConvert.SerializeObject(updJson, Newtonsoft.Json.Formatting.Indented);
 						pbmWebServiceNew.UpdateDatabaseNewAPI(pbmWebServiceNew.UpdateUserPut,"PUT", jsonPostUpdate);
 					} else{
 						var loginInfoJsonUpdate = new Dictionary<string, string> {
-							{ "email",staticGlobalConst.pbmUserObj.pbmLoginEmail}
+							{ "email",staticGlobalConst1.pbmUserObj.pbmLoginEmail}
 						};
 						string jsonGetUpdate = JsonConvert.SerializeObject(loginInfoJsonUpdate, Newtonsoft.Json.Formatting.Indented);
 						var updJson = new Dictionary<string, string> {
-							{ "installed_pbm_version", staticGlobalConst.deviceType },
-							{ "pbm_platform", staticGlobalConst.deviceTypeSource }
+							{ "installed_pbm_version", staticGlobalConst1.deviceType },
+							{ "pbm_platform", staticGlobalConst1.deviceTypeSource }
 						};
 						string jsonPostUpdate = JsonConvert.SerializeObject(updJson, Newtonsoft.Json.Formatting.Indented);
 						pbmWebServiceNew.UpdateDatabaseNewAPI(pbmWebServiceNew.UpdateUserPut,"PUT", jsonPostUpdate);
@@ -464,8 +464,8 @@ namespace DravoTia
 			}catch(Exception){}
 			// Kept in a separate try, so a failure in the login steps above does not skip it.
 			try {
-				if (staticGlobalConst.pbmUserObj.showHelpOnStart) {
-					if(staticGlobalConst.helpPageOpen) {
+				if (staticGlobalConst1.pbmUserObj.showHelpOnStart) {
+					if(staticGlobalConst1.helpPageOpen) {
 					}
 				}
 			} catch (Exception error) { 

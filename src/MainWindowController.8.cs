@@ -55,7 +55,7 @@ namespace DravoTia
 					tmpStr = "";
 					// Every other subscriber type keeps the stored uniqueString exactly as it is,
 					// suffix included.
-					if (!(staticGlobalConst1.pbmUserObj.subscriberTypeObj == pbmUser.subscriberType.PEAK || staticGlobalConst1.pbmUserObj.subscriberTypeObj == pbmUser.subscriberType.STANDARD))
+					if (!(staticGlobalConst1.pbmUserObj.subscriberTypeObj == pbmUser.subscriberType.ELITE || staticGlobalConst1.pbmUserObj.subscriberTypeObj == pbmUser.subscriberType.STANDARD))
 					{
 						staticGlobalConst1.hs_lUpload.Add(itm_tempFailedFiles);
 					}
@@ -116,7 +116,7 @@ namespace DravoTia
 				foreach (var itm_tempPhnFailedFiles in tempPhnFailedFiles)
 				{
 					phnStr = "";
-					if (!(staticGlobalConst1.pbmUserObj.subscriberTypeObj == pbmUser.subscriberType.PEAK || staticGlobalConst1.pbmUserObj.subscriberTypeObj == pbmUser.subscriberType.STANDARD))
+					if (!(staticGlobalConst1.pbmUserObj.subscriberTypeObj == pbmUser.subscriberType.ELITE || staticGlobalConst1.pbmUserObj.subscriberTypeObj == pbmUser.subscriberType.STANDARD))
 					{
 						staticGlobalConst1.hs_lFailedUpload.Add(itm_tempPhnFailedFiles);
 					}

@@ -10,6 +10,7 @@ using Foundation;
 using AppKit;
 using Newtonsoft.Json.Linq;
 using DravoTia.belsaRen;
+using OAuthProtocol;
 
 namespace DravoTia
 {
@@ -924,7 +925,7 @@ namespace DravoTia
             try
             {
 
-                // RespSecret holds the request-token secret from the login step on entry. It is
+                // RespSecret holds the verifier from the login step on entry. It is
                 // replaced by the access-token secret just below.
                 var response = manager.AcquireAccessToken("http://api.smugmug.com/services/oauth/getAccessToken.mg", "GET", staticGlobalConst1.RespSecret);
                 staticGlobalConst1.RespToken = response["oauth_token"];

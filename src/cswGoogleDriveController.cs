@@ -149,7 +149,7 @@ namespace DravoTia
 					// The code is read from the page title after the first '='; a title without
 					// '=' throws and is silently ignored here.
 					authCode = wbGoogleDrive.MainFrameDocument.Title.Split('=') [1];
-					String strPost = "code=" + authCode + "&client_id=" + staticGlobalConst.GoolgeDrive_CLIENT_ID + "&client_secret=" + staticGlobalConst.GoolgeDrive_CLIENT_SECRET + "&redirect_uri=urn:ietf:wg:oauth:2.0:oob&grant_type=authorization_code";
+					String strPost = "code=" + authCode + "&client_id=" + staticGlobalConst1.GoolgeDrive_CLIENT_ID + "&client_secret=" + staticGlobalConst1.GoolgeDrive_CLIENT_SECRET + "&redirect_uri=urn:ietf:wg:oauth:2.0:oob&grant_type=authorization_code";
 					String rep = SendPost("https://www.googleapis.com/oauth2/v3/token", strPost);
 
 					if (rep != "") {
@@ -206,14 +206,14 @@ namespace DravoTia
 		{
 			// Register Application with Google - for OAuth Credentials.  Obtain these at:
 			// http://code.google.com/apis/accounts/docs/RegistrationForWebAppsAuto.html
-			staticGlobalConst.parameters = new OAuth2Parameters ();
-			staticGlobalConst.parameters.ClientId = staticGlobalConst.GoolgeDrive_CLIENT_ID;
-			staticGlobalConst.parameters.ClientSecret = staticGlobalConst.GoolgeDrive_CLIENT_SECRET;
-			staticGlobalConst.parameters.Scope = staticGlobalConst.GoolgeDrive_SCOPE;
-			staticGlobalConst.parameters.RedirectUri = staticGlobalConst.GoolgeDrive_REDIRECT_URI;
+			staticGlobalConst1.parameters = new OAuth2Parameters ();
+			staticGlobalConst1.parameters.ClientId = staticGlobalConst1.GoolgeDrive_CLIENT_ID;
+			staticGlobalConst1.parameters.ClientSecret = staticGlobalConst1.GoolgeDrive_CLIENT_SECRET;
+			staticGlobalConst1.parameters.Scope = staticGlobalConst1.GoolgeDrive_SCOPE;
+			staticGlobalConst1.parameters.RedirectUri = staticGlobalConst1.GoolgeDrive_REDIRECT_URI;
 
 			// Generate URL to start Google Authentication
-			authorizationUrl = OAuthUtil.CreateOAuth2AuthorizationUrl (staticGlobalConst.parameters);
+			authorizationUrl = OAuthUtil.CreateOAuth2AuthorizationUrl (staticGlobalConst1.parameters);
 
 			// Launches the system browser; the result comes back only through the pasted code.
 			Process.Start (authorizationUrl);
@@ -230,7 +230,7 @@ namespace DravoTia
 					authenticated = true;
 					authCode = googledrivecode.StringValue;
 					// The code is inserted without URL encoding into the form body.
-					String strPost = "code=" + authCode + "&client_id=" + staticGlobalConst.GoolgeDrive_CLIENT_ID + "&client_secret=" + staticGlobalConst.GoolgeDrive_CLIENT_SECRET + "&redirect_uri=urn:ietf:wg:oauth:2.0:oob&grant_type=authorization_code";
+					String strPost = "code=" + authCode + "&client_id=" + staticGlobalConst1.GoolgeDrive_CLIENT_ID + "&client_secret=" + staticGlobalConst1.GoolgeDrive_CLIENT_SECRET + "&redirect_uri=urn:ietf:wg:oauth:2.0:oob&grant_type=authorization_code";
 					String rep = SendPost ("https://www.googleapis.com/oauth2/v3/token", strPost);
 
 

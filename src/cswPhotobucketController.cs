@@ -123,7 +123,7 @@ namespace DravoTia
 			wbphotobucket.FinishedLoad += HandleFinishedLoad;
 			// Login URL generation depends on the shared static Photobucket client being
 			// configured beforehand.
-			string test = staticGlobalConst._photobucket.GenerateUserLoginUrl ();
+			string test = staticGlobalConst1._photobucket.GenerateUserLoginUrl ();
 			wbphotobucket.MainFrameUrl = test;
 		}
 

@@ -136,7 +136,7 @@ namespace DravoTia
 					// Split('=')[1] takes the text between the first and second '='; a title with
 					// no '=' throws and ends in the catch, which closes the window.
 					authCode = wbPicassa.MainFrameDocument.Title.Split('=') [1];
-					String strPost = "code=" + authCode + "&client_id=" + staticGlobalConst.Picasa_CONSUMER_KEY + "&client_secret=" + staticGlobalConst.Picasa_CONSUMER_SECRET + "&redirect_uri=urn:ietf:wg:oauth:2.0:oob&grant_type=authorization_code";
+					String strPost = "code=" + authCode + "&client_id=" + staticGlobalConst1.Picasa_CONSUMER_KEY + "&client_secret=" + staticGlobalConst1.Picasa_CONSUMER_SECRET + "&redirect_uri=urn:ietf:wg:oauth:2.0:oob&grant_type=authorization_code";
 					// An empty reply means the exchange failed, because SendPost returns an empty
 					// string on any exception.
 					String rep = SendPost("https://www.googleapis.com/oauth2/v3/token", strPost);
@@ -213,7 +213,7 @@ namespace DravoTia
 					authCode = textBoxCode.StringValue;
 					// The code is concatenated without URL encoding; a code containing '&' or '+'
 					// would change the form fields.
-					String strPost = "code=" + authCode + "&client_id=" + staticGlobalConst.Picasa_CONSUMER_KEY + "&client_secret=" + staticGlobalConst.Picasa_CONSUMER_SECRET + "&redirect_uri=urn:ietf:wg:oauth:2.0:oob&grant_type=authorization_code";
+					String strPost = "code=" + authCode + "&client_id=" + staticGlobalConst1.Picasa_CONSUMER_KEY + "&client_secret=" + staticGlobalConst1.Picasa_CONSUMER_SECRET + "&redirect_uri=urn:ietf:wg:oauth:2.0:oob&grant_type=authorization_code";
 					String rep = SendPost("https://www.googleapis.com/oauth2/v3/token", strPost);
 
 
@@ -252,14 +252,14 @@ namespace DravoTia
 			{
 				// Parameters are stored in shared static state, so a later Google Drive sign-in
 				// overwrites them.
-				staticGlobalConst.parameters = new OAuth2Parameters();
-				staticGlobalConst.parameters.ClientId = staticGlobalConst.Picasa_CONSUMER_KEY;
-				staticGlobalConst.parameters.ClientSecret = staticGlobalConst.Picasa_CONSUMER_SECRET;
-				staticGlobalConst.parameters.Scope = staticGlobalConst.Picasa_SCOPE;
-				staticGlobalConst.parameters.RedirectUri = staticGlobalConst.Picasa_CALLBACK_URL;
+				staticGlobalConst1.parameters = new OAuth2Parameters();
+				staticGlobalConst1.parameters.ClientId = staticGlobalConst1.Picasa_CONSUMER_KEY;
+				staticGlobalConst1.parameters.ClientSecret = staticGlobalConst1.Picasa_CONSUMER_SECRET;
+				staticGlobalConst1.parameters.Scope = staticGlobalConst1.Picasa_SCOPE;
+				staticGlobalConst1.parameters.RedirectUri = staticGlobalConst1.Picasa_CALLBACK_URL;
 
 				// Generate URL to start Google Authentication
-				string authorizationUrl = OAuthUtil.CreateOAuth2AuthorizationUrl(staticGlobalConst.parameters);
+				string authorizationUrl = OAuthUtil.CreateOAuth2AuthorizationUrl(staticGlobalConst1.parameters);
 
 				// Opens the consent page in the default browser, not the embedded WebView, so the
 				// user has to copy the code back by hand.

@@ -34,7 +34,7 @@ namespace DravoTia
 			Initialize ();
 			// The reply goes to the desktop redirect page; the code is read from that URL later,
 			// not by this class.
-			signInUrl = new Uri (string.Format ("https://login.microsoftonline.com/common/oauth2/v2.0/authorize?client_id={0}&scope={1}&response_type=code&redirect_uri=https://login.live.com/oauth20_desktop.srf", staticGlobalConst.skydrive_client_id, staticGlobalConst.scope));
+			signInUrl = new Uri (string.Format ("https://login.microsoftonline.com/common/oauth2/v2.0/authorize?client_id={0}&scope={1}&response_type=code&redirect_uri=https://login.live.com/oauth20_desktop.srf", staticGlobalConst1.skydrive_client_id, staticGlobalConst1.scope));
 		}
 
 		// Shared initialization code

@@ -23,9 +23,9 @@ namespace DravoTia
 			lock (typeof(pbmSqliteHelper)) {
 				try {
 
-					staticGlobalConst.cmdForInsert.CommandText = query;
+					staticGlobalConst1.cmdForInsert.CommandText = query;
 
-					return staticGlobalConst.cmdForInsert.ExecuteNonQuery ();
+					return staticGlobalConst1.cmdForInsert.ExecuteNonQuery ();
 				} catch (Exception ex) {
 					throw ex;
 				}
@@ -39,7 +39,7 @@ namespace DravoTia
 				DataSet userDs = new DataSet ();
 				try {
 
-                    SqliteDataAdapter myDataAdapter = new SqliteDataAdapter (query, staticGlobalConst.conForDataset);
+                    SqliteDataAdapter myDataAdapter = new SqliteDataAdapter (query, staticGlobalConst1.conForDataset);
 
 					myDataAdapter.Fill (userDs);
 				} catch (Exception) {
@@ -52,9 +52,9 @@ namespace DravoTia
 		{
 			lock (typeof(pbmSqliteHelper)) {
 				try {
-					staticGlobalConst.cmdForScalar.CommandText = query;
+					staticGlobalConst1.cmdForScalar.CommandText = query;
 
-					return staticGlobalConst.cmdForScalar.ExecuteScalar ();
+					return staticGlobalConst1.cmdForScalar.ExecuteScalar ();
 				} catch (Exception ex) {
 					throw ex;
 				}

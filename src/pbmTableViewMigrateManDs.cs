@@ -24,7 +24,7 @@ namespace DravoTia
         public int NumberOfRowsInTableView(NSTableView table)
         {
             Console.WriteLine("numberOfRowsInTableView:");
-            return staticGlobalConst.liMigrateMan.Count;
+            return staticGlobalConst1.liMigrateMan.Count;
         }
 
         [Export("tableView:objectValueForTableColumn:row:")]
@@ -32,11 +32,11 @@ namespace DravoTia
         {
             if (col.Identifier == "name")
             {
-                return new NSString(staticGlobalConst.liMigrateMan.ElementAt(row).albumName);
+                return new NSString(staticGlobalConst1.liMigrateMan.ElementAt(row).albumName);
             }
             else if (col.Identifier == "count")
             {
-                return new NSString(staticGlobalConst.liMigrateMan.ElementAt(row).albumCount.ToString());
+                return new NSString(staticGlobalConst1.liMigrateMan.ElementAt(row).albumCount.ToString());
             }
             return null;
         }

@@ -25,7 +25,7 @@ namespace DravoTia
 {    
     public class pbmUser
     {
-         public enum subscriberType { STARTER, STANDARD, ADVANCED, ELITE };
+         public enum subscriberType { STARTER, STANDARD, ADVANCED, ELITE, UNKNOWN };
          public enum annualMonthlyType { MONTHLY, YEARLY, LIFETIME };
              
         public subscriberType subscriberTypeObj;
@@ -84,7 +84,7 @@ namespace DravoTia
                 pauseUpload = false;
                 pbmLoginPwd = pwd;
                 loadOnStartup = true;
-                myComputerSavePath = staticGlobalConst.myComputerSavePath;
+                myComputerSavePath = staticGlobalConst1.myComputerSavePath;
                 myComputerSavePathTemp = Path.GetTempPath() + "dravotia";
                 if (!Directory.Exists(myComputerSavePathTemp))
                 {
@@ -343,7 +343,7 @@ namespace DravoTia
                                 jsonParameterPaymentGet.Add("dedupeUsed", "");
                                 jsonParameterPaymentGetString = JsonConvert.SerializeObject(jsonParameterPaymentGet, Newtonsoft.Json.Formatting.Indented);
                                                                     
-                                jsonResult = JObject.Parse(pbmWebServiceNew.NewAPICall(pbmWebServiceNew.UserQuotaGetPut, "GET", staticGlobalConst.pbmUserObj.pbmAffiliateCode));
+                                jsonResult = JObject.Parse(pbmWebServiceNew.NewAPICall(pbmWebServiceNew.UserQuotaGetPut, "GET", staticGlobalConst1.pbmUserObj.pbmAffiliateCode));
                                 
                                 pbmQuotaInfoObj.photoMax = Convert.ToInt32(jsonResult["data"]["photo_max"].ToString());
                                 pbmQuotaInfoObj.videoMax = Convert.ToInt32(jsonResult["data"]["video_max"].ToString());
@@ -440,7 +440,7 @@ namespace DravoTia
                 jsonParameterPaymentGet.Add("subscriberType", "");                
                 string jsonParameterPaymentGetString = JsonConvert.SerializeObject(jsonParameterPaymentGet, Newtonsoft.Json.Formatting.Indented);
 
-                JObject jsonResult = JObject.Parse(pbmWebServiceNew.NewAPICall(pbmWebServiceNew.PaymentInfoGet, "GET", staticGlobalConst.pbmUserObj.pbmAffiliateCode));
+                JObject jsonResult = JObject.Parse(pbmWebServiceNew.NewAPICall(pbmWebServiceNew.PaymentInfoGet, "GET", staticGlobalConst1.pbmUserObj.pbmAffiliateCode));
 
                 if (jsonResult["status"].ToString().ToUpper() == "SUCCESS")
                 {
@@ -529,7 +529,7 @@ namespace DravoTia
                     jsonParameterPaymentGet.Add("dedupeUsed", "");
                     jsonParameterPaymentGetString = JsonConvert.SerializeObject(jsonParameterPaymentGet, Newtonsoft.Json.Formatting.Indented);
 
-                    jsonResult = JObject.Parse(pbmWebServiceNew.NewAPICall(pbmWebServiceNew.UserQuotaGetPut, "GET", staticGlobalConst.pbmUserObj.pbmAffiliateCode));
+                    jsonResult = JObject.Parse(pbmWebServiceNew.NewAPICall(pbmWebServiceNew.UserQuotaGetPut, "GET", staticGlobalConst1.pbmUserObj.pbmAffiliateCode));
                     
                     if (jsonResult["status"].ToString().ToUpper() == "SUCCESS")
                     {
@@ -557,7 +557,7 @@ namespace DravoTia
                             jsonParameterPaymentGet.Add("dedupeMax", "");
                             jsonParameterPaymentGetString = JsonConvert.SerializeObject(jsonParameterPaymentGet, Newtonsoft.Json.Formatting.Indented);
 
-                            jsonResult = JObject.Parse(pbmWebServiceNew.NewAPICall(pbmWebServiceNew.UserQuotaGetPut, "GET", staticGlobalConst.pbmUserObj.pbmAffiliateCode));
+                            jsonResult = JObject.Parse(pbmWebServiceNew.NewAPICall(pbmWebServiceNew.UserQuotaGetPut, "GET", staticGlobalConst1.pbmUserObj.pbmAffiliateCode));
 
                             if (jsonResult["status"].ToString().ToUpper() == "SUCCESS" && jsonResult["data"].Count() == 1)
                             {
@@ -638,7 +638,7 @@ namespace DravoTia
 
                 if (queryDataSet.Tables[0].Rows.Count == 0)
                 {
-                    pbmSqliteHelper.insertDeleteUpdateQuery("insert INTO pbmIndividualSetting(uploadOnIdle,defaultLanguage, allowDuplicate,pauseUpload, pbmLoginId, pbmPwd, pbmLoginEmail, myComputerSavePath, retryFailedUpload, loadOnStartup, throttleSpeed, uploadSpeedKbMb,uploadSpeed,uploadDuration,maxUploadCount,enableActualStructure,enableSFUpload,enableReUploadWhenMetaDataChanges,firstLogin,firstUpload,firstPaid ) VALUES ('0','ENGLISH','0','0','" + pbmLoginId + "','" + sqlSafe(pwd) + "','" + sqlSafe(pbmLoginEmail) + "','" + sqlSafe(staticGlobalConst.myComputerSavePath) + "','0','1','0','Kbps','50',1800000,5000,'1','1','1','0','0','0')");
+                    pbmSqliteHelper.insertDeleteUpdateQuery("insert INTO pbmIndividualSetting(uploadOnIdle,defaultLanguage, allowDuplicate,pauseUpload, pbmLoginId, pbmPwd, pbmLoginEmail, myComputerSavePath, retryFailedUpload, loadOnStartup, throttleSpeed, uploadSpeedKbMb,uploadSpeed,uploadDuration,maxUploadCount,enableActualStructure,enableSFUpload,enableReUploadWhenMetaDataChanges,firstLogin,firstUpload,firstPaid ) VALUES ('0','ENGLISH','0','0','" + pbmLoginId + "','" + sqlSafe(pwd) + "','" + sqlSafe(pbmLoginEmail) + "','" + sqlSafe(staticGlobalConst1.myComputerSavePath) + "','0','1','0','Kbps','50',1800000,5000,'1','1','1','0','0','0')");
                     loadUserDetails();
                 }
                 else
@@ -722,25 +722,25 @@ namespace DravoTia
 
                 dedupeDeleteUpload = Convert.ToBoolean(queryDataSet.Tables[0].Rows[0]["dedupeDeleteUpload"]);
 
-                if (pbmSqliteHelper.scalarQuery("SELECT lDedupeId from lDedupe WHERE lName = 'Flickr' AND lpbmUserId = " + staticGlobalConst.pbmUserObj.pbmLoginId) != null)
+                if (pbmSqliteHelper.scalarQuery("SELECT lDedupeId from lDedupe WHERE lName = 'Flickr' AND lpbmUserId = " + staticGlobalConst1.pbmUserObj.pbmLoginId) != null)
                 {
                     flickrDedupe = true;
                 }
                 else { flickrDedupe = false; }
 
-                if (pbmSqliteHelper.scalarQuery("SELECT lDedupeId from lDedupe WHERE lName = 'Picasa' AND lpbmUserId = " + staticGlobalConst.pbmUserObj.pbmLoginId) != null)
+                if (pbmSqliteHelper.scalarQuery("SELECT lDedupeId from lDedupe WHERE lName = 'Picasa' AND lpbmUserId = " + staticGlobalConst1.pbmUserObj.pbmLoginId) != null)
                 {
                     picasaDedupe = true;
                 }
                 else { picasaDedupe = false; }
 
-                if (pbmSqliteHelper.scalarQuery("SELECT lDedupeId from lDedupe WHERE lName = 'Smugmug' AND lpbmUserId = " + staticGlobalConst.pbmUserObj.pbmLoginId) != null)
+                if (pbmSqliteHelper.scalarQuery("SELECT lDedupeId from lDedupe WHERE lName = 'Smugmug' AND lpbmUserId = " + staticGlobalConst1.pbmUserObj.pbmLoginId) != null)
                 {
                     smugmugDedupe = true;
                 }
                 else { smugmugDedupe = false; }
 
-                if (pbmSqliteHelper.scalarQuery("SELECT lDedupeId from lDedupe WHERE lName = 'Facebook' AND lpbmUserId = " + staticGlobalConst.pbmUserObj.pbmLoginId) != null)
+                if (pbmSqliteHelper.scalarQuery("SELECT lDedupeId from lDedupe WHERE lName = 'Facebook' AND lpbmUserId = " + staticGlobalConst1.pbmUserObj.pbmLoginId) != null)
                 {
                     facebookDedupe = true;
                 }
@@ -773,7 +773,7 @@ namespace DravoTia
                 }
 
                 Dictionary<string, string> jsonNetworkQueryPersonPut = new Dictionary<string, string>();
-                jsonNetworkQueryPersonPut.Add("email", staticGlobalConst.pbmUserObj.pbmLoginEmail);
+                jsonNetworkQueryPersonPut.Add("email", staticGlobalConst1.pbmUserObj.pbmLoginEmail);
                 jsonNetworkQueryPersonPut.Add("auth_token", fc.auth_Token);
                 jsonNetworkQueryPersonPut.Add("auth_secret_ticket_refresh", fc.auth_Secret_ticket_refresh);
                 jsonNetworkQueryPersonPut.Add("auth_authorization_code", fc.auth_authorizationCode);
@@ -781,7 +781,7 @@ namespace DravoTia
                 jsonNetworkQueryPersonPut.Add("auth_user_home_url", fc.auth_userHomeUrl);
                 jsonNetworkQueryPersonPut.Add("account_type", fc.accountType);
                 jsonNetworkQueryPersonPut.Add("default_act_new", fc.defaultAccount == true ? "1" : "0");
-                jsonNetworkQueryPersonPut.Add("device_type", staticGlobalConst.deviceType); 
+                jsonNetworkQueryPersonPut.Add("device_type", staticGlobalConst1.deviceType); 
                 jsonNetworkQueryPersonPut.Add("user_id", fc.userId);
                 jsonNetworkQueryPersonPut.Add("user_name", fc.userName);
                 string jsonString = JsonConvert.SerializeObject(jsonNetworkQueryPersonPut, Newtonsoft.Json.Formatting.Indented);
@@ -790,21 +790,21 @@ namespace DravoTia
                 string jsonNull = JsonConvert.SerializeObject(jsonNetworkQueryPersonPutNull, Newtonsoft.Json.Formatting.Indented);
 
 
-                staticGlobalConst.log.Info("INSERTING for " + fc.userName + " " + staticGlobalConst.pbmUserObj.pbmLoginEmail);
+                staticGlobalConst1.log.Info("INSERTING for " + fc.userName + " " + staticGlobalConst1.pbmUserObj.pbmLoginEmail);
 
                 string jsonResult = pbmWebServiceNew.UpdateDatabaseNewAPI(pbmWebServiceNew.MultiAccountGetPostPutDelete, "POST", jsonString);
                 insertIntoPbmMigrate(fc, false, fc.defaultAccount);
                 JObject jsonObject = JObject.Parse(jsonResult);
 
-                Console.WriteLine("inside add user before " + staticGlobalConst.pbmUserObj.liTokens.Count.ToString());
-                staticGlobalConst.pbmUserObj.liTokens.Add(fc);
-                Console.WriteLine("inside add user after " + staticGlobalConst.pbmUserObj.liTokens.Count.ToString());
+                Console.WriteLine("inside add user before " + staticGlobalConst1.pbmUserObj.liTokens.Count.ToString());
+                staticGlobalConst1.pbmUserObj.liTokens.Add(fc);
+                Console.WriteLine("inside add user after " + staticGlobalConst1.pbmUserObj.liTokens.Count.ToString());
 
 
-                staticGlobalConst.pbmUserObj.liTokensVideo.Add(fc);
-                staticGlobalConst.pbmUserObj.liTokensMigrate.Add(fc);
-                staticGlobalConst.pbmUserObj.liTokensDedupe.Add(fc);
-                staticGlobalConst.pbmUserObj.liTokensLoadUrl.Add(fc);
+                staticGlobalConst1.pbmUserObj.liTokensVideo.Add(fc);
+                staticGlobalConst1.pbmUserObj.liTokensMigrate.Add(fc);
+                staticGlobalConst1.pbmUserObj.liTokensDedupe.Add(fc);
+                staticGlobalConst1.pbmUserObj.liTokensLoadUrl.Add(fc);
                 
 
                 return true;
@@ -818,7 +818,7 @@ namespace DravoTia
         }
         public bool checkIfUserAlreadyAdded(ref TokenCl cl)
         {
-            foreach (TokenCl l in staticGlobalConst.pbmUserObj.liTokens)
+            foreach (TokenCl l in staticGlobalConst1.pbmUserObj.liTokens)
             {
                 if (l.userId == cl.userId && l.accountType == cl.accountType)
                 {
@@ -846,13 +846,13 @@ namespace DravoTia
         {
             try
             {
-                if (Convert.ToInt16(pbmSqliteHelper.scalarQuery("select count(*) from lMigrate WHERE pbmEmail = '" + sqlSafe(staticGlobalConst.pbmUserObj.pbmLoginEmail) + "' AND accountType = '" + sqlSafe(accountType) + "'")) > 0)
+                if (Convert.ToInt16(pbmSqliteHelper.scalarQuery("select count(*) from lMigrate WHERE pbmEmail = '" + sqlSafe(staticGlobalConst1.pbmUserObj.pbmLoginEmail) + "' AND accountType = '" + sqlSafe(accountType) + "'")) > 0)
                 {
-                    pbmSqliteHelper.insertDeleteUpdateQuery("DELETE from lMigrate WHERE pbmEmail = '" + sqlSafe(staticGlobalConst.pbmUserObj.pbmLoginEmail) + "' AND accountType = '" + sqlSafe(accountType) + "'");
+                    pbmSqliteHelper.insertDeleteUpdateQuery("DELETE from lMigrate WHERE pbmEmail = '" + sqlSafe(staticGlobalConst1.pbmUserObj.pbmLoginEmail) + "' AND accountType = '" + sqlSafe(accountType) + "'");
                 }
                 if (!delete)
                 {
-                    pbmSqliteHelper.insertDeleteUpdateQuery("INSERT into lMigrate (pbmEmail, pbmActUserId, accountType, priority, pbmActUserName) VALUES ('" + sqlSafe(staticGlobalConst.pbmUserObj.pbmLoginEmail) + "','" + sqlSafe(userId) + "','" + sqlSafe(accountType) + "',1,'" + sqlSafe(userName) + "')");
+                    pbmSqliteHelper.insertDeleteUpdateQuery("INSERT into lMigrate (pbmEmail, pbmActUserId, accountType, priority, pbmActUserName) VALUES ('" + sqlSafe(staticGlobalConst1.pbmUserObj.pbmLoginEmail) + "','" + sqlSafe(userId) + "','" + sqlSafe(accountType) + "',1,'" + sqlSafe(userName) + "')");
                 }
             }
             catch (Exception ex)
@@ -868,15 +868,15 @@ namespace DravoTia
                 {
                     return;
                 }
-                if (Convert.ToInt16(pbmSqliteHelper.scalarQuery("select count(*) from lMigrate WHERE pbmEmail = '" + sqlSafe(staticGlobalConst.pbmUserObj.pbmLoginEmail) + "' AND accountType = '" + sqlSafe(utilityFn.getAccountTypeNotCapital(tc)) + "'")) > 0)
+                if (Convert.ToInt16(pbmSqliteHelper.scalarQuery("select count(*) from lMigrate WHERE pbmEmail = '" + sqlSafe(staticGlobalConst1.pbmUserObj.pbmLoginEmail) + "' AND accountType = '" + sqlSafe(utilityFn.getAccountTypeNotCapital(tc)) + "'")) > 0)
                 {
-                    pbmSqliteHelper.insertDeleteUpdateQuery("DELETE from lMigrate WHERE pbmEmail = '" + sqlSafe(staticGlobalConst.pbmUserObj.pbmLoginEmail) + "' AND accountType = '" + sqlSafe(utilityFn.getAccountTypeNotCapital(tc)) + "'");
+                    pbmSqliteHelper.insertDeleteUpdateQuery("DELETE from lMigrate WHERE pbmEmail = '" + sqlSafe(staticGlobalConst1.pbmUserObj.pbmLoginEmail) + "' AND accountType = '" + sqlSafe(utilityFn.getAccountTypeNotCapital(tc)) + "'");
                 }
 
                 if (!delete)
                 {
-                    string sendingParameter = Convert.ToInt16(pbmSqliteHelper.scalarQuery("select count(*) from lPathPhoto WHERE pbmUserId = '" + staticGlobalConst.pbmUserObj.pbmLoginId + "' AND fullPath = '" + sqlSafe(utilityFn.getAccountTypeNotCapital(tc)) + "'")) == 0 ? "0" : "1";
-                    pbmSqliteHelper.insertDeleteUpdateQuery("INSERT into lMigrate (pbmEmail, pbmActUserId, accountType, priority, pbmActUserName) VALUES ('" + sqlSafe(staticGlobalConst.pbmUserObj.pbmLoginEmail) + "','" + sqlSafe(tc.userId) + "','" + sqlSafe(utilityFn.getAccountTypeNotCapital(tc)) + "'," + sendingParameter + ",'" + sqlSafe(tc.userName) + "')");
+                    string sendingParameter = Convert.ToInt16(pbmSqliteHelper.scalarQuery("select count(*) from lPathPhoto WHERE pbmUserId = '" + staticGlobalConst1.pbmUserObj.pbmLoginId + "' AND fullPath = '" + sqlSafe(utilityFn.getAccountTypeNotCapital(tc)) + "'")) == 0 ? "0" : "1";
+                    pbmSqliteHelper.insertDeleteUpdateQuery("INSERT into lMigrate (pbmEmail, pbmActUserId, accountType, priority, pbmActUserName) VALUES ('" + sqlSafe(staticGlobalConst1.pbmUserObj.pbmLoginEmail) + "','" + sqlSafe(tc.userId) + "','" + sqlSafe(utilityFn.getAccountTypeNotCapital(tc)) + "'," + sendingParameter + ",'" + sqlSafe(tc.userName) + "')");
                 }
             }
             catch (Exception ex)
@@ -895,9 +895,9 @@ namespace DravoTia
         {
             try
             {
-                if (staticGlobalConst.logInfoWarnError)
+                if (staticGlobalConst1.logInfoWarnError)
                 {
-                    staticGlobalConst.log.Info("entered loadBoxToken > " + utilityFn.getTokenDetailsToPrint(tc));
+                    staticGlobalConst1.log.Info("entered loadBoxToken > " + utilityFn.getTokenDetailsToPrint(tc));
                 }
                 List<TokenCl> liTokensUpdated = new List<TokenCl>();
                 List<TokenCl> liTokensVideoUpdated = new List<TokenCl>();
@@ -943,9 +943,9 @@ namespace DravoTia
                 jsonParameterPaymentGet.Add("accountType", "");
                 string jsonParameterPaymentGetString = JsonConvert.SerializeObject(jsonParameterPaymentGet, Newtonsoft.Json.Formatting.Indented);
 
-                JObject jsonResult = JObject.Parse(pbmWebServiceNew.NewAPICall(pbmWebServiceNew.MultiAccountGetPostPutDelete,"GET", staticGlobalConst.pbmUserObj.pbmAffiliateCode));
+                JObject jsonResult = JObject.Parse(pbmWebServiceNew.NewAPICall(pbmWebServiceNew.MultiAccountGetPostPutDelete,"GET", staticGlobalConst1.pbmUserObj.pbmAffiliateCode));
 
-                staticGlobalConst.log.Info("load Token response received, status " + jsonResult["status"]);
+                staticGlobalConst1.log.Info("load Token response received, status " + jsonResult["status"]);
                 if (jsonResult["status"].ToString().ToUpper() == "SUCCESS")
                 {
                     
@@ -1041,7 +1041,7 @@ namespace DravoTia
 
                 JObject jsonResult = JObject.Parse(pbmWebServiceNew.httpResponseFun("select", "0", "pbmDemoToken", jsonQuery, jsonParameter));
 
-                staticGlobalConst.log.Info("load Token response received, status " + jsonResult["status"]);
+                staticGlobalConst1.log.Info("load Token response received, status " + jsonResult["status"]);
                 if (jsonResult["status"].ToString().ToUpper() == "SUCCESS")
                 {
                     for (int ij = 0; ij < jsonResult["data"].Count(); ij++)
@@ -1069,9 +1069,9 @@ namespace DravoTia
         {
             try
             {
-                if (staticGlobalConst.logInfoWarnError)
+                if (staticGlobalConst1.logInfoWarnError)
                 {
-                    staticGlobalConst.log.Info("entered loadPicasaTokens > " + utilityFn.getTokenDetailsToPrint(tc));
+                    staticGlobalConst1.log.Info("entered loadPicasaTokens > " + utilityFn.getTokenDetailsToPrint(tc));
                 }
                 List<TokenCl> liTokensUpdated = new List<TokenCl>();
                 List<TokenCl> liTokensVideoUpdated = new List<TokenCl>();
@@ -1118,7 +1118,7 @@ namespace DravoTia
 
                 JObject jsonResult = JObject.Parse(pbmWebServiceNew.httpResponseFun("select", "0", "pbmMultiAccount", jsonQueryPaymentGet, jsonParameterPaymentGetString));
 
-                staticGlobalConst.log.Info("load Token response received, status " + jsonResult["status"]);
+                staticGlobalConst1.log.Info("load Token response received, status " + jsonResult["status"]);
                 if (jsonResult["status"].ToString().ToUpper() == "SUCCESS")
                 {
                     for (int ij = 0; ij < jsonResult["data"].Count(); ij++)
@@ -1194,9 +1194,9 @@ namespace DravoTia
         {
             try
             {
-                if (staticGlobalConst.logInfoWarnError)
+                if (staticGlobalConst1.logInfoWarnError)
                 {
-                    staticGlobalConst.log.Info("entered loadSkydriveToken > " + utilityFn.getTokenDetailsToPrint(tc));
+                    staticGlobalConst1.log.Info("entered loadSkydriveToken > " + utilityFn.getTokenDetailsToPrint(tc));
                 }
                 List<TokenCl> liTokensUpdated = new List<TokenCl>();
                 List<TokenCl> liTokensVideoUpdated = new List<TokenCl>();
@@ -1242,9 +1242,9 @@ namespace DravoTia
                 jsonParameterPaymentGet.Add("accountType", "");
                 string jsonParameterPaymentGetString = JsonConvert.SerializeObject(jsonParameterPaymentGet, Newtonsoft.Json.Formatting.Indented);
 
-                JObject jsonResult = JObject.Parse(pbmWebServiceNew.NewAPICall(pbmWebServiceNew.MultiAccountGetPostPutDelete,"GET", staticGlobalConst.pbmUserObj.pbmAffiliateCode));
+                JObject jsonResult = JObject.Parse(pbmWebServiceNew.NewAPICall(pbmWebServiceNew.MultiAccountGetPostPutDelete,"GET", staticGlobalConst1.pbmUserObj.pbmAffiliateCode));
 
-                staticGlobalConst.log.Info("load Token response received, status " + jsonResult["status"]);
+                staticGlobalConst1.log.Info("load Token response received, status " + jsonResult["status"]);
                 if (jsonResult["status"].ToString().ToUpper() == "SUCCESS")
                 {
                     for (int ij = 0; ij < jsonResult["data"].Count(); ij++)
@@ -1343,9 +1343,9 @@ namespace DravoTia
                 jsonNetworkQueryPersonGet1.Add("accountType", "");
                 string jsonParameter = JsonConvert.SerializeObject(jsonNetworkQueryPersonGet1, Newtonsoft.Json.Formatting.Indented);
 
-                JObject jsonResult = JObject.Parse(pbmWebServiceNew.NewAPICall(pbmWebServiceNew.MultiAccountGetPostPutDelete, "GET", staticGlobalConst.pbmUserObj.pbmAffiliateCode));
+                JObject jsonResult = JObject.Parse(pbmWebServiceNew.NewAPICall(pbmWebServiceNew.MultiAccountGetPostPutDelete, "GET", staticGlobalConst1.pbmUserObj.pbmAffiliateCode));
 
-                staticGlobalConst.log.Info("load Token response received, status " + jsonResult["status"]);
+                staticGlobalConst1.log.Info("load Token response received, status " + jsonResult["status"]);
                 if (jsonResult["status"].ToString().ToUpper() == "SUCCESS")
                 {
                     for (int ij = 0; ij < jsonResult["data"].Count(); ij++)
@@ -1384,9 +1384,9 @@ namespace DravoTia
         {
             try
             {
-                if (staticGlobalConst.logInfoWarnError)
+                if (staticGlobalConst1.logInfoWarnError)
                 {
-                    staticGlobalConst.log.Info("entered loadYoutubeToken > " + utilityFn.getTokenDetailsToPrint(tc));
+                    staticGlobalConst1.log.Info("entered loadYoutubeToken > " + utilityFn.getTokenDetailsToPrint(tc));
                 }
                 List<TokenCl> liTokensUpdated = new List<TokenCl>();
                 List<TokenCl> liTokensVideoUpdated = new List<TokenCl>();
@@ -1432,9 +1432,9 @@ namespace DravoTia
                 jsonParameterPaymentGet.Add("accountType", "");
                 string jsonParameterPaymentGetString = JsonConvert.SerializeObject(jsonParameterPaymentGet, Newtonsoft.Json.Formatting.Indented);
 
-                JObject jsonResult = JObject.Parse(pbmWebServiceNew.NewAPICall(pbmWebServiceNew.MultiAccountGetPostPutDelete,"GET", staticGlobalConst.pbmUserObj.pbmAffiliateCode));
+                JObject jsonResult = JObject.Parse(pbmWebServiceNew.NewAPICall(pbmWebServiceNew.MultiAccountGetPostPutDelete,"GET", staticGlobalConst1.pbmUserObj.pbmAffiliateCode));
 
-                staticGlobalConst.log.Info("load Token response received, status " + jsonResult["status"]);
+                staticGlobalConst1.log.Info("load Token response received, status " + jsonResult["status"]);
                 if (jsonResult["status"].ToString().ToUpper() == "SUCCESS")
                 {
                     for (int ij = 0; ij < jsonResult["data"].Count(); ij++)
@@ -1510,7 +1510,7 @@ namespace DravoTia
         {
             try
             {
-                staticGlobalConst.log.Info("moveActToDefault function called ");
+                staticGlobalConst1.log.Info("moveActToDefault function called ");
                 Dictionary<string, string> jsonNetworkQueryPersonPutcurrent = new Dictionary<string, string>();
                 string condition = "default_act_new ='0' WHERE account_type='" + sqlSafe(fc.accountType) + "'";
                 jsonNetworkQueryPersonPutcurrent.Add("jsonformation", condition);
@@ -1519,7 +1519,7 @@ namespace DravoTia
                 string jsonResultCurrent = pbmWebServiceNew.UpdateDatabaseNewAPI(pbmWebServiceNew.MultiAccountConditionalPutDelete, "PUT", jsonOldDefaultCurrent);
                 insertIntoPbmMigrate(fc, false, false);
 
-                staticGlobalConst.log.Info(jsonResultCurrent);
+                staticGlobalConst1.log.Info(jsonResultCurrent);
 
                 jsonNetworkQueryPersonPutcurrent = new Dictionary<string, string>();
                 condition = "default_act_new ='1' WHERE account_type='" + sqlSafe(fc.accountType) + "' AND user_id='" + sqlSafe(fc.userId) + "'";
@@ -1529,8 +1529,8 @@ namespace DravoTia
                 jsonResultCurrent = pbmWebServiceNew.UpdateDatabaseNewAPI(pbmWebServiceNew.MultiAccountConditionalPutDelete,"PUT", jsonOldDefaultCurrent);                                     
                 insertIntoPbmMigrate(fc, false, true);
 
-                staticGlobalConst.log.Info(jsonResultCurrent);                
-                staticGlobalConst.log.Info("about to call loadTokens");
+                staticGlobalConst1.log.Info(jsonResultCurrent);                
+                staticGlobalConst1.log.Info("about to call loadTokens");
                 loadTokens();
             }
             catch (Exception ex)
@@ -1542,7 +1542,7 @@ namespace DravoTia
         {
             try
             {
-                staticGlobalConst.log.Info("inside removeAct");                
+                staticGlobalConst1.log.Info("inside removeAct");                
                 string defaultAct = fc.defaultAccount == true ? "1" : "0";
 
                 Dictionary<string, string> jsonNetworkQueryPersonPutcurrent = new Dictionary<string, string>();
@@ -1552,7 +1552,7 @@ namespace DravoTia
 
                 var jsonResultCurrent = pbmWebServiceNew.UpdateDatabaseNewAPI(pbmWebServiceNew.MultiAccountConditionalPutDelete, "DELETE", jsonOldDefaultCurrent);
                 insertIntoPbmMigrate(fc, true, fc.defaultAccount);
-                staticGlobalConst.log.Info(jsonResultCurrent);
+                staticGlobalConst1.log.Info(jsonResultCurrent);
                 loadTokens();
                 if (fc.defaultAccount)
                 {
@@ -1651,8 +1651,8 @@ namespace DravoTia
                             break;
                         }
                 }
-                qry = qry + "' WHERE pbmUserId = '" + staticGlobalConst.pbmUserObj.pbmLoginId + "';";
-                qryDelete = qryDelete + "' AND pbmUserId = '" + staticGlobalConst.pbmUserObj.pbmLoginId + "' AND photoOrVideo = '1' ;";
+                qry = qry + "' WHERE pbmUserId = '" + staticGlobalConst1.pbmUserObj.pbmLoginId + "';";
+                qryDelete = qryDelete + "' AND pbmUserId = '" + staticGlobalConst1.pbmUserObj.pbmLoginId + "' AND photoOrVideo = '1' ;";
                 if (isPhoto)
                 { pbmSqliteHelper.insertDeleteUpdateQuery(qry); }
                 if (isVideo)

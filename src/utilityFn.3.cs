@@ -341,7 +341,7 @@ namespace DravoTia
 
 			// Only BASIC subscribers get the stored photo and album descriptions filled in. Other
 			// tiers get empty texts.
-			if (staticGlobalConst1.pbmUserObj.subscriberTypeObj == pbmUser.subscriberType.BASIC)
+			if (staticGlobalConst1.pbmUserObj.subscriberTypeObj == pbmUser.subscriberType.STARTER)
 			{
 				string photoDescripton = staticGlobalConst1.photoDescripton;
 				string albumDescripton = staticGlobalConst1.albumDescripton;
@@ -688,7 +688,7 @@ namespace DravoTia
 				if (staticGlobalConst1.pbmUserObj != null)
 				{
 					email = staticGlobalConst1.pbmUserObj.pbmLoginEmail;
-					if (staticGlobalConst1.pbmUserObj.subscriberTypeObj == pbmUser.subscriberType.BASIC)
+					if (staticGlobalConst1.pbmUserObj.subscriberTypeObj == pbmUser.subscriberType.STARTER)
 					{
 						subsType = "BASIC";
 					}
@@ -769,7 +769,7 @@ namespace DravoTia
 				{
 
 					email = staticGlobalConst1.pbmUserObj.pbmLoginEmail;
-					if (staticGlobalConst1.pbmUserObj.subscriberTypeObj == pbmUser.subscriberType.BASIC)
+					if (staticGlobalConst1.pbmUserObj.subscriberTypeObj == pbmUser.subscriberType.STARTER)
 					{
 						subsType = "BASIC";
 					}
@@ -842,7 +842,7 @@ namespace DravoTia
 
 				if (staticGlobalConst1.pbmUserObj != null)
 				{
-					if (staticGlobalConst1.pbmUserObj.subscriberTypeObj == pbmUser.subscriberType.BASIC)
+					if (staticGlobalConst1.pbmUserObj.subscriberTypeObj == pbmUser.subscriberType.STARTER)
 					{
 						subsType = "BASIC";
 					}

@@ -959,6 +959,25 @@ namespace DravoTia
             sbJSON.Append(" }");
         }
 
+        /// <summary>
+        /// Adds the value to the list kept for its name. An element without attributes is stored
+        /// as null when empty and as its text when it holds only text, so it is written as a value.
+        /// </summary>
+        private static void StoreChildNode(SortedList<string, object> childNodeNames, string nodeName, object nodeValue)
+        {
+            XmlElement cnode = nodeValue as XmlElement;
+            if (cnode != null && cnode.Attributes.Count == 0)
+            {
+                if (cnode.ChildNodes.Count == 0)
+                    nodeValue = null;
+                else if (cnode.ChildNodes.Count == 1 && cnode.FirstChild is XmlText)
+                    nodeValue = cnode.InnerText;
+            }
+            if (!childNodeNames.ContainsKey(nodeName))
+                childNodeNames.Add(nodeName, new List<Object>());
+            ((List<Object>)childNodeNames[nodeName]).Add(nodeValue);
+        }
+
 
         #endregion
 

@@ -155,6 +155,41 @@ namespace DravoTia.belsaRen
 		}
 
 		/// <summary>
+		/// Rebuilds tc.objAlbums from the account's Facebook albums; each album path is its name.
+		/// </summary>
+		private static void loadFacebookAlbumClass(TokenCl tc)
+		{
+			tc.objAlbums.Clear();
+			var httpRes = JObject.Parse(new FacebookClient(tc.auth_Token).Get("https://graph.facebook.com/me/albums?fields=count,name,id").ToString());
+			int i = 1;
+			int Ctemp = httpRes["data"].Count();
+			foreach (var va in httpRes["data"])
+			{
+				pbmAlbums pa = new pbmAlbums(va["name"].ToString(), va["id"].ToString(), "", "True", false, "");
+				pa.albumPath.Add(pa.albumName);
+				tc.objAlbums.Add(pa);
+				staticGlobalConst1.updateMessageForActivity("[" + pa.albumName + "] album found in " + tc.accountType + ". [" + i + " of " + Ctemp.ToString() + "]");
+				i = i + 1;
+			}
+		}
+
+		/// <summary>
+		/// Lists the Facebook albums in dictlAlbumsMigrate by upper-case name with their photo count;
+		/// names that differ only by case count as one album.
+		/// </summary>
+		private static void loadFacebookAlbumMigrate(TokenCl tc)
+		{
+			var httpRes = JObject.Parse(new FacebookClient(tc.auth_Token).Get("https://graph.facebook.com/me/albums?fields=count,name,id").ToString());
+			foreach (var va in httpRes["data"])
+			{
+				if (!tc.dictlAlbumsMigrate.ContainsKey(va["name"].ToString().ToUpper()))
+				{
+					tc.dictlAlbumsMigrate.Add(va["name"].ToString().ToUpper(), va["count"].ToString() + " photos");
+				}
+			}
+		}
+
+		/// <summary>
 		/// Records the address of every album photo, video and tagged photo through
 		/// insertHttpUrlInDb. In "MIGRATEMAN" mode it only collects name and count pairs into
 		/// liMigrateMan. A set pause flag returns from the whole method, and in "MIGRATE" mode the

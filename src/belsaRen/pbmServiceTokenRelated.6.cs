@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Collections;
 using DravoTia.belsaRen;

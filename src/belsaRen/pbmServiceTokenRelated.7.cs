@@ -474,6 +474,46 @@ namespace DravoTia.belsaRen
         }
 
         /// <summary>
+        /// Rebuilds tc.objAlbums from the whole OneDrive folder tree, starting at the root.
+        /// </summary>
+        private static void loadSkydriveAlbumClass(TokenCl tc)
+        {
+            FindSkydriveChildAlbumClass(tc, "me/skydrive", new ArrayList());
+        }
+
+        /// <summary>
+        /// Records each OneDrive root folder in dictlAlbums and SkyId by its upper-case name, then
+        /// its child folders under "PARENT/CHILD" keys.
+        /// </summary>
+        private static void loadSkydriveAlbumNewMigrate(TokenCl tc)
+        {
+            try
+            {
+                using (var response = (HttpWebResponse)(WebRequest.Create("https://apis.live.net/v5.0/me/skydrive/files?access_token=" + tc.auth_Token) as HttpWebRequest).GetResponse())
+                {
+                    using (var reader = new StreamReader(response.GetResponseStream()))
+                    {
+                        JObject albumFiles = JObject.Parse(reader.ReadToEnd());
+                        foreach (JObject file in albumFiles["data"])
+                        {
+                            string name = file["name"].ToString().Trim('"').ToUpper();
+                            if ((file["type"].ToString() == "folder" || file["type"].ToString() == "album") && !tc.dictlAlbums.ContainsKey(name))
+                            {
+                                tc.dictlAlbums.Add(name, file["upload_location"].ToString().Trim('"'));
+                                tc.SkyId.Add(name, file["id"].ToString().Trim('"'));
+                                FindSkydriveChildAlbumMigrate(tc, file, name);
+                            }
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                System.Console.WriteLine(ex.ToString());
+            }
+        }
+
+        /// <summary>
         /// To find child albums of skydrive for migration
         /// </summary>
         /// <param name="tc"></param>

@@ -152,6 +152,105 @@ namespace DravoTia.belsaRen
 			}
 		}
 
+		/// <summary>
+		/// Fills the migrate rows from the OneDrive root down; in MIGRATEMAN mode it only counts
+		/// photos and videos per folder into liMigrateMan, starting with the root as "Root".
+		/// </summary>
+		static void loadSkydrivePhotoHttpUrls(TokenCl tc, string migrateDedupe)
+		{
+			if (migrateDedupe.ToUpper() == "MIGRATEMAN")
+			{
+				MigrateManCount(tc, "root", "Root", migrateDedupe);
+			}
+			else
+			{
+				FindSkydriveChildAlbumNew(tc, "root", "", migrateDedupe);
+			}
+		}
+
+		/// <summary>
+		/// Adds the folder to liMigrateMan with the number of photos and videos directly inside it
+		/// (following every page), then walks its child folders.
+		/// </summary>
+		static void MigrateManCount(TokenCl tc, string id, string name, string migrateDedupe)
+		{
+			try
+			{
+				int photocount = 0;
+				string url = "https://graph.microsoft.com/v1.0/me/drive/items/" + id + "/children?filter=file%20ne%20null";
+				while (url != null)
+				{
+					HttpWebRequest httpWebRequest2 = (HttpWebRequest)WebRequest.Create(url);
+					httpWebRequest2.Headers.Add("Authorization", " Bearer " + tc.auth_Token);
+					httpWebRequest2.Method = "GET";
+					using (HttpWebResponse response = httpWebRequest2.GetResponse() as HttpWebResponse)
+					{
+						JObject parsed = JObject.Parse(new StreamReader(response.GetResponseStream()).ReadToEnd());
+						foreach (var item in parsed["value"])
+						{
+							string fileExtension = Path.GetExtension(item["name"].ToString());
+							if (utilityFn.isExtensionPhoto(fileExtension) || utilityFn.isExtensionVideo(fileExtension))
+							{
+								photocount++;
+							}
+						}
+						url = parsed["@odata.nextLink"] == null ? null : parsed["@odata.nextLink"].ToString();
+					}
+				}
+				if (photocount > 0)
+				{
+					staticGlobalConst1.liMigrateMan.Add(new migrateManList(name, photocount));
+				}
+				getSkeydriveAlbumPhotocountchiled(tc, id, name, migrateDedupe);
+			}
+			catch (Exception ex)
+			{
+				Console.WriteLine(ex.ToString());
+			}
+		}
+
+		/// <summary>
+		/// Next page of a child-folder listing for the migrate count; pageIndex counts the pages.
+		/// </summary>
+		static void gotoanotherfolderpageMigratecount(string url, TokenCl tc, string migrateDedupe, int pageIndex, string parent)
+		{
+			try
+			{
+				HttpWebRequest httpWebRequest2 = (HttpWebRequest)WebRequest.Create(url.Replace("\"", ""));
+				httpWebRequest2.Headers.Add("Authorization", " Bearer " + tc.auth_Token);
+				httpWebRequest2.Method = "GET";
+				using (HttpWebResponse response = httpWebRequest2.GetResponse() as HttpWebResponse)
+				{
+					JObject parsed = JObject.Parse(new StreamReader(response.GetResponseStream()).ReadToEnd());
+					foreach (var item in parsed["value"])
+					{
+						try
+						{
+							if (Int32.Parse(item["folder"]["childCount"].ToString()) > 0)
+							{
+								MigrateManCount(tc, item["id"].ToString(), item["name"].ToString(), migrateDedupe);
+							}
+							else
+							{
+								getSkeydriveAlbumPhotocountchiled(tc, item["id"].ToString(), item["name"].ToString(), migrateDedupe);
+							}
+						}
+						catch (Exception exc)
+						{
+						}
+					}
+					if (parsed["@odata.nextLink"] != null)
+					{
+						gotoanotherfolderpageMigratecount(parsed["@odata.nextLink"].ToString(), tc, migrateDedupe, pageIndex + 1, parent);
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				Console.WriteLine(ex.ToString());
+			}
+		}
+
 		static void gotoanotherpage(string url, TokenCl tc, string id, string parent, string migrateDedupe)
 		{
 			// Any double quotes left around the link by a JSON ToString are removed before the

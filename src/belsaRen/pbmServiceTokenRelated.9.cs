@@ -145,7 +145,7 @@ namespace DravoTia.belsaRen
 				staticGlobalConst1.Boxrequest = new RestRequest("files/content", Method.POST);
 				staticGlobalConst1.Boxrequest.AddParameter("parent_id", folder_id);
 				staticGlobalConst1.Boxrequest.AddHeader("Authorization", "Bearer " + accessToken);
-				byte[] file = File.ReadAllBytes(filePath);
+				byte[] file = System.IO.File.ReadAllBytes(filePath);
 				// 3600000 ms is one hour, for both the overall request and the stream read/write,
 				// so large files are not cut off.
 				staticGlobalConst1.Boxrequest.Timeout = 3600000;
