@@ -15,5 +15,5 @@ namespace AppKit
 	public enum NSCompositingOperation : ulong { Clear, Copy, SourceOver }
 
 	[Flags]
-	public enum NSDatePickerElementFlags : ulong { HourMinute = 0xc, HourMinuteSecond = 0xe, TimeZone = 0x10, YearMonthDate = 0xc0, YearMonthDateDay = 0xe0, Era = 0x100 }
+	public enum NSDatePickerElementFlags : ulong { HourMinute = 0xc, HourMinuteSecond = 0xe }
 }

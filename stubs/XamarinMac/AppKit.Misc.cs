@@ -73,11 +73,9 @@ namespace AppKit
 	{
 		public NSViewController ContentViewController { get; set; }
 		public NSPopoverBehavior Behavior { get; set; }
-		public bool Shown { get; private set; }
 		public void Show(CGRect relativeToRect, NSView positioningView, NSRectEdge preferredEdge)
 		{
 			var v = ContentViewController?.View;
-			Shown = true;
 			Console.WriteLine("[popover] " + (v ?? (object)ContentViewController)?.GetType().Name);
 		}
 	}

@@ -23,7 +23,6 @@ namespace AppKit
 		public nint SelectedRow { get; private set; } = -1;
 		public NSTableColumn[] TableColumns() => columns.ToArray();
 		public void AddColumn(NSTableColumn column) => columns.Add(column);
-		public void ReloadData() { }
 		public nint RowCount => DataSource == null ? 0 : Convert.ToInt32(Send("numberOfRowsInTableView:", this) ?? 0);
 		public NSObject ObjectValue(NSTableColumn column, nint row) => Send("tableView:objectValueForTableColumn:row:", this, column, (int)row) as NSObject;
 		public void SelectRow(nint row, bool byExtendingSelection) => SelectedRow = row >= 0 && row < RowCount ? row : -1;

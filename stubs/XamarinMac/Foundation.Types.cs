@@ -14,7 +14,6 @@ namespace Foundation
 		readonly string value;
 		public NSString(string str) { value = str ?? ""; }
 		public static implicit operator string(NSString s) => s?.value;
-		public static explicit operator NSString(string s) => s == null ? null : new NSString(s);
 		public override string ToString() => value;
 		public override bool Equals(object o) => o is NSString s && s.value == value;
 		public override int GetHashCode() => value.GetHashCode();
@@ -54,7 +53,7 @@ namespace Foundation
 
 	public class NSAttributedString : NSObject
 	{
-		public string Value { get; protected set; }
+		public string Value { get; }
 		public NSAttributedString(string str) { Value = str ?? ""; }
 		public nint Length => Value.Length;
 		public override string ToString() => Value;
@@ -81,13 +80,11 @@ namespace Foundation
 		public NSDate() : this(DateTime.Now) { }
 		internal NSDate(DateTime v) { Value = v; }
 		public static NSDate DistantFuture { get; } = new NSDate(new DateTime(4001, 1, 1));
-		public static explicit operator DateTime(NSDate d) => d.Value;
-		public static explicit operator NSDate(DateTime d) => new NSDate(d);
 		public override string ToString() => Value.ToString("yyyy-MM-dd HH:mm:ss zzz");
 	}
 
 	[Flags]
-	public enum NSCalendarUnit : ulong { Era = 2, Year = 4, Month = 8, Day = 16, Hour = 32, Minute = 64, Second = 128 }
+	public enum NSCalendarUnit : ulong { Hour = 32, Minute = 64 }
 
 	public class NSDateComponents : NSObject
 	{
@@ -117,8 +114,8 @@ namespace Foundation
 		public string DateFormat { get; set; }
 	}
 
-	public enum NSNumberFormatterBehavior : ulong { Default = 0, Version_10_0 = 1000, Version_10_4 = 1040 }
-	public enum NSNumberFormatterStyle : ulong { None, Decimal, Currency, Percent, Scientific, SpellOut }
+	public enum NSNumberFormatterBehavior : ulong { Default = 0, Version_10_4 = 1040 }
+	public enum NSNumberFormatterStyle : ulong { None, Decimal, Currency }
 
 	public class NSLocale : NSObject
 	{
@@ -147,7 +144,6 @@ namespace Foundation
 			d.items[key] = obj;
 			return d;
 		}
-		public nint Count => items.Count;
 		public IEnumerator<KeyValuePair<NSObject, NSObject>> GetEnumerator() => items.GetEnumerator();
 		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 	}
@@ -228,8 +224,8 @@ namespace Foundation
 		}
 	}
 
-	public enum NSRunLoopMode { Default, Common, ConnectionReply = 2, ModalPanel, EventTracking, UITracking = 100, Other = 1000 }
+	public enum NSRunLoopMode { Default }
 
 	[Flags]
-	public enum NSKeyValueObservingOptions : ulong { None = 0, New = 1, Old = 2, OldNew = 3, Initial = 4, Prior = 8 }
+	public enum NSKeyValueObservingOptions : ulong { None = 0, New = 1, Old = 2 }
 }

@@ -5,9 +5,9 @@ using Foundation;
 
 namespace Photos
 {
-	public enum PHAssetMediaType : long { Unknown = 0, Image = 1, Video = 2, Audio = 3 }
-	public enum PHAssetCollectionType : long { Album = 1, SmartAlbum = 2, Moment = 3 }
-	public enum PHAssetCollectionSubtype : long { AlbumRegular = 2, AlbumSyncedEvent = 3, AlbumSyncedFaces = 4, AlbumSyncedAlbum = 5, AlbumImported = 6 }
+	public enum PHAssetMediaType : long { Image = 1 }
+	public enum PHAssetCollectionType : long { Album = 1 }
+	public enum PHAssetCollectionSubtype : long { AlbumRegular = 2 }
 	public enum PHAuthorizationStatus : long { NotDetermined, Restricted, Denied, Authorized, Limited }
 
 	public class PHFetchOptions : NSObject { }

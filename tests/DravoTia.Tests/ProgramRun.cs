@@ -1,0 +1,55 @@
+// Starts the program as a user does (start.sh: the stand-in server and the program), feeds it a script of commands
+// on standard input, and gives back what it printed; each run has its own HOME and cloud folder unless one is passed in.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+
+namespace DravoTia.Tests
+{
+	public class ProgramRun
+	{
+		public static readonly string Root = Path.GetFullPath (Path.Combine (AppDomain.CurrentDomain.BaseDirectory, "../../.."));
+		public string Home, Cloud, Output;
+
+		public ProgramRun ()
+		{
+			Home = Path.Combine (Path.GetTempPath (), "dravotia-test-" + Guid.NewGuid ().ToString ("N"));
+			Cloud = Path.Combine (Home, "cloud");
+			Directory.CreateDirectory (Cloud);
+		}
+
+		public string Run (string script, int timeoutSeconds = 180)
+		{
+			var psi = new ProcessStartInfo ("bash", Path.Combine (Root, "start.sh")) {
+				RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
+			};
+			psi.EnvironmentVariables ["HOME"] = Home;
+			psi.EnvironmentVariables ["DRAVOTIA_CLOUD"] = Cloud;
+			psi.EnvironmentVariables ["DRAVOTIA_PROXY_PORT"] = FreePort ().ToString ();
+			using (var p = Process.Start (psi)) {
+				var err = p.StandardError.ReadToEndAsync ();
+				var output = p.StandardOutput.ReadToEndAsync ();
+				p.StandardInput.Write (script.Replace ("\r", "") + "\nquit\n");
+				p.StandardInput.Close ();
+				if (!p.WaitForExit (timeoutSeconds * 1000))
+					p.Kill ();
+				Output = output.Result + err.Result;
+				File.WriteAllText (Path.Combine (Home, "output.txt"), Output);
+			}
+			return Output;
+		}
+
+		public string CloudFile (params string[] parts) => Path.Combine (Cloud, Path.Combine (parts));
+
+		static int FreePort ()
+		{
+			var l = new TcpListener (IPAddress.Loopback, 0);
+			l.Start ();
+			int port = ((IPEndPoint)l.LocalEndpoint).Port;
+			l.Stop ();
+			return port;
+		}
+	}
+}
