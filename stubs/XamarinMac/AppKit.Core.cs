@@ -176,7 +176,7 @@ namespace AppKit
 				if (window == null && nibName != null) {
 					window = (NSWindow)Nib.Create(nibName, typeof(NSWindow));
 					window.WindowController = this;
-					Nib.Connect(this, window.ContentView, window);
+					Nib.Connect(this, window.ContentView, window, nibName);
 					WindowDidLoad();
 				}
 				return window;
@@ -208,7 +208,7 @@ namespace AppKit
 			get {
 				if (view == null && nibName != null) {
 					view = (NSView)Nib.Create(nibName, typeof(NSView));
-					Nib.Connect(this, view, view);
+					Nib.Connect(this, view, view, nibName);
 				}
 				return view;
 			}
@@ -243,6 +243,37 @@ namespace AppKit
 			return Activator.CreateInstance(t, true);
 		}
 
+		// What a .xib holds beyond its outlets, kept as plain text in Resources/<nib>.nib, one line each:
+		// "OUTLET item TITLE [TAG]" (pop-up or combo item), "OUTLET column IDENTIFIER" (table column), "OUTLET title TEXT",
+		// "OUTLET action SELECTOR" (the control sends that action to the nib's owner).
+		static void ApplyData(string name, NSObject owner, NSObject top)
+		{
+			string file = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name + ".nib");
+			if (!System.IO.File.Exists(file))
+				return;
+			foreach (var line in System.IO.File.ReadAllLines(file)) {
+				var f = line.Split(new[] { ' ' }, 3);
+				if (f.Length < 3 || line.StartsWith("#"))
+					continue;
+				var p = Outlets(owner.GetType()).Concat(Outlets(top.GetType())).FirstOrDefault(o => o.Name == f[0]);
+				object v = p?.GetValue(p.DeclaringType.IsInstanceOfType(owner) ? owner : top);
+				if (f[1] == "item" && v is NSPopUpButton pop) {
+					int sp = f[2].LastIndexOf(' ');
+					pop.Items.Add(sp > 0 && int.TryParse(f[2].Substring(sp + 1), out int tag) ? (f[2].Substring(0, sp), tag) : (f[2], 0));
+				} else if (f[1] == "item" && v is NSComboBox combo)
+					combo.Add(new NSString(f[2]));
+				else if (f[1] == "column" && v is NSTableView table)
+					table.AddColumn(new NSTableColumn(f[2]));
+				else if (f[1] == "action" && v is NSControl sender) {
+					var m = owner.GetType().GetMethods(All).FirstOrDefault(x => x.GetCustomAttributes<ActionAttribute>().Any(a => a.Selector == f[2]));
+					sender.Activated += (o, e) => m?.Invoke(owner, new object[] { o });
+				} else if (f[1] == "title" && v is NSButton button)
+					button.Title = f[2];
+				else if (f[1] == "title" && v is NSControl control)
+					control.StringValue = f[2];
+			}
+		}
+
 		internal static IEnumerable<PropertyInfo> Outlets(Type t)
 		{
 			for (; t != null && t != typeof(NSObject); t = t.BaseType)
@@ -252,7 +283,7 @@ namespace AppKit
 		}
 
 		// Fills the outlets of the owner (and of the top object), then sends AwakeFromNib as loading a nib does.
-		internal static void Connect(NSObject owner, NSView root, NSObject top)
+		internal static void Connect(NSObject owner, NSView root, NSObject top, string name)
 		{
 			var created = new List<NSObject> { top };
 			foreach (var o in new[] { top, owner })
@@ -267,6 +298,7 @@ namespace AppKit
 					p.SetValue(o, v);
 					created.Add(v);
 				}
+			ApplyData(name, owner, top);
 			foreach (var o in created)
 				o.AwakeFromNib();
 			owner.AwakeFromNib();

@@ -226,9 +226,10 @@ namespace AppKit
 				case "select":
 					var s = Outlet(arg, out _);
 					nint index = int.Parse(rest);
-					if (s is NSComboBox cb)
+					if (s is NSComboBox cb) {
 						cb.SelectItem(index);
-					else if (s is NSPopUpButton pb) {
+						cb.PerformClick(cb);
+					} else if (s is NSPopUpButton pb) {
 						pb.SelectItem(index);
 						pb.PerformClick(pb);
 					} else
