@@ -146,12 +146,12 @@ namespace DravoTia
                         if (staticGlobalConst1.pbmUserObj == null) {
                             if (staticGlobalConst1.surveyUrl != "" && !staticGlobalConst1.dravotiaExitSurveyDone) {
                                 pbmSqliteHelper.insertDeleteUpdateQuery ("UPDATE pbmSetting SET dravotiaExitSurveyDone='1' where pbmSettingId = 1");
-                                System.Diagnostics.Process.Start (staticGlobalConst1.surveyUrl);
+                                NSWorkspace.SharedWorkspace.OpenUrl (new NSUrl (staticGlobalConst1.surveyUrl));
                             }
                         } else if (staticGlobalConst1.pbmUserObj.subscriberTypeObj == pbmUser.subscriberType.STARTER) {
                             if (staticGlobalConst1.surveyUrl != "" && !staticGlobalConst1.dravotiaExitSurveyDone) {
                                 pbmSqliteHelper.insertDeleteUpdateQuery ("UPDATE pbmSetting SET dravotiaExitSurveyDone='1' where pbmSettingId = 1");
-                                System.Diagnostics.Process.Start (staticGlobalConst1.surveyUrl);
+                                NSWorkspace.SharedWorkspace.OpenUrl (new NSUrl (staticGlobalConst1.surveyUrl));
                             }
                         }
                         NSApplication.SharedApplication.Terminate(this);

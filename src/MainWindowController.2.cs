@@ -216,7 +216,7 @@ namespace DravoTia
 				backbtn.Enabled=false;
 				screenimageview.Image = NSImage.ImageNamed("introNew840.png");
 			}
-			if (backwardcount == 0)
+			else if (backwardcount == 0)
 			{
 				screenimageview.Image = NSImage.ImageNamed("introNew840.png");
 				forwardcount--;
@@ -790,10 +790,6 @@ namespace DravoTia
 		{
 			backbtn.Enabled = true;
 			forwardcount = forwardcount + 1;
-			// backwardcount is added on top of the increment. For example, after stepping back
-			// from screen 2, forwardcount is 1 and backwardcount is 1, so this click yields 3,
-			// shows the intro image, and resets forwardcount to 0.
-			forwardcount = forwardcount + backwardcount;
 			if (forwardcount == 1)
 			{
 				screenimageview.Image = NSImage.ImageNamed("2.png");

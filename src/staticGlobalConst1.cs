@@ -30,7 +30,7 @@ namespace DravoTia
 		public static string deviceType = "Mac 1.0.0.0 Build 112", deviceTypeSource = "MAC", pbmSource = "DESKTOP", macBuildType = "Version 1.0.0.0 Build 112";
 		public static string downloadSource = "WEBSITE", osName = Environment.OSVersion.ToString (), osBit = Environment.Is64BitOperatingSystem ? "64 bit" : "32 bit";
 		public static string iPAddress = "", countryName = "", cityName = "";
-		public static string surveyUrl = "";
+		public static string surveyUrl = "http://www.photobackup.example/exit-survey/";
 		public static string dedeupeIgnoreThisAlbumName = "DravoTia Dedupe";
 		public const uint constIdleTime = 300000;
 		public static bool logInfoWarnError, exceptionFlag;

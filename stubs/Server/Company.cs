@@ -3,7 +3,7 @@
 //   users/<email>.json          a user: profile, password hash, quota, linked cloud accounts
 //   paid/<email>.json           written only by a test: the user is paid ({"subscriber_type","subscription_type"}, optional)
 //   legacy-users/<email>.json   written only by a test: an old-site user {"loginId","password"}
-//   setupfiles/...              update files served as they are
+//   setupfiles/...              update files served as they are; autoupdate/mac_new_pbm_version.txt starts as this build's version
 // Billing answers unpaid: a new user is on the free plan; the program's own trial request is recorded, not granted.
 using System;
 using System.IO;
@@ -65,6 +65,10 @@ namespace StubServer
 				if (!r.Path.StartsWith ("/setupfiles/") || r.Path.Contains (".."))
 					return null;
 				string file = Path.Combine (Dir ("setupfiles"), r.Path.Substring ("/setupfiles/".Length));
+				string latest = Path.Combine (Dir ("setupfiles/autoupdate"), "mac_new_pbm_version.txt");
+				lock (gate)
+					if (!File.Exists (latest))
+						File.WriteAllText (latest, "1.0.0.0.112");
 				return File.Exists (file) ? new Response { ContentType = file.EndsWith (".txt") ? "text/plain" : "application/octet-stream", Body = File.ReadAllBytes (file) } : Response.NotFound ();
 			}
 			return null;
