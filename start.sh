@@ -4,6 +4,9 @@
 cd "$(dirname "$0")" || exit 1
 export DRAVOTIA_PROXY_PORT=${DRAVOTIA_PROXY_PORT:-18080}
 export DRAVOTIA_CLOUD=${DRAVOTIA_CLOUD:-$HOME/.dravotia-cloud}
+export DRAVOTIA_SMTP_PORT=${DRAVOTIA_SMTP_PORT:-$((DRAVOTIA_PROXY_PORT + 1))}
+# The error report's SMTP server (App.config appSettings) for this run: the stand-in receiver, never the shipped address.
+printf '<appSettings>\n  <add key="smtpServer" value="127.0.0.1" />\n  <add key="smtpPort" value="%s" />\n</appSettings>\n' "$DRAVOTIA_SMTP_PORT" > bin/DravoTia.run.config
 CERTS=$DRAVOTIA_CLOUD/certs
 mkdir -p "$CERTS"
 # Hosts named in src plus those the libraries (stand-ins and AWSSDK.S3) reach and the download hosts the stand-ins hand out.

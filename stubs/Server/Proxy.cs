@@ -60,6 +60,8 @@ namespace StubServer
 			// Optional: TLS without CONNECT, for code that opens its own TcpClient to a host (name mapped to 127.0.0.1 outside).
 			if (int.TryParse (Environment.GetEnvironmentVariable ("DRAVOTIA_DIRECT_TLS_PORT"), out int direct))
 				new Thread (() => Listen (direct, true)) { IsBackground = true }.Start ();
+			if (int.TryParse (Environment.GetEnvironmentVariable ("DRAVOTIA_SMTP_PORT"), out int smtp))
+				new Thread (() => Smtp.Listen (smtp)) { IsBackground = true }.Start ();
 			Listen (port, false);
 		}
 

@@ -53,6 +53,14 @@ namespace AppKit
 		public bool DrawsBackground { get; set; }
 		public NSColor BackgroundColor { get; set; }
 		public event EventHandler EditingEnded;
+		// Clicking a selectable label whose attributed text holds a link opens it, as Cocoa does.
+		public override void PerformClick(NSObject sender)
+		{
+			if (link != null && Selectable && AllowsEditingTextAttributes)
+				NSWorkspace.SharedWorkspace.OpenUrl(link);
+			else
+				base.PerformClick(sender);
+		}
 		public virtual void DidEndEditing(NSNotification notification) => EditingEnded?.Invoke(this, EventArgs.Empty);
 	}
 
@@ -98,7 +106,12 @@ namespace AppKit
 
 	public class NSDatePicker : NSControl
 	{
-		public NSDate DateValue { get; set; } = new NSDate();
+		// The picker's text is its date, so typing a date or time sets it and `show` prints it.
+		public NSDate DateValue
+		{
+			get => new NSDate(DateTime.TryParse(StringValue, out var d) ? d : DateTime.Now);
+			set => StringValue = value.Value.ToString("yyyy-MM-dd HH:mm");
+		}
 		public NSDatePickerElementFlags DatePickerElements { get; set; }
 	}
 

@@ -102,10 +102,15 @@ namespace AppKit
 			set => StringValue = value.ToString();
 		}
 
+		internal NSUrl link;
+
 		public NSAttributedString AttributedStringValue
 		{
 			get => new NSAttributedString(StringValue);
-			set => StringValue = value?.Value;
+			set {
+				StringValue = value?.Value;
+				link = (value as NSMutableAttributedString)?.Attributes.Where(a => NSStringAttributeKey.Link.Equals(a.name)).Select(a => a.value as NSUrl).FirstOrDefault();
+			}
 		}
 
 		public virtual void PerformClick(NSObject sender)
@@ -260,6 +265,8 @@ namespace AppKit
 				if (f[1] == "item" && v is NSPopUpButton pop) {
 					int sp = f[2].LastIndexOf(' ');
 					pop.Items.Add(sp > 0 && int.TryParse(f[2].Substring(sp + 1), out int tag) ? (f[2].Substring(0, sp), tag) : (f[2], 0));
+					if (pop.IndexOfSelectedItem < 0)
+						pop.SelectItem(0);
 				} else if (f[1] == "item" && v is NSComboBox combo)
 					combo.Add(new NSString(f[2]));
 				else if (f[1] == "column" && v is NSTableView table)

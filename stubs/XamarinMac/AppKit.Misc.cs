@@ -1,5 +1,6 @@
 // Stand-in for Xamarin.Mac (AppKit): cells, images, fonts, colours, text attributes, workspace, popover, toolbar.
 using System;
+using System.Linq;
 using CoreGraphics;
 using Foundation;
 
@@ -76,7 +77,8 @@ namespace AppKit
 		public void Show(CGRect relativeToRect, NSView positioningView, NSRectEdge preferredEdge)
 		{
 			var v = ContentViewController?.View;
-			Console.WriteLine("[popover] " + (v ?? (object)ContentViewController)?.GetType().Name);
+			var texts = v?.Subviews.OfType<NSTextField>().Select(t => t.StringValue).Where(t => t != "") ?? new string[0];
+			Console.WriteLine("[popover] " + (v ?? (object)ContentViewController)?.GetType().Name + (texts.Any() ? ": " + string.Join(" | ", texts) : ""));
 		}
 	}
 

@@ -302,7 +302,7 @@ namespace AppKit
 				throw new ArgumentException("no action " + sel + " on " + owner.GetType().Name);
 			var args = m.GetParameters().Select(pi => {
 				var o = Nib.Outlets(owner.GetType()).FirstOrDefault(x => x.Name == bare)?.GetValue(owner);
-				return pi.ParameterType.IsInstanceOfType(o) ? o : pi.ParameterType.IsAssignableFrom(typeof(NSObject)) ? new NSObject() : null;
+				return pi.ParameterType.IsInstanceOfType(o) ? o : pi.ParameterType.IsAssignableFrom(typeof(NSButton)) ? new NSButton() : null;
 			}).ToArray();
 			m.Invoke(owner, args);
 		}
@@ -335,6 +335,9 @@ namespace AppKit
 			case NSControl c:
 				if (!(c is NSImageView))
 					s += " \"" + c.StringValue + "\"";
+				break;
+			case WebKit.WebView wv:
+				s += " " + wv.MainFrameUrl;
 				break;
 			case NSProgressIndicator pi:
 				s += " " + pi.DoubleValue;

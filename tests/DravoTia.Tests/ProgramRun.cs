@@ -28,6 +28,7 @@ namespace DravoTia.Tests
 			psi.EnvironmentVariables ["HOME"] = Home;
 			psi.EnvironmentVariables ["DRAVOTIA_CLOUD"] = Cloud;
 			psi.EnvironmentVariables ["DRAVOTIA_PROXY_PORT"] = FreePort ().ToString ();
+			psi.EnvironmentVariables ["DRAVOTIA_SMTP_PORT"] = FreePort ().ToString ();
 			using (var p = Process.Start (psi)) {
 				var err = p.StandardError.ReadToEndAsync ();
 				var output = p.StandardOutput.ReadToEndAsync ();
