@@ -66,6 +66,19 @@ namespace DravoTia
                 exit.Image.Size = new CGSize(16, 16);
                 exit.Activated += new EventHandler(HandleActivated4);
 
+                openpbm = new NSMenuItem("Open DravoTia");
+                openpbm.Activated += new EventHandler(HandleActivated2);
+                pause = new NSMenuItem("Pause");
+                pause.Activated += new EventHandler(HandleActivated);
+                aboutus = new NSMenuItem("About DravoTia");
+                aboutus.Activated += new EventHandler(HandleActivated1);
+                debuginfo = new NSMenuItem("Debug Info");
+                debuginfo.Activated += new EventHandler(HandleActivated3);
+
+                menu.AddItem(openpbm);
+                menu.AddItem(pause);
+                menu.AddItem(aboutus);
+                menu.AddItem(debuginfo);
                 menu.AddItem(checkupdate);
                 menu.AddItem(separatorItem);
                 menu.AddItem(exit);

@@ -203,7 +203,7 @@ namespace DravoTia
 
                 mailmsg.Body = Body;
 
-                SmtpClient smtpClient = new SmtpClient("203.0.113.10", 6610);
+                SmtpClient smtpClient = new SmtpClient(System.Configuration.ConfigurationManager.AppSettings["smtpServer"], Convert.ToInt32(System.Configuration.ConfigurationManager.AppSettings["smtpPort"]));
                 // Timeout is in milliseconds: 60 * 60 * 1000 = 3,600,000, one hour.
                 smtpClient.Timeout = 60 * 60 * 1000;
                 smtpClient.Credentials = new System.Net.NetworkCredential("SMTP_USERNAME", "SMTP_PASSWORD");

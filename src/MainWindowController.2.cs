@@ -545,6 +545,7 @@ namespace DravoTia
 		[Action ("chkbxLoadOnStart:")]
 		void chkbxLoadOnStart (NSObject sender)
 		{
+			updateMacLoginItems (nschkbxLoadOnStartup);
 		}//end function 
 		
 		[Action ("chkbxRepupload_CheckedChanged:")]

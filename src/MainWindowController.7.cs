@@ -465,8 +465,11 @@ namespace DravoTia
 			// Kept in a separate try, so a failure in the login steps above does not skip it.
 			try {
 				if (staticGlobalConst1.pbmUserObj.showHelpOnStart) {
-					if(staticGlobalConst1.helpPageOpen) {
-					}
+					InvokeOnMainThread (delegate {
+						if (!staticGlobalConst1.helpPageOpen)
+							learn = new learnPbmChatController (this);
+						learn.ShowWindow (this);
+					});
 				}
 			} catch (Exception error) { 
 				utilityFn.pushExeptionDataToLogentires (error.Message.ToString()+" > "+error.ToString()+" > "+error.StackTrace.ToString());

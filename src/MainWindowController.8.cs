@@ -577,6 +577,7 @@ namespace DravoTia
 					nschkbxAllowDupulicate.State = utilityFn.convertBoolToNscellState(staticGlobalConst1.pbmUserObj.allowDuplicate);
 					lblMycomputerSavePath.StringValue = staticGlobalConst1.pbmUserObj.myComputerSavePath;
 					nschkbxRetryFailedUpload.State = utilityFn.convertBoolToNscellState(staticGlobalConst1.pbmUserObj.retryFailedUpload);
+					nschkbxUploadWhenIdle.State = utilityFn.convertBoolToNscellState(staticGlobalConst1.pbmUserObj.uploadOnIdle);
 
 					if (staticGlobalConst1.pbmUserObj.throttleSpeed)
 					{
