@@ -12,7 +12,7 @@ namespace DravoTia.Tests
 		static string SignUp (string email, string pwd = "secret12", string confirm = "secret12") =>
 			"type nstxtbxRegisterEmail " + email + "\ntype nstxtbxRegisterPwd " + pwd + "\ntype nstxtbxRegisterConfPwd " + confirm + "\naction nsUi_pbRegister:\n";
 
-		static string Login (string email, string pwd) => "type nstxtbxEmail " + email + "\ntype nstxtbxPwd " + pwd + "\naction nsUi_pbLoginAction:\nwait 60\n";
+		static string Login (string email, string pwd) => "type nstxtbxEmail " + email + "\ntype nstxtbxPwd " + pwd + "\naction nsUi_pbLoginAction:\nwait 60\nfocus 1\n";
 
 		// The last state `show` printed for an outlet.
 		static string Shown (string output, string outlet) => output.Split ('\n').Last (l => l.StartsWith ("  " + outlet + " "));
@@ -30,7 +30,7 @@ namespace DravoTia.Tests
 		public void SignUpCreatesTheAccountAndLogsIn ()
 		{
 			var run = new ProgramRun ();
-			string output = run.Run ("wait\n" + SignUp ("new@user.test") + "wait 60\nwindows\nshow");
+			string output = run.Run ("wait\n" + SignUp ("new@user.test") + "wait 60\nfocus 1\nwindows\nshow");
 			Assert.True (File.Exists (run.CloudFile ("company", "users", "new@user.test.json")));
 			Assert.Contains ("1* \"DravoTia Starter\" (MainWindowController)", output);
 			Assert.EndsWith ("hidden", Shown (output, "csvpnlLogin"));
@@ -40,12 +40,12 @@ namespace DravoTia.Tests
 		public void LogInShowsTheAccountTabAndRememberMeLogsInAtTheNextStart ()
 		{
 			var run = new ProgramRun ();
-			string output = run.Run ("wait\n" + SignUp ("me@user.test") + "wait 60\nselect popupBtn 2\nclick nsUi_chkbxRemember\n" + Login ("me@user.test", "secret12") + "views\nshow");
+			string output = run.Run ("wait\n" + SignUp ("me@user.test") + "wait 60\nfocus 1\nselect popupBtn 2\nclick nsUi_chkbxRemember\n" + Login ("me@user.test", "secret12") + "views\nshow");
 			Assert.Contains ("1  NSucAccountController\n", output);
 			Assert.DoesNotContain ("hidden", Shown (output, "nspnlAccount"));
 			Assert.EndsWith ("hidden", Shown (output, "csvpnlLogin"));
 			Assert.Equal ("me@user.test", Setting (run, "loginId"));
-			output = run.Run ("wait 60\nwindows\nshow");
+			output = run.Run ("wait 60\nfocus 1\nwindows\nshow");
 			Assert.Contains ("1* \"DravoTia Starter\" (MainWindowController)", output);
 			Assert.EndsWith ("hidden", Shown (output, "csvpnlLogin"));
 		}
@@ -54,7 +54,7 @@ namespace DravoTia.Tests
 		public void ResetPasswordSendsTheMailForAnAccount ()
 		{
 			var run = new ProgramRun ();
-			string output = run.Run ("wait\n" + SignUp ("reset@user.test") + "wait 60\nselect popupBtn 2\naction ForgotPasswordAction:\ntype nstxtbxResetPwdEmail reset@user.test\naction nsUi_pbReset:\nwait\n1\naction BackAction:\nshow");
+			string output = run.Run ("wait\n" + SignUp ("reset@user.test") + "wait 60\nfocus 1\nselect popupBtn 2\naction ForgotPasswordAction:\ntype nstxtbxResetPwdEmail reset@user.test\naction nsUi_pbReset:\nwait\n1\naction BackAction:\nshow");
 			Assert.Contains ("[alert] Password Reset mail sent to your email address. Thanks", output);
 			Assert.True (File.Exists (run.CloudFile ("company", "password-resets", "reset@user.test.json")));
 			Assert.DoesNotContain ("hidden", Shown (output, "nsvpnlLoginRegister"));
@@ -64,7 +64,7 @@ namespace DravoTia.Tests
 		public void LogOutBringsBackTheLoginPanel ()
 		{
 			var run = new ProgramRun ();
-			string output = run.Run ("wait\n" + SignUp ("out@user.test") + "wait 60\nselect popupBtn 2\nwait\nshow");
+			string output = run.Run ("wait\n" + SignUp ("out@user.test") + "wait 60\nfocus 1\nselect popupBtn 2\nwait\nshow");
 			Assert.DoesNotContain ("hidden", Shown (output, "csvpnlLogin"));
 			Assert.EndsWith ("hidden", Shown (output, "tabBox"));
 			Assert.Equal ("nstxtbxEmail NSTextField \"\"", Shown (output, "nstxtbxEmail").Trim ());
@@ -92,7 +92,7 @@ namespace DravoTia.Tests
 		public void QuitConfirmsAndOpensTheExitSurveyOnceForAFreeUser ()
 		{
 			var run = new ProgramRun ();
-			string output = run.Run ("wait\n" + SignUp ("bye@user.test") + "wait 60\nmenu Quit\n2\nwindows\nmenu Quit\n1\nwindows");
+			string output = run.Run ("wait\n" + SignUp ("bye@user.test") + "wait 60\nfocus 1\nmenu Quit\n2\nwindows\nmenu Quit\n1\nwindows");
 			Assert.Contains ("[alert] Do you want to Exit DravoTia ?", output);
 			Assert.Single (output.Split ('\n').Where (l => l == "> windows"));
 			Assert.Contains (survey, output);
@@ -117,7 +117,7 @@ namespace DravoTia.Tests
 		{
 			var run = new ProgramRun ();
 			string output = run.Run ("wait\n" + SignUp ("x@user.test", "secret12", "secret13") + "1\n" + SignUp ("x@user.test", "abc", "abc") + "1\n"
-				+ SignUp ("taken@user.test") + "wait 60\nselect popupBtn 2\n" + SignUp ("taken@user.test") + "1\nwindows");
+				+ SignUp ("taken@user.test") + "wait 60\nfocus 1\nselect popupBtn 2\n" + SignUp ("taken@user.test") + "1\nwindows");
 			Assert.Contains ("[alert] Password and Confirm password should match.", output);
 			Assert.Contains ("[alert] Password should be greater than 6 and less than 40 characters.", output);
 			Assert.Contains ("[alert] Username already exists. Please choose another username.", output);
@@ -128,7 +128,7 @@ namespace DravoTia.Tests
 		public void LogInAndResetRefuseAWrongPasswordAndAnUnknownEmail ()
 		{
 			var run = new ProgramRun ();
-			string output = run.Run ("wait\n" + SignUp ("pw@user.test") + "wait 60\nselect popupBtn 2\n" + Login ("pw@user.test", "wrong123") + "1\nshow\n"
+			string output = run.Run ("wait\n" + SignUp ("pw@user.test") + "wait 60\nfocus 1\nselect popupBtn 2\n" + Login ("pw@user.test", "wrong123") + "1\nshow\n"
 				+ "action ForgotPasswordAction:\ntype nstxtbxResetPwdEmail nobody@user.test\naction nsUi_pbReset:\nwait\nwindows");
 			Assert.Contains ("[alert] Login email and/or password are incorrect. Please try again.", output);
 			Assert.DoesNotContain ("hidden", Shown (output, "csvpnlLogin"));
@@ -149,7 +149,7 @@ namespace DravoTia.Tests
 			var run = new ProgramRun ();
 			Directory.CreateDirectory (run.CloudFile ("company", "paid"));
 			File.WriteAllText (run.CloudFile ("company", "paid", "paid@user.test.json"), "");
-			string output = run.Run ("wait\n" + SignUp ("paid@user.test") + "wait 60\nwindows\nmenu Quit\n1\nwindows");
+			string output = run.Run ("wait\n" + SignUp ("paid@user.test") + "wait 60\nfocus 1\nwindows\nmenu Quit\n1\nwindows");
 			Assert.Contains ("1* \"DravoTia Elite\" (MainWindowController)", output);
 			Assert.Contains ("[alert] Do you want to Exit DravoTia ?", output);
 			Assert.DoesNotContain (survey, output);
