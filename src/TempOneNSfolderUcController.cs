@@ -1379,6 +1379,16 @@ namespace DravoTia
 		#endregion
 
 		#region "send User to authentication"
+		/// <summary>
+		/// Sign-in for the Account tab's accounts window, which has no folder row of its own.
+		/// </summary>
+		public void addAccount(String accountTypeL)
+		{
+			accountType = accountTypeL;
+			tc = utilityFn.liTokenSearch(accountType);
+			sendUserToAuthentication(accountType);
+		}
+
 		private void sendUserToAuthentication(String accountType)
 		{
 			try {
@@ -1601,7 +1611,7 @@ namespace DravoTia
 				case "FOURSQUARE":
 					{
 				
-                        objTemp = new cswFoursquareController("https://foursquare.com/oauth2/authenticate?client_id=YOUR_FOURSQUARE_CLIENT_ID&response_type=token&redirect_uri=https://www.photobackup.example/dummy");
+                        objTemp = new cswFoursquareController("https://foursquare.com/oauth2/authenticate?client_id=YOUR_FOURSQUARE_CLIENT_ID&response_type=token&redirect_uri=https://www.appvendor.example/dummy");
 						var b = NSApplication.SharedApplication.BeginModalSession(objTemp.Window);
 						var response = (NSRunResponse)(-1002);
 
@@ -1743,6 +1753,24 @@ namespace DravoTia
 							};
 
 							mpNurture.Track (accountType.ToUpper (), eventProperties);
+						}
+						break;
+					}
+				case "PCLOUD":
+					{
+						pcloudLoginController p = new pcloudLoginController();
+						var b = NSApplication.SharedApplication.BeginModalSession(p.Window);
+						var response = (NSRunResponse)(-1002);
+
+						while (p.Running &&((int)response) ==(-1002))
+						{
+							response = (NSRunResponse)(int)NSApplication.SharedApplication.RunModalSession (b);
+							NSRunLoop.Current.RunUntil (NSRunLoopMode.Default, NSDate.DistantFuture);
+						}
+						NSApplication.SharedApplication.EndModalSession (b);
+						// pCloud returns its token in the fragment, as Foursquare does.
+						if (p.authenticated) {
+							bgwAddNewFoursquareAct_DoWork(p.urlToPass,null);
 						}
 						break;
 					}
