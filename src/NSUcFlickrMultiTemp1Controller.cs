@@ -254,6 +254,8 @@ namespace DravoTia
             try
             {
                 staticGlobalConst1.pbmUserObj.moveActToDefault(ref tc);
+                // The rows of the accounts window are rebuilt, so each holds its new default flag.
+                addNewFlickrA.bgW.RunWorkerAsync();
                 // The account tab is reloaded for this account type, and then the photo, migrate
                 // and dedupe status messages are refreshed to reflect the new default.
                 frmPbm.bgwLoadAccountTab.RunWorkerAsync(tc.accountType);
