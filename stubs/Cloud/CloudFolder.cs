@@ -44,11 +44,12 @@ namespace StubCloud
 			return lines.Length >= 2 && lines [0] == service ? lines [1] : null;
 		}
 
-		public static string IssueToken (string service, string account)
+		// A new token, or the given one (a request token the sign-in approves).
+		public static string IssueToken (string service, string account, string token = null)
 		{
-			string token = Guid.NewGuid ().ToString ("N");
+			token = token ?? Guid.NewGuid ().ToString ("N");
 			Directory.CreateDirectory (Path.Combine (Root, "tokens"));
-			File.WriteAllLines (Path.Combine (Root, "tokens", token), new[] { service, account });
+			File.WriteAllLines (Path.Combine (Root, "tokens", Safe (token)), new[] { service, account });
 			return token;
 		}
 

@@ -220,7 +220,7 @@ namespace StubServer
 				+ e (a) + "\" username=\"" + e (a.Split ('@') [0]) + "\" fullname=\"" + e (a) + "\" />\n</auth>\n</rsp>", "text/xml");
 		}
 
-		static Response S3Error (int status, string code) => Response.Of ("<?xml version=\"1.0\" encoding=\"UTF-8\"?><Error><Code>" + code + "</Code><Message>" + code + "</Message></Error>", "application/xml", status);
+		static Response S3Error (int status, string code, string message = null) => Response.Of ("<?xml version=\"1.0\" encoding=\"UTF-8\"?><Error><Code>" + code + "</Code><Message>" + (message ?? code) + "</Message></Error>", "application/xml", status);
 
 		// Amazon S3 as AWSSDK.S3 calls it: the access key id of the Authorization header names the account, which a test
 		// creates as the folder $DRAVOTIA_CLOUD/s3/<access key id>/ (the signature is not checked); buckets are its folders.
@@ -229,7 +229,7 @@ namespace StubServer
 			string auth = r.Header ("Authorization") ?? "", akid = auth.Contains ("Credential=") ? auth.Split (new[] { "Credential=" }, 2, 0) [1].Split ('/') [0] : "";
 			string root = Path.Combine (CloudFolder.Root, "s3", CloudFolder.Safe (akid));
 			if (akid == "" || !Directory.Exists (root))
-				return S3Error (403, "InvalidAccessKeyId");
+				return S3Error (403, "InvalidAccessKeyId", "The AWS Access Key Id you provided does not exist in our records.");
 			int dot = r.Host.IndexOf (".s3.");
 			string path = Uri.UnescapeDataString (r.Path.TrimStart ('/')), bucket, key;
 			if (dot > 0) {

@@ -115,9 +115,10 @@ namespace StubServer
 		}
 
 		// OAuth 1: the request token is approved; the verifier names the account. Photobucket's callback carries one value.
+		// Photobucket's verifier is its request token, which the library then exchanges.
 		static Response Authorize1 (Request r, string service)
 		{
-			string account = Account (r, service), verifier = CloudFolder.IssueToken (service, account);
+			string account = Account (r, service), verifier = CloudFolder.IssueToken (service, account, service == "photobucket" ? r.QueryArgs ["oauth_token"] : null);
 			string callback = r.QueryArgs ["oauth_callback"] ?? r.QueryArgs ["callback"] ?? (service == "photobucket" ? "http://www.dravotia.com/" : null);
 			if (string.IsNullOrEmpty (callback) || callback == "oob")
 				return Page ("Verification code: " + verifier, verifier);
