@@ -21,6 +21,7 @@ namespace AppKit
 		internal static readonly List<NSWindow> Windows = new List<NSWindow>();
 		internal static readonly List<WeakReference<NSViewController>> ViewControllers = new List<WeakReference<NSViewController>>();
 		static NSWindow key;
+		static readonly List<NSWindow> front = new List<NSWindow>(); // the visible windows, the one most recently in front last
 
 		sealed class Context : SynchronizationContext
 		{
@@ -145,6 +146,8 @@ namespace AppKit
 				w.IsVisible = true;
 				Windows.Add(w);
 			}
+			front.Remove(w);
+			front.Add(w);
 			if (key != w) {
 				key = w;
 				Print("[window] " + Describe(w));
@@ -155,9 +158,10 @@ namespace AppKit
 		{
 			w.IsVisible = false;
 			Windows.Remove(w);
+			front.Remove(w);
 			Print("[window closed] " + Describe(w));
 			if (key == w) {
-				key = Windows.LastOrDefault();
+				key = front.LastOrDefault();
 				if (key != null)
 					Print("[key window] " + Describe(key));
 			}

@@ -8,7 +8,7 @@ namespace DravoTia.Tests
 	// Linked cloud accounts: Facebook, Foursquare, Instagram, Photobucket, Amazon S3, pCloud; several accounts of one service.
 	public class CloudAccountTests2
 	{
-		const string register = "type nstxtbxRegisterEmail u@x.test\ntype nstxtbxRegisterPwd secret1\ntype nstxtbxRegisterConfPwd secret1\naction nsUi_pbRegister:\nwait\n";
+		const string register = "type nstxtbxRegisterEmail u@x.test\ntype nstxtbxRegisterPwd secret1\ntype nstxtbxRegisterConfPwd secret1\naction nsUi_pbRegister:\nwait\nfocus 1\n";
 
 		// What "> show N" printed, up to the next command.
 		static string Shown (string output, string command)
@@ -54,7 +54,7 @@ namespace DravoTia.Tests
 
 			string instagram = (string)Accounts (run).First (a => (string)a ["account_type"] == "INSTAGRAM") ["auth_token"];
 			File.Delete (run.CloudFile ("tokens", instagram));
-			output = run.Run ("type nstxtbxEmail u@x.test\ntype nstxtbxPwd secret1\naction nsUi_pbLoginAction:\nwait\n1\nwait\nshow 9\nshow 10");
+			output = run.Run ("type nstxtbxEmail u@x.test\ntype nstxtbxPwd secret1\naction nsUi_pbLoginAction:\nwait\n1\nwait\nfocus 1\nshow 9\nshow 10");
 			Assert.Contains ("INSTAGRAM Connection lost, Disconnect and connect again.", output);
 			Assert.DoesNotContain ("FOURSQUARE Connection lost", output);
 			Assert.Contains ("nslblStatus NSTextField \"Connected\"", Shown (output, "show 9"));
