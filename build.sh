@@ -7,5 +7,5 @@ dotnet build stubs/Server/Server.csproj -nologo -v q
 dotnet build tests/DravoTia.Tests/DravoTia.Tests.csproj -nologo -v q
 if [ "$1" = test ]; then
 	cd tests/DravoTia.Tests/bin
-	MONO_IOMAP=all mono xunit.console.exe DravoTia.Tests.dll -parallel none | tee /tmp/dravotia-tests.log
+	mono xunit.console.exe DravoTia.Tests.dll -parallel none | tee /tmp/dravotia-tests.log
 fi

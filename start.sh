@@ -39,4 +39,4 @@ for i in $(seq 100); do
 	sleep 0.2
 done
 PROXY=http://127.0.0.1:$DRAVOTIA_PROXY_PORT
-MONO_PATH=/usr/lib/mono/4.5 MONO_IOMAP=all http_proxy=$PROXY https_proxy=$PROXY HTTP_PROXY=$PROXY HTTPS_PROXY=$PROXY no_proxy= NO_PROXY= mono bin/DravoTia.exe "$@"
+MONO_PATH=/usr/lib/mono/4.5 http_proxy=$PROXY https_proxy=$PROXY HTTP_PROXY=$PROXY HTTPS_PROXY=$PROXY no_proxy= NO_PROXY= mono bin/DravoTia.exe "$@"

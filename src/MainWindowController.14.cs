@@ -470,7 +470,7 @@ namespace DravoTia
                 closeNetErrorForm("photoLimit");
 
                 Console.WriteLine(DateTime.Now.ToString() + " > bgwUploadPhoto_DoWork fired");
-                staticGlobalConst1.liPhotoUploadListFailed.Clear();
+                staticGlobalConst1.liPhotoUploadListFailed?.Clear();
                 staticGlobalConst1.updateMessageForActivity("Getting list of files for upload.");
                 utilityFn.getFilesToUploadNew(true, true);
 

@@ -513,7 +513,7 @@ namespace DravoTia
 				closeNetErrorForm("videoLimit");
 				Console.WriteLine(DateTime.Now.ToString() + " > bgwUploadVideo_DoWork fired");
 				// Failures are cleared so the list only reflects this run.
-				staticGlobalConst1.liVideoUploadListFailed.Clear();
+				staticGlobalConst1.liVideoUploadListFailed?.Clear();
 				utilityFn.getFilesToUploadNew(true, false);
 				getPhotoStatusMessage(false, false);
 				InvokeOnMainThread(delegate
