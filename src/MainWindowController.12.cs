@@ -564,6 +564,7 @@ namespace DravoTia
                     utilityFn.pushExeptionDataToLogentires(exp1.Message.ToString() + " > " + exp1.ToString() + " > " + exp1.StackTrace.ToString());
                     utilityFn.errorLogging(exp1);
                     belsaRen.pbmExceptionHandler.handleGeneralException(exp1);
+                    stopWaitHandlePhotoThreaded.Set();
                 }
 
 

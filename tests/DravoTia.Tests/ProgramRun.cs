@@ -12,6 +12,7 @@ namespace DravoTia.Tests
 	{
 		public static readonly string Root = Path.GetFullPath (Path.Combine (AppDomain.CurrentDomain.BaseDirectory, "../../.."));
 		public string Home, Cloud, Output;
+		public System.Collections.Generic.Dictionary<string, string> Env = new System.Collections.Generic.Dictionary<string, string> ();
 
 		public ProgramRun ()
 		{
@@ -28,10 +29,17 @@ namespace DravoTia.Tests
 			psi.EnvironmentVariables ["HOME"] = Home;
 			psi.EnvironmentVariables ["DRAVOTIA_CLOUD"] = Cloud;
 			psi.EnvironmentVariables ["DRAVOTIA_PROXY_PORT"] = FreePort ().ToString ();
+			foreach (var e in Env)
+				psi.EnvironmentVariables [e.Key] = e.Value;
 			using (var p = Process.Start (psi)) {
 				var err = p.StandardError.ReadToEndAsync ();
 				var output = p.StandardOutput.ReadToEndAsync ();
-				p.StandardInput.Write (script.Replace ("\r", "") + "\nquit\n");
+				// A line "#sleep N" holds the rest of the script back for N seconds (the program runs on meanwhile).
+				foreach (var line in (script.Replace ("\r", "") + "\nquit").Split ('\n'))
+					if (line.StartsWith ("#sleep "))
+						System.Threading.Thread.Sleep (int.Parse (line.Substring (7)) * 1000);
+					else
+						p.StandardInput.WriteLine (line);
 				p.StandardInput.Close ();
 				if (!p.WaitForExit (timeoutSeconds * 1000))
 					p.Kill ();
