@@ -45,7 +45,7 @@ namespace DravoTia.Tests
 			File.WriteAllText (run.CloudFile ("company", "users", Email + ".json"), new JObject { ["id"] = 1, ["email"] = Email, ["password_sha256"] = hash,
 				["user_hash"] = "h" + Guid.NewGuid ().ToString ("N"), ["pbm_source"] = "", ["pbm_platform"] = "", ["installed_version"] = "",
 				["created_at"] = "2024-01-01 00:00:00", ["updated_at"] = "2024-01-01 00:00:00", ["last_login"] = "", ["quota"] = quota, ["accounts"] = linked }.ToString ());
-			return "type nstxtbxEmail " + Email + "\ntype nstxtbxPwd secret12\naction nsUi_pbLoginAction:\nwait 60\n";
+			return "type nstxtbxEmail " + Email + "\ntype nstxtbxPwd secret12\naction nsUi_pbLoginAction:\nwait 60\nfocus 1\n";
 		}
 
 		// photos/a.jpg and b.jpg, photos/sub/c.jpg (JPEGs with an EXIF DateTimeOriginal) and videos/clip.mp4 under HOME/media.
