@@ -189,6 +189,8 @@ namespace DravoTia
 				});
 
 				List<TokenCl> accounts = staticGlobalConst1.pbmUserObj.liTokensLoadUrl;
+				// Reset before the loader starts, so the waits below don't pass on the last run's signal.
+				staticGlobalConst1.stopWaitHandleLoadHttpUrl.Reset ();
 				var migrateUrlCount = 0;
 				// Only default accounts that also have a matching ACCOUNT row in lPathPhoto are
 				// counted; a failing query for one account is ignored, so it adds nothing to the

@@ -123,6 +123,7 @@ namespace DravoTia
 				mixpanel.Track("DEDUPE", properties);
 				List<TokenCl> liTokens = null;
 				liTokens = staticGlobalConst1.pbmUserObj.liTokensLoadUrl;
+				staticGlobalConst1.stopWaitHandleLoadHttpUrl.Reset();
 
 				int dedupeUrlCount = 0;
 				// Counts the URLs already stored for default accounts that have a dedupe entry. A
@@ -189,9 +190,9 @@ namespace DravoTia
 								bgwLoadHttpUrls.RunWorkerAsync("DEDUPE");
 							}
 							// Blocks this worker until the URL loader calls Set on the handle,
-							// which it does only after its whole token loop finishes. The loader
-							// calls Reset when it starts, so a signal left over from an earlier
-							// run cannot release this wait before the new URLs are loaded.
+							// which it does only after its whole token loop finishes. The handle
+							// was reset above, so a signal left over from an earlier run cannot
+							// release this wait before the new URLs are loaded.
 							staticGlobalConst1.stopWaitHandleLoadHttpUrl.WaitOne();
 							Console.WriteLine("joined thread after waiting");
 							addDedupeUrlForFolder();

@@ -74,7 +74,7 @@ namespace DravoTia
 		public static List<string> picsQueued = new List<string> (), vidQueued = new List<string> (), videoQueued = new List<string> (), migrateQueued = new List<string> ();
 		public static List<string> liUploadInProgressPhoto = new List<string> (), TokenExpiredAccounts = new List<string> ();
 		public static HashSet<string> hs_lUpload = new HashSet<string> (), hs_lFailedUpload = new HashSet<string> ();
-		public static List<pbmFiles> liPhotoUploadListFailed, liVideoUploadListFailed, liMigrateUploadListFailed;
+		public static List<pbmFiles> liPhotoUploadListFailed = new List<pbmFiles> (), liVideoUploadListFailed = new List<pbmFiles> (), liMigrateUploadListFailed = new List<pbmFiles> ();
 		public static List<migrateManList> liMigrateMan = new List<migrateManList> ();
 		public static migrateManCl migrameManCLObj;
 

@@ -164,6 +164,9 @@ namespace DravoTia.belsaRen
 			}
 			else
 			{
+				// The walk adds each folder it visits, so it starts from an empty tree on every rebuild.
+				tc.dictlAlbums.Clear();
+				tc.SkyId.Clear();
 				FindSkydriveChildAlbumNew(tc, "root", "", migrateDedupe);
 			}
 		}
