@@ -5,6 +5,9 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
 
 namespace DravoTia.Tests
 {
@@ -30,15 +33,36 @@ namespace DravoTia.Tests
 			psi.EnvironmentVariables ["DRAVOTIA_PROXY_PORT"] = FreePort ().ToString ();
 			using (var p = Process.Start (psi)) {
 				var err = p.StandardError.ReadToEndAsync ();
-				var output = p.StandardOutput.ReadToEndAsync ();
-				p.StandardInput.Write (script.Replace ("\r", "") + "\nquit\n");
+				var output = new StringBuilder ();
+				p.OutputDataReceived += (s, e) => { lock (output) output.AppendLine (e.Data); };
+				p.BeginOutputReadLine ();
+				// "expect REGEX" waits (up to a minute) until what the lines before it printed matches; "$1" in later lines is its group 1.
+				int from = 0;
+				Match m = null;
+				foreach (string line in (script.Replace ("\r", "") + "\nquit").Split ('\n')) {
+					if (line.StartsWith ("expect ")) {
+						p.StandardInput.Flush ();
+						for (int i = 0; i < 600 && !p.HasExited && !(m = Regex.Match (Text (output).Substring (from), line.Substring (7))).Success; i++)
+							Thread.Sleep (100);
+						continue;
+					}
+					from = Text (output).Length;
+					p.StandardInput.WriteLine (m == null ? line : line.Replace ("$1", m.Groups [1].Value));
+				}
 				p.StandardInput.Close ();
 				if (!p.WaitForExit (timeoutSeconds * 1000))
 					p.Kill ();
-				Output = output.Result + err.Result;
+				p.WaitForExit ();
+				Output = Text (output) + err.Result;
 				File.WriteAllText (Path.Combine (Home, "output.txt"), Output);
 			}
 			return Output;
+		}
+
+		static string Text (StringBuilder sb)
+		{
+			lock (sb)
+				return sb.ToString ();
 		}
 
 		public string CloudFile (params string[] parts) => Path.Combine (Cloud, Path.Combine (parts));
