@@ -44,10 +44,7 @@ namespace DravoTia.Tests
 				// "#sleep N" holds the rest of the script back for N seconds (the program runs on meanwhile).
 				int from = 0;
 				Match m = null;
-				foreach (string line in (script.Replace ("
-", "") + "
-quit").Split ('
-')) {
+				foreach (string line in (script.Replace ("\r", "") + "\nquit").Split ('\n')) {
 					if (line.StartsWith ("expect ")) {
 						p.StandardInput.Flush ();
 						for (int i = 0; i < 600 && !p.HasExited && !(m = Regex.Match (Text (output).Substring (from), line.Substring (7))).Success; i++)
