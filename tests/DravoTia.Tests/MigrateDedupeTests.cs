@@ -9,7 +9,7 @@ namespace DravoTia.Tests
 {
 	public class MigrateDedupeTests
 	{
-		const string register = "type nstxtbxRegisterEmail u1@test.example\ntype nstxtbxRegisterPwd secret12\ntype nstxtbxRegisterConfPwd secret12\naction nsUi_pbRegister:\nwait 60\n";
+		const string register = "type nstxtbxRegisterEmail u1@test.example\ntype nstxtbxRegisterPwd secret12\ntype nstxtbxRegisterConfPwd secret12\naction nsUi_pbRegister:\nwait 60\nfocus 1\n";
 
 		// A photo folder row (view 12) whose Dropbox and OneDrive boxes send the user to each sign-in window.
 		static string Connect (ProgramRun run) => register + "action nsML_pbAddFolder_photo:\n" + Dir (run, "ph") + "\nwait 30\n" +
