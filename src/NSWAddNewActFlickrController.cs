@@ -8,7 +8,8 @@ namespace DravoTia
 {
 	/// <summary>
 	/// Accounts window of one service: bgW lists the linked accounts of accountType, one
-	/// NSUcFlickrMultiTemp1 row each. A row runs bgW again after it removes its account.
+	/// NSUcFlickrMultiTemp1 row each; nspbAddNewAct_Click signs in one more. A row runs bgW again
+	/// after it changes its account.
 	/// </summary>
 	[Register ("NSWAddNewActFlickrController")]
 	public class NSWAddNewActFlickrController : NSWindowController
@@ -31,6 +32,17 @@ namespace DravoTia
 		{
 			base.AwakeFromNib ();
 			bgW.RunWorkerAsync ();
+		}
+
+		[Action ("nspbAddNewAct_Click:")]
+		void nspbAddNewAct_Click (NSObject sender)
+		{
+			try {
+				new TempOneNSfolderUcController (null, pbmMain).addAccount (accountType);
+				bgW.RunWorkerAsync ();
+			} catch (Exception ex) {
+				utilityFn.errorLogging (ex);
+			}
 		}
 
 		private void bgW_DoWork (object sender, DoWorkEventArgs e)

@@ -991,7 +991,7 @@ namespace DravoTia
 
 				authcode=((string)sender).Substring(((string)sender).IndexOf ("code=")+5, ((string)sender).Length-((string)sender).IndexOf ("code=")-5);
 
-				var httpRequest1 = (HttpWebRequest)WebRequest.Create(new Uri("https://login.live.com/oauth20_token.srf?client_id=" + staticGlobalConst1.skydrive_client_id + "&redirect_uri=https://oauth.live.com/desktop&code=" + authcode + "&grant_type=authorization_code&client_secret=" + staticGlobalConst1.skydrive_client_secret));
+				var httpRequest1 = (HttpWebRequest)WebRequest.Create(new Uri("https://login.live.com/oauth20_token.srf?client_id=" + staticGlobalConst1.skydrive_client_id + "&redirect_uri=https://login.live.com/oauth20_desktop.srf&code=" + authcode + "&grant_type=authorization_code&client_secret=" + staticGlobalConst1.skydrive_client_secret));
 				var httpResponse1 = (HttpWebResponse)httpRequest1.GetResponse();
 
 				string strResult1="";
@@ -1379,6 +1379,16 @@ namespace DravoTia
 		#endregion
 
 		#region "send User to authentication"
+		/// <summary>
+		/// Sign-in for the Account tab's accounts window, which has no folder row of its own.
+		/// </summary>
+		public void addAccount(String accountTypeL)
+		{
+			accountType = accountTypeL;
+			tc = utilityFn.liTokenSearch(accountType);
+			sendUserToAuthentication(accountType);
+		}
+
 		private void sendUserToAuthentication(String accountType)
 		{
 			try {

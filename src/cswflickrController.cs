@@ -158,6 +158,7 @@ namespace DravoTia
                     // Needs the requestToken from btnConnectFlickr, so Connect has to be pressed
                     // before Complete.
                     accessToken = staticGlobalConst1.myFlickr.OAuthGetAccessToken(requestToken, txbCode.StringValue);
+                    tempFlickrOb = txbCode.StringValue;
                     authenticated = true;
                     InvokeOnMainThread(delegate {
                         Close();

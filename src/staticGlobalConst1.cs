@@ -95,7 +95,7 @@ namespace DravoTia
 
 		#region "Service clients"
 
-		public static FlickrNet.Flickr myFlickr;
+		public static FlickrNet.Flickr myFlickr = new FlickrNet.Flickr(flickr_ApiKey, flickr_SharedSecret);
 		public static PhotobucketNet.Photobucket _photobucket = new PhotobucketNet.Photobucket ();
 		public static Facebook.FacebookClient fbClient1;
 		public static Google.Apis.Drive.v2.DriveService googleDs;

@@ -105,13 +105,14 @@ namespace StubServer
 		{
 			string account = Account (r, service), token = CloudFolder.IssueToken (service, account);
 			string redirect = r.QueryArgs ["redirect_uri"], state = r.QueryArgs ["state"];
+			File.AppendAllText (Path.Combine (CloudFolder.Root, "tokens", token), redirect + "\n");
 			if (string.IsNullOrEmpty (redirect) || redirect.StartsWith ("urn:ietf:wg:oauth:2.0:oob"))
 				return service == "dropbox" ? Page ("Enter this code into the app: " + token, token)
 					: Response.Redirect ("https://accounts.google.com/o/oauth2/approval?response=" + HttpUtility.UrlEncode ("code=" + token));
 			string url = new Uri (redirect).AbsoluteUri;
 			if (r.QueryArgs ["response_type"] == "token")
 				return Response.Redirect (AddParams (url, "#", "access_token=" + token));
-			return Response.Redirect (AddParams (url, "?", "code=" + token + (state != null ? "&state=" + HttpUtility.UrlEncode (state) : "")));
+			return Response.Redirect (AddParams (url, "?", (state != null ? "state=" + HttpUtility.UrlEncode (state) + "&" : "") + "code=" + token));
 		}
 
 		// OAuth 1: the request token is approved; the verifier names the account. Photobucket's callback carries one value.
@@ -180,10 +181,12 @@ namespace StubServer
 			bool refresh = Param (r, "grant_type") == "refresh_token";
 			string given = Param (r, refresh ? "refresh_token" : "code");
 			var (service, account) = Who (given, services);
-			if (account == null)
+			string file = Path.Combine (CloudFolder.Root, "tokens", CloudFolder.Safe (given ?? ""));
+			// A code answers only to the redirect address it was asked with.
+			if (account == null || !refresh && File.ReadAllLines (file).Skip (2).Any (l => l != (Param (r, "redirect_uri") ?? "")))
 				return Response.Of ("{\n  \"error\" : \"invalid_grant\"\n}", "application/json", 400);
 			if (!refresh)
-				File.Delete (Path.Combine (CloudFolder.Root, "tokens", CloudFolder.Safe (given)));
+				File.Delete (file);
 			string access = CloudFolder.IssueToken (service, account), renew = refresh ? given : CloudFolder.IssueToken (service, account);
 			return Response.Of ("{\n  \"access_token\" : \"" + access + "\",\n  \"token_type\" : \"Bearer\",\n  \"expires_in\" : 3600,\n  \"user_id\" : "
 				+ Newtonsoft.Json.JsonConvert.ToString (account) + ",\n  \"refresh_token\" : \"" + renew + "\"\n}");
