@@ -30,7 +30,7 @@ namespace DravoTia
 		public static string deviceType = "Mac 1.0.0.0 Build 112", deviceTypeSource = "MAC", pbmSource = "DESKTOP", macBuildType = "Version 1.0.0.0 Build 112";
 		public static string downloadSource = "WEBSITE", osName = Environment.OSVersion.ToString (), osBit = Environment.Is64BitOperatingSystem ? "64 bit" : "32 bit";
 		public static string iPAddress = "", countryName = "", cityName = "";
-		public static string surveyUrl = "";
+		public static string surveyUrl = "http://www.photobackup.example/exit-survey/";
 		public static string dedeupeIgnoreThisAlbumName = "DravoTia Dedupe";
 		public const uint constIdleTime = 300000;
 		public static bool logInfoWarnError, exceptionFlag;
@@ -74,7 +74,7 @@ namespace DravoTia
 		public static List<string> picsQueued = new List<string> (), vidQueued = new List<string> (), videoQueued = new List<string> (), migrateQueued = new List<string> ();
 		public static List<string> liUploadInProgressPhoto = new List<string> (), TokenExpiredAccounts = new List<string> ();
 		public static HashSet<string> hs_lUpload = new HashSet<string> (), hs_lFailedUpload = new HashSet<string> ();
-		public static List<pbmFiles> liPhotoUploadListFailed, liVideoUploadListFailed, liMigrateUploadListFailed;
+		public static List<pbmFiles> liPhotoUploadListFailed = new List<pbmFiles> (), liVideoUploadListFailed = new List<pbmFiles> (), liMigrateUploadListFailed = new List<pbmFiles> ();
 		public static List<migrateManList> liMigrateMan = new List<migrateManList> ();
 		public static migrateManCl migrameManCLObj;
 
