@@ -79,6 +79,9 @@ namespace AppKit
 			var v = ContentViewController?.View;
 			var texts = v?.Subviews.OfType<NSTextField>().Select(t => t.StringValue).Where(t => t != "") ?? new string[0];
 			Console.WriteLine("[popover] " + (v ?? (object)ContentViewController)?.GetType().Name + (texts.Any() ? ": " + string.Join(" | ", texts) : ""));
+			// It lies in a window of its own (not key), so the labels its controller fills later print too.
+			if (v != null)
+				new NSWindow { IsVisible = true }.ContentView.AddSubview(v);
 		}
 	}
 

@@ -10,7 +10,7 @@ namespace DravoTia.Tests
 	// Linked cloud accounts: Flickr, Google Photos, SmugMug, OneDrive, Dropbox, Box, Google Drive.
 	public class CloudAccountTests
 	{
-		const string register = "type nstxtbxRegisterEmail c@x.test\ntype nstxtbxRegisterPwd secret1\ntype nstxtbxRegisterConfPwd secret1\naction nsUi_pbRegister:\nwait\n";
+		const string register = "type nstxtbxRegisterEmail c@x.test\ntype nstxtbxRegisterPwd secret1\ntype nstxtbxRegisterConfPwd secret1\naction nsUi_pbRegister:\nwait\nfocus 1\n";
 
 		// A code as the service's sign-in page shows it for the user to paste (it names the account).
 		static string Code (ProgramRun run, string service, string account)
@@ -43,13 +43,13 @@ namespace DravoTia.Tests
 				+ "click 12.nschkbxFlickr\naction btnConnectFlickr:\ntype txbCode " + Code (run, "flickr", "f@flickr.test") + "\naction btnCompleteAuth:\nwait\n"
 				+ "click 12.nschkbxPicasa\ntype textBoxCode " + Code (run, "picasa", "p@gmail.test") + "\naction btnComplete_Click:\nwait\n"
 				+ "click 12.nschkbxSmugmug\nwait\nwait\nclick 12.nschkbxSkydrive\nwait\nwait\n"
-				+ "click 12.nschkbxDropbox\ntype txtCode " + Code (run, "dropbox", "d@dropbox.test") + "\naction btnDone_Click:\nwait\n"
+				+ "click 12.nschkbxDropbox\nexpect Enter this code into the app: (\\w+)\ntype txtCode $1\naction btnDone_Click:\nwait\n"
 				+ "click 12.nschkbxBox\nwait\nwait\n"
 				+ "click 12.nschkbxGoogleDrive\ntype googledrivecode " + Code (run, "googledrive", "g@gmail.test") + "\naction CompleteGoogleDriveAuth:\nwait\nshow 12");
 			Assert.Contains ("nschkbxFlickr NSButton \"Flickr\" off", After (output, "show 12", false));
 			foreach (string box in new[] { "Flickr\" on", "GooglePhotos\" on", "Skydrive\" on", "Box\" on", "GoogleDrive\" on" })
 				Assert.Contains (box, After (output, "show 12"));
-			Assert.Equal (new[] { "BOX user1@box.test", "DROPBOX d@dropbox.test", "FLICKR f@flickr.test", "GOOGLEDRIVE g@gmail.test",
+			Assert.Equal (new[] { "BOX user1@box.test", "DROPBOX user1@dropbox.test", "FLICKR f@flickr.test", "GOOGLEDRIVE g@gmail.test",
 				"GOOGLEPHOTOS p@gmail.test", "SKYDRIVE user1@onedrive.test", "SMUGMUG user1@smugmug.test" }, Stored (run));
 			using (var db = new SqliteConnection ("Data Source=" + Path.Combine (run.Home, "dravotiaDb.sqlite"))) {
 				db.Open ();
@@ -58,7 +58,7 @@ namespace DravoTia.Tests
 			}
 
 			File.Delete (run.CloudFile ("tokens", (string)Accounts (run).First (a => (string)a ["account_type"] == "DROPBOX") ["auth_token"]));
-			output = run.Run ("wait\ntype nstxtbxEmail c@x.test\ntype nstxtbxPwd secret1\naction nsUi_pbLoginAction:\nwait\n1\nwait\nshow 3\nshow 1\nshow 4");
+			output = run.Run ("wait\ntype nstxtbxEmail c@x.test\ntype nstxtbxPwd secret1\naction nsUi_pbLoginAction:\nwait\n1\nwait\nfocus 1\nshow 3\nshow 1\nshow 4");
 			Assert.Contains ("DROPBOX Connection lost, Disconnect and connect again.", output);
 			Assert.DoesNotContain ("FLICKR Connection lost", output);
 			Assert.Contains ("nslblStatus NSTextField \"Connection lost.Connect again.\"", After (output, "show 3"));
@@ -77,24 +77,22 @@ namespace DravoTia.Tests
 			string output = run.Run (register
 				+ open (1) + "action btnConnectFlickr:\ntype txbCode " + Code (run, "flickr", "f@flickr.test") + "\naction btnCompleteAuth:\nwait\nshow 1\nclose\n"
 				+ open (2) + "wait\nwait\nclose\n"
-				+ open (3) + "action btnDone_Click:\n1\ntype txtCode " + Code (run, "dropbox", "user1@dropbox.test") + "\naction btnDone_Click:\nwait\nclose\n"
+				+ open (3) + "expect Enter this code into the app: (\\w+)\naction btnDone_Click:\n1\ntype txtCode $1\naction btnDone_Click:\nwait\nclose\n"
 				+ open (4) + "wait\nwait\nshow 1\nclose\n" + open (5) + "type googledrivecode " + Code (run, "googledrive", "user1@googledrive.test")
 				+ "\naction CompleteGoogleDriveAuth:\nwait\nclose\n" + open (6) + "wait\nwait\nclose\n"
 				+ open (7) + "type textBoxCode " + Code (run, "picasa", "p@gmail.test") + "\naction btnComplete_Click:\nwait\nclose\n"
-				+ "action 3.nspbStat_Click:\nwait\nshow 1\nclose\naction 4.nspbStat_Click:\nwait\nshow 1\nclose\n"
-				+ "action 5.nspbStat_Click:\nwait\nshow 1\nclose\naction 6.nspbStat_Click:\nwait\nshow 1\nclose\nshow 7");
+				+ "action 3.nspbStat_Click:\nwait\naction 4.nspbStat_Click:\nwait\naction 5.nspbStat_Click:\nwait\naction 6.nspbStat_Click:\nwait\nshow 7");
 			Assert.Contains ("Please enter verification code and complete authorization.", output);
 			Assert.Contains ("nslblActStatus NSTextField \"Connected\"", After (output, "show 1", false));
 			Assert.Contains ("nslblActUser NSTextField \"user1\"", output.Substring (output.IndexOf ("[window] (cwcSkydriveController)")));
 			Assert.Equal (new[] { "BOX user1@box.test", "DROPBOX user1@dropbox.test", "FLICKR f@flickr.test", "GOOGLEDRIVE user1@googledrive.test",
 				"GOOGLEPHOTOS p@gmail.test", "SKYDRIVE user1@onedrive.test", "SMUGMUG user1@smugmug.test" }, Stored (run));
 			Assert.Contains ("nslblStatus NSTextField \"Connected\"", After (output, "show 7"));
-			string[] stats = output.Split (new[] { "> show 1\n" }, StringSplitOptions.None).Skip (3).ToArray ();
-			Assert.Contains ("tmpnslblNormalUse NSTextField \"1.000 KB\"", stats [0]);
-			Assert.Contains ("tmpnslblQuota NSTextField \"2.000 GB\"", stats [0]);
-			Assert.Contains ("tmpnslblUsed NSTextField \"2.000 KB\"", stats [1]);
-			Assert.Contains ("tmpnslblNormalUse NSTextField \"3.000 KB\"", stats [2]);
-			Assert.Contains ("tmpnslblUsed NSTextField \"4.000 KB\"", stats [3]);
+			string stats (int row) => output.Split (new[] { "> action " + row + ".nspbStat_Click:" }, StringSplitOptions.None) [1].Split (new[] { "> action", "> show" }, StringSplitOptions.None) [0];
+			Assert.Contains ("[label] tmpnslblNormalUse: 1.000 KB\n[label] tmpnslblQuota: 2.000 GB", stats (3));
+			Assert.Contains ("[label] tmpnslblUsed: 2.000 KB", stats (4));
+			Assert.Contains ("[label] tmpnslblNormalUse: 3.000 KB", stats (5));
+			Assert.Contains ("[label] tmpnslblUsed: 4.000 KB", stats (6));
 		}
 	}
 }
