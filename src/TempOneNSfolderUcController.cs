@@ -991,7 +991,7 @@ namespace DravoTia
 
 				authcode=((string)sender).Substring(((string)sender).IndexOf ("code=")+5, ((string)sender).Length-((string)sender).IndexOf ("code=")-5);
 
-				var httpRequest1 = (HttpWebRequest)WebRequest.Create(new Uri("https://login.live.com/oauth20_token.srf?client_id=" + staticGlobalConst1.skydrive_client_id + "&redirect_uri=https://oauth.live.com/desktop&code=" + authcode + "&grant_type=authorization_code&client_secret=" + staticGlobalConst1.skydrive_client_secret));
+				var httpRequest1 = (HttpWebRequest)WebRequest.Create(new Uri("https://login.live.com/oauth20_token.srf?client_id=" + staticGlobalConst1.skydrive_client_id + "&redirect_uri=https://login.live.com/oauth20_desktop.srf&code=" + authcode + "&grant_type=authorization_code&client_secret=" + staticGlobalConst1.skydrive_client_secret));
 				var httpResponse1 = (HttpWebResponse)httpRequest1.GetResponse();
 
 				string strResult1="";
