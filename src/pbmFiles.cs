@@ -82,11 +82,11 @@ namespace DravoTia
                 us_forUploadCheck_loginId_fileNameUrl_destId_folderName_V35 = (staticGlobalConst1.pbmUserObj.pbmLoginId + "_" + fullPath + "_" + destID + "_" + uploadInFolderWithoutCaps).ToString().ToUpper();
                 us_forUploadCheck_loginId_fileNameUrl_destId_folderName_V35 = ( us_forUploadCheck_loginId_fileNameUrl_destId_folderName_V35 + "_" + uploadTo).ToString();
 
-                // Subscribers other than UNKNOWN and STANDARD also get the file timestamp in the
+                // Subscribers other than STARTER and STANDARD also get the file timestamp in the
                 // key, so a file edited after upload counts as new. A non-empty session variable
                 // is appended as well, e.g. "ID_/P/A.JPG_D_F_SMUGMUG_637..._S1".
                 if (sessionVariableStr == "") {
-                    if (staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.UNKNOWN && staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.STANDARD) { //V3.7
+                    if (staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.STARTER && staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.STANDARD) { //V3.7
                         us_forUploadCheck_loginId_fileNameUrl_destId_folderName = (staticGlobalConst1.pbmUserObj.pbmLoginId + "_" + fullPath + "_" + destID + "_" + uploadInFolderWithoutCaps).ToString().ToUpper();
                         us_forUploadCheck_loginId_fileNameUrl_destId_folderName = (us_forUploadCheck_loginId_fileNameUrl_destId_folderName + "_" + uploadTo + "_" + fileTimeStamp).ToString();
                     } else {
@@ -94,7 +94,7 @@ namespace DravoTia
                         us_forUploadCheck_loginId_fileNameUrl_destId_folderName = (us_forUploadCheck_loginId_fileNameUrl_destId_folderName + "_" + uploadTo).ToString();
                     }
                 } else {
-                    if (staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.UNKNOWN && staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.STANDARD) { //V3.7
+                    if (staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.STARTER && staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.STANDARD) { //V3.7
                         us_forUploadCheck_loginId_fileNameUrl_destId_folderName = (staticGlobalConst1.pbmUserObj.pbmLoginId + "_" + fullPath + "_" + destID + "_" + uploadInFolderWithoutCaps).ToString().ToUpper();
                         us_forUploadCheck_loginId_fileNameUrl_destId_folderName = (us_forUploadCheck_loginId_fileNameUrl_destId_folderName + "_" + uploadTo + "_" + fileTimeStamp  + "_" + sessionVariableStr).ToString();
 
@@ -139,10 +139,10 @@ namespace DravoTia
                             fullPathForUpload = pbmPathObj.relativePath.Split(Path.AltDirectorySeparatorChar)[pbmPathObj.relativePath.Split(Path.AltDirectorySeparatorChar).Count() - 1] + fullPath.Replace(pbmPathObj.relativePath, "").Replace(imageName, "").TrimEnd(Path.AltDirectorySeparatorChar).Replace(Path.AltDirectorySeparatorChar, '/');
                             fullPathForUploadDropbox = "/" + fullPathForUpload;
                         }
-                        // Subscribers other than UNKNOWN and STANDARD keep the full folder tree on
+                        // Subscribers other than STARTER and STANDARD keep the full folder tree on
                         // services that support nesting. Flickr, Picasa and Facebook still get
                         // only the flat folder name.
-                        if (staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.UNKNOWN && staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.STANDARD) {
+                        if (staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.STARTER && staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.STANDARD) {
                             fullPathForUploadFlickr1 = uploadInFolder;
                             fullPathForUploadPicasa1 = uploadInFolder.Replace("&", "and").Replace("'", string.Empty);
                             // SmugMug takes at most six path segments. "A/B/C/D/E/F/G" has seven,
@@ -162,7 +162,7 @@ namespace DravoTia
                             fullPathForUploadAmazon1 = fullPathForUpload;
                             fullPathForUploadPcloud1 = fullPathForUpload;
                         } else {
-                            // For STANDARD or UNKNOWN users, items inside an iPhoto or Photos
+                            // For STANDARD or STARTER users, items inside an iPhoto or Photos
                             // library get no per-service folder at all, so those fields stay null.
                             if (!fullPathForUpload.Contains("iPhoto Library.photolibrary") && !fullPathForUpload.Contains("Photos Library.photoslibrary")) {
                                 fullPathForUploadFlickr1 = uploadInFolder;
@@ -171,7 +171,7 @@ namespace DravoTia
                                     dontUploadFile = true;
                                     return;
                                 }
-                                // STANDARD and UNKNOWN users upload into the single folder name
+                                // STANDARD and STARTER users upload into the single folder name
                                 // only, not the tree.
                                 fullPathForUploadSmugmug1 = uploadInFolder;
                                 fullPathForUploadSkydrive1 = uploadInFolder;
@@ -325,7 +325,7 @@ namespace DravoTia
                         }
                         // Premium users get the full tree on nesting services. Flickr, Picasa,
                         // Facebook and YouTube keep only the leaf folder name.
-                        if (staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.UNKNOWN && staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.STANDARD) {
+                        if (staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.STARTER && staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.STANDARD) {
                             fullPathForUploadSkydrive1 = fullPathForUpload;
                             fullPathForUploadSmugmug1 = fullPathForUpload;
                             fullPathForUploadPhotobucket1 = fullPathForUpload;
@@ -358,7 +358,7 @@ namespace DravoTia
                     fullPathForUploadAmazon1 = fullPathForUpload;
                     fullPathForUploadYoutube1 = uploadInFolder;
                     fullPathForUploadPcloud1 = uploadInFolder;
-                    if (staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.UNKNOWN && staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.STANDARD) {
+                    if (staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.STARTER && staticGlobalConst1.pbmUserObj.subscriberTypeObj != pbmUser.subscriberType.STANDARD) {
                         fullPathForUploadPhotobucket1 = fullPathForUpload;
                         fullPathForUploadAmazon1 = fullPathForUpload;
                         fullPathForUploadYoutube1 = uploadInFolder;

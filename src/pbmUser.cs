@@ -25,7 +25,7 @@ namespace DravoTia
 {    
     public class pbmUser
     {
-         public enum subscriberType { STARTER, STANDARD, ADVANCED, ELITE, UNKNOWN };
+         public enum subscriberType { STARTER, STANDARD, ADVANCED, ELITE };
          public enum annualMonthlyType { MONTHLY, YEARLY, LIFETIME };
              
         public subscriberType subscriberTypeObj;

@@ -237,7 +237,7 @@ namespace DravoTia.Tests
 			run.Env ["FAKETIME"] = "+0 x100";
 			string media = Media (run);
 			string output = run.Run (Login (run, "AMAZON:s3") + "action nsML_pbAddFolder_photo:\n" + media + "/photos\nwait 30\n"
-				+ "action nspbAddFolder_video_Click:\n" + media + "/videos\nwait 30\n#sleep 25\nwait 60\n");
+				+ "action nspbAddFolder_video_Click:\n" + media + "/videos\nwait 30\nexpect tmrUpload_Elapsed fired\nwait 60\n");
 			Assert.Contains ("tmrUpload_Elapsed fired", output);
 			foreach (var f in new[] { "photos/a.jpg", "photos/b.jpg", "videos/clip.mp4" })
 				Assert.True (File.Exists (Path.Combine (Account (run, "s3"), f)), f);

@@ -41,7 +41,6 @@ namespace DravoTia.Tests
 				p.OutputDataReceived += (s, e) => { lock (output) output.AppendLine (e.Data); };
 				p.BeginOutputReadLine ();
 				// "expect REGEX" waits (up to a minute) until what the lines before it printed matches; "$1" in later lines is its group 1.
-				// "#sleep N" holds the rest of the script back for N seconds (the program runs on meanwhile).
 				int from = 0;
 				Match m = null;
 				foreach (string line in (script.Replace ("\r", "") + "\nquit").Split ('\n')) {
@@ -49,10 +48,6 @@ namespace DravoTia.Tests
 						p.StandardInput.Flush ();
 						for (int i = 0; i < 600 && !p.HasExited && !(m = Regex.Match (Text (output).Substring (from), line.Substring (7))).Success; i++)
 							Thread.Sleep (100);
-						continue;
-					}
-					if (line.StartsWith ("#sleep ")) {
-						Thread.Sleep (int.Parse (line.Substring (7)) * 1000);
 						continue;
 					}
 					from = Text (output).Length;
