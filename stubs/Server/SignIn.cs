@@ -22,21 +22,17 @@ namespace StubServer
 			string p = r.Path.TrimEnd ('/');
 			switch (r.Host + p) {
 			case "accounts.google.com/o/oauth2/auth":
-			case "accounts.google.com/o/oauth2/v2/auth":
 				string scope = r.QueryArgs ["scope"] ?? "";
 				return Authorize (r, scope.Contains ("youtube") ? "youtube" : scope.Contains ("drive") ? "googledrive" : "picasa");
 			case "accounts.google.com/o/oauth2/approval":
 				return Page ("Success " + r.QueryArgs ["response"], "Please copy this code, switch to your application and paste it there: " + r.QueryArgs ["response"]);
 			case "accounts.google.com/o/oauth2/token":
 			case "www.googleapis.com/oauth2/v3/token":
-			case "www.googleapis.com/oauth2/v4/token":
 				return Token (r, google);
 			case "www.googleapis.com/oauth2/v1/userinfo":
 			case "www.googleapis.com/oauth2/v2/userinfo":
-			case "www.googleapis.com/oauth2/v3/userinfo":
 				return Identity (r, google, a => new JObject { ["id"] = a, ["email"] = a, ["verified_email"] = true, ["name"] = a.Split ('@') [0] });
 			case "login.microsoftonline.com/common/oauth2/v2.0/authorize":
-			case "login.live.com/oauth20_authorize.srf":
 				return Authorize (r, "onedrive");
 			case "login.microsoftonline.com/common/oauth2/v2.0/token":
 			case "login.live.com/oauth20_token.srf":
@@ -47,22 +43,12 @@ namespace StubServer
 				return Token (r, "dropbox");
 			case "account.box.com/api/oauth2/authorize":
 				return Authorize (r, "box");
-			case "api.box.com/oauth2/token":
-				return Token (r, "box");
 			case "my.pcloud.com/oauth2/authorize":
 				return Authorize (r, "pcloud");
-			case "api.pcloud.com/oauth2_token":
-				return Token (r, "pcloud");
 			case "instagram.com/oauth/authorize":
-			case "api.instagram.com/oauth/authorize":
 				return Authorize (r, "instagram");
-			case "api.instagram.com/oauth/access_token":
-				return Token (r, "instagram");
 			case "foursquare.com/oauth2/authenticate":
-			case "foursquare.com/oauth2/authorize":
 				return Authorize (r, "foursquare");
-			case "foursquare.com/oauth2/access_token":
-				return Token (r, "foursquare");
 			case "api.smugmug.com/services/oauth/1.0a/authorize":
 				return Authorize1 (r, "smugmug");
 			case "api.smugmug.com/services/oauth/1.0a/getRequestToken":
@@ -73,7 +59,6 @@ namespace StubServer
 			case "www.flickr.com/services/oauth/authorize":
 				return Authorize1 (r, "flickr");
 			case "photobucket.com/apilogin/login":
-			case "api.photobucket.com/apilogin/login":
 				return Authorize1 (r, "photobucket");
 			}
 			if (r.Host.StartsWith ("www.facebook.com") && p.EndsWith ("/dialog/oauth"))
