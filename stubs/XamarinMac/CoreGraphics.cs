@@ -16,7 +16,6 @@ namespace System
 		public static nfloat operator -(nfloat a, nfloat b) => new nfloat(a.v - b.v);
 		public static nfloat operator *(nfloat a, nfloat b) => new nfloat(a.v * b.v);
 		public static nfloat operator /(nfloat a, nfloat b) => new nfloat(a.v / b.v);
-		public static nfloat operator -(nfloat a) => new nfloat(-a.v);
 		public override bool Equals(object o) => o is nfloat f && f.v == v;
 		public override int GetHashCode() => v.GetHashCode();
 		public override string ToString() => v.ToString();

@@ -36,14 +36,11 @@ namespace Foundation
 	{
 		internal readonly decimal Value;
 		public NSNumber(int value) { Value = value; }
-		public NSNumber(decimal value) { Value = value; }
+		protected NSNumber() { }
 		public override string ToString() => Value.ToString(CultureInfo.InvariantCulture);
 	}
 
-	public class NSDecimalNumber : NSNumber
-	{
-		public NSDecimalNumber(decimal value) : base(value) { }
-	}
+	public class NSDecimalNumber : NSNumber { }
 
 	public struct NSRange
 	{
@@ -119,7 +116,6 @@ namespace Foundation
 
 	public class NSLocale : NSObject
 	{
-		public NSLocale(string identifier) { LocaleIdentifier = identifier; }
 		public string LocaleIdentifier { get; }
 	}
 
@@ -177,7 +173,6 @@ namespace Foundation
 
 	public class NSUrlRequest : NSObject
 	{
-		public NSUrlRequest(NSUrl url) { Url = url; }
 		public NSUrl Url { get; }
 	}
 
