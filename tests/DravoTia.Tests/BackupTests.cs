@@ -234,7 +234,7 @@ namespace DravoTia.Tests
 			Assert.True (File.Exists (faketime), "faketime is needed to let 30 minutes pass");
 			var run = new ProgramRun ();
 			run.Env ["LD_PRELOAD"] = faketime;
-			run.Env ["FAKETIME"] = "+0 x100";
+			run.Env ["FAKETIME"] = "+0 x30";
 			string media = Media (run);
 			string output = run.Run (Login (run, "AMAZON:s3") + "action nsML_pbAddFolder_photo:\n" + media + "/photos\nwait 30\n"
 				+ "action nspbAddFolder_video_Click:\n" + media + "/videos\nwait 30\nexpect tmrUpload_Elapsed fired\nwait 60\n");

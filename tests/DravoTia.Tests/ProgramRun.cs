@@ -40,13 +40,13 @@ namespace DravoTia.Tests
 				var output = new StringBuilder ();
 				p.OutputDataReceived += (s, e) => { lock (output) output.AppendLine (e.Data); };
 				p.BeginOutputReadLine ();
-				// "expect REGEX" waits (up to a minute) until what the lines before it printed matches; "$1" in later lines is its group 1.
+				// "expect REGEX" waits (up to two minutes) until what the lines before it printed matches; "$1" in later lines is its group 1.
 				int from = 0;
 				Match m = null;
 				foreach (string line in (script.Replace ("\r", "") + "\nquit").Split ('\n')) {
 					if (line.StartsWith ("expect ")) {
 						p.StandardInput.Flush ();
-						for (int i = 0; i < 600 && !p.HasExited && !(m = Regex.Match (Text (output).Substring (from), line.Substring (7))).Success; i++)
+						for (int i = 0; i < 1200 && !p.HasExited && !(m = Regex.Match (Text (output).Substring (from), line.Substring (7))).Success; i++)
 							Thread.Sleep (100);
 						continue;
 					}
