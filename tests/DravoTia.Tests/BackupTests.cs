@@ -233,10 +233,12 @@ namespace DravoTia.Tests
 			const string faketime = "/usr/lib/x86_64-linux-gnu/faketime/libfaketime.so.1";
 			Assert.True (File.Exists (faketime), "faketime is needed to let 30 minutes pass");
 			var run = new ProgramRun ();
+			string media = Media (run), login = Login (run, "AMAZON:s3");
+			// A first start makes the certificates at the real time; made under the faster clock they could begin after the login.
+			run.Run ("");
 			run.Env ["LD_PRELOAD"] = faketime;
 			run.Env ["FAKETIME"] = "+0 x30";
-			string media = Media (run);
-			string output = run.Run (Login (run, "AMAZON:s3") + "action nsML_pbAddFolder_photo:\n" + media + "/photos\nwait 30\n"
+			string output = run.Run (login + "action nsML_pbAddFolder_photo:\n" + media + "/photos\nwait 30\n"
 				+ "action nspbAddFolder_video_Click:\n" + media + "/videos\nwait 30\nexpect tmrUpload_Elapsed fired\nwait 60\n");
 			Assert.Contains ("tmrUpload_Elapsed fired", output);
 			foreach (var f in new[] { "photos/a.jpg", "photos/b.jpg", "videos/clip.mp4" })
