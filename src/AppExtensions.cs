@@ -158,17 +158,17 @@ namespace DravoTia
 		private void bgwAssociateAccount_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
 		{
 			try{
-				// Facebook and Photobucket are not in this list. Their checkboxes are set up in
-				// AwakeFromNib, but ticking or unticking them is never saved here.
 				AddDeleteSourceAct(nschkbxFlickr);
 				AddDeleteSourceAct(nschkbxPicasa);
 				AddDeleteSourceAct(nschkbxSmugmug);
+				AddDeleteSourceAct(nschkbxFacebook);
+				AddDeleteSourceAct(nschkbxPhotobucket);
 				AddDeleteSourceAct(nschkbxFoursquare);
 				AddDeleteSourceAct(nschkbxInstagram);
 				AddDeleteSourceAct(nschkbxPcloud);
 				AddDeleteSourceAct(nschkbxSkydrive);
 				AddDeleteSourceAct(nschkbxDropbox);
-				// Runs right after the eight calls above have only queued their work. So the
+				// Runs right after the calls above have only queued their work. So the
 				// migrate tab can reload before every add or delete has been applied.
 				frmDravotia.loadMigrateTab(true);
 				belsaRen.pbmActivity.insertActivity("source account added");

@@ -21,8 +21,9 @@ namespace DravoTia
             string[] Details = new string[2];
             using (var dbx = new DropboxClient(accessToken))
             {
-
-                var full = await dbx.Users.GetCurrentAccountAsync();
+                // validateDropbox blocks on this task, on the main thread when an account is
+                // added, so the rest must not wait for the main thread.
+                var full = await dbx.Users.GetCurrentAccountAsync().ConfigureAwait(false);
 
                 Details[0] = full.Name.DisplayName;
                 Details[1] = full.AccountId;

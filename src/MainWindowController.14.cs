@@ -622,6 +622,8 @@ namespace DravoTia
                    {
                        nstxtbxEmail.StringValue = a[0];
                        nstxtbxPwd.StringValue = a[1];
+                       if (a[0] != "")
+                           nsUi_chkbxRemember.State = NSCellStateValue.On;
                    });
                 return a;
             }

@@ -470,6 +470,33 @@ namespace DravoTia
                         {
                             chkbxpcloud.State = NSCellStateValue.Off;
                         }
+
+                        if (path.uploadInFacebook)
+                        {
+                            nschkbxFacebook.State = NSCellStateValue.On;
+                        }
+                        else
+                        {
+                            nschkbxFacebook.State = NSCellStateValue.Off;
+                        }
+
+                        if (path.uploadInPhotobucket)
+                        {
+                            nschkbxPhotobucket.State = NSCellStateValue.On;
+                        }
+                        else
+                        {
+                            nschkbxPhotobucket.State = NSCellStateValue.Off;
+                        }
+
+                        if (path.uploadInYoutube)
+                        {
+                            chkbxYoutube.State = NSCellStateValue.On;
+                        }
+                        else
+                        {
+                            chkbxYoutube.State = NSCellStateValue.Off;
+                        }
                     });
 
 
@@ -1488,10 +1515,9 @@ namespace DravoTia
 						NSApplication.SharedApplication.EndModalSession (b);
 						if (p.authenticated) {
                         
-							// Smugmug and Dropbox finish on a background worker. The other
-							// services add the token synchronously by calling their DoWork handler
-							// directly.
-							bgwAddNewSmugmugAct.RunWorkerAsync();
+							// The token is added synchronously, as for the other services, so the
+							// caller sees the account when this returns.
+							bgwAddNewSmugmugAct_DoWork(null, null);
 							var eventProperties = new Dictionary<string, object> {
 								{ "distinct_id", staticGlobalConst1.pbmUserObj.pbmAffiliateCode },
 							};
@@ -1543,9 +1569,9 @@ namespace DravoTia
 						if (p.authenticated) {
 							var verificationCode = p.verificationCode;
                      
-						// The verification code goes through e.Argument. This handler reads only
-						// e.Argument, so it must run as a real worker call.
-						bgwAddNewDropboxAct.RunWorkerAsync(verificationCode);
+						// The verification code goes through e.Argument, the only thing this
+						// handler reads; it runs synchronously like the other services.
+						bgwAddNewDropboxAct_DoWork(null, new DoWorkEventArgs(verificationCode));
 							var eventProperties = new Dictionary<string, object> {
 								{ "distinct_id", staticGlobalConst1.pbmUserObj.pbmAffiliateCode },
 							};

@@ -38,18 +38,17 @@ namespace DravoTia
                 // subfolders, only the names of the descendants of filepath are checked.
                 if (!subFolder)
                 {
-                    // Paths are split on '\\' only, so a path with no backslash gives one segment,
-                    // the loop never runs, ret stays false and the folder is rejected.
+                    // Paths are split on the platform's separator ('/' on macOS).
                     string dirPath = Path.GetDirectoryName(filepath);
-                    string[] lis = dirPath.Split('\\');
+                    string[] lis = dirPath.Split(Path.DirectorySeparatorChar);
 
                     // Starts at 1 to skip the first segment. Example: "C:\Photos\Trip\a.jpg" gives
                     // directory "C:\Photos\Trip", and only "Photos" and "Trip" are checked, so it
                     // passes.
                     for (int li = 1; li < lis.Length; li++)
                     {
-                        string n1 = dirPath.Split('\\')[li].ToString();
-                        // An empty segment comes from a doubled or leading backslash; the second
+                        string n1 = dirPath.Split(Path.DirectorySeparatorChar)[li].ToString();
+                        // An empty segment comes from a doubled or leading separator; the second
                         // segment of filepath is checked instead of the empty one.
                         if (n1 != "")
                         {
@@ -69,9 +68,9 @@ namespace DravoTia
                         }
                         else
                         {
-                            // Indexing [1] throws if filepath has no backslash; the catch then
+                            // Indexing [1] throws if filepath has no separator; the catch then
                             // turns that into false.
-                            n1 = filepath.Split('\\')[1].ToString();
+                            n1 = filepath.Split(Path.DirectorySeparatorChar)[1].ToString();
                             string s1_first = n1[0].ToString();
                             string s1_last = n1[n1.Length - 1].ToString();
                             if (n1.Length > 2 && !n1.Contains(" ") && s1_first != "." && s1_last != "." && reSp.IsMatch(n1))

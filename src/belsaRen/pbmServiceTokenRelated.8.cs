@@ -54,8 +54,6 @@ namespace DravoTia.belsaRen
 					parsed = JObject.Parse(responseString);
 					if(parsed["value"].Count()>0)
 					{
-						foreach (var items in parsed["value"])
-						{
 							for (int i = 0; i < parsed["value"].Count(); i++)
 							{
 								// A child that lacks folder.childCount, id or name throws inside
@@ -79,7 +77,6 @@ namespace DravoTia.belsaRen
 
 								}
 							}
-						}
 					}
 				}
 				// Paging is read after the response is disposed and is handed to

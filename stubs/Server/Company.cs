@@ -173,7 +173,9 @@ namespace StubServer
 		static Response Authorize (JObject b)
 		{
 			JObject u = Load ((string)b ["email"]);
-			if (u == null || (string)u ["password_sha256"] != Hash ((string)b ["password"]))
+			if (u == null)
+				return Fail ("user not found");
+			if ((string)u ["password_sha256"] != Hash ((string)b ["password"]))
 				return Ok (new JArray ());
 			u ["last_login"] = Now;
 			Save (u);

@@ -250,18 +250,23 @@ namespace AppKit
 
 		// What a .xib holds beyond its outlets, kept as plain text in Resources/<nib>.nib, one line each:
 		// "OUTLET item TITLE [TAG]" (pop-up or combo item), "OUTLET column IDENTIFIER" (table column), "OUTLET title TEXT",
-		// "OUTLET action SELECTOR" (the control sends that action to the nib's owner).
+		// "OUTLET action SELECTOR" (the control or button cell sends that action to the nib's owner),
+		// "OUTLET radio OTHER" (the two button cells form one radio group).
 		static void ApplyData(string name, NSObject owner, NSObject top)
 		{
 			string file = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name + ".nib");
 			if (!System.IO.File.Exists(file))
 				return;
+			object Value(string outlet)
+			{
+				var p = Outlets(owner.GetType()).Concat(Outlets(top.GetType())).FirstOrDefault(o => o.Name == outlet);
+				return p?.GetValue(p.DeclaringType.IsInstanceOfType(owner) ? owner : top);
+			}
 			foreach (var line in System.IO.File.ReadAllLines(file)) {
 				var f = line.Split(new[] { ' ' }, 3);
 				if (f.Length < 3 || line.StartsWith("#"))
 					continue;
-				var p = Outlets(owner.GetType()).Concat(Outlets(top.GetType())).FirstOrDefault(o => o.Name == f[0]);
-				object v = p?.GetValue(p.DeclaringType.IsInstanceOfType(owner) ? owner : top);
+				object v = Value(f[0]);
 				if (f[1] == "item" && v is NSPopUpButton pop) {
 					int sp = f[2].LastIndexOf(' ');
 					pop.Items.Add(sp > 0 && int.TryParse(f[2].Substring(sp + 1), out int tag) ? (f[2].Substring(0, sp), tag) : (f[2], 0));
@@ -271,10 +276,16 @@ namespace AppKit
 					combo.Add(new NSString(f[2]));
 				else if (f[1] == "column" && v is NSTableView table)
 					table.AddColumn(new NSTableColumn(f[2]));
-				else if (f[1] == "action" && v is NSControl sender) {
+				else if (f[1] == "action" && (v is NSControl || v is NSButtonCell)) {
 					var m = owner.GetType().GetMethods(All).FirstOrDefault(x => x.GetCustomAttributes<ActionAttribute>().Any(a => a.Selector == f[2]));
-					sender.Activated += (o, e) => m?.Invoke(owner, new object[] { o });
-				} else if (f[1] == "title" && v is NSButton button)
+					EventHandler send = (o, e) => m?.Invoke(owner, new object[] { o });
+					if (v is NSButtonCell cell)
+						cell.Activated += send;
+					else
+						((NSControl)v).Activated += send;
+				} else if (f[1] == "radio" && v is NSButtonCell first && Value(f[2]) is NSButtonCell second)
+					first.radioGroup = second.radioGroup = new[] { first, second };
+				else if (f[1] == "title" && v is NSButton button)
 					button.Title = f[2];
 				else if (f[1] == "title" && v is NSControl control)
 					control.StringValue = f[2];

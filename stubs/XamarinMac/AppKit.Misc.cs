@@ -136,10 +136,21 @@ namespace AppKit
 
 	public class NSButtonCell : NSActionCell
 	{
+		// The cells of the radio group (a radio-mode NSMatrix in the nib) this cell is in; null when it is on its own.
+		internal NSButtonCell[] radioGroup;
+		internal event EventHandler Activated;
+
+		// A radio cell turns on and the others of its group off; then the cell sends its action.
 		public void PerformClick(NSObject sender)
 		{
-			if (Enabled)
+			if (!Enabled)
+				return;
+			if (radioGroup == null)
 				State = State == NSCellStateValue.On ? NSCellStateValue.Off : NSCellStateValue.On;
+			else
+				foreach (var cell in radioGroup)
+					cell.State = cell == this ? NSCellStateValue.On : NSCellStateValue.Off;
+			Activated?.Invoke(this, EventArgs.Empty);
 		}
 	}
 

@@ -48,6 +48,24 @@ namespace DravoTia.Tests
 			output = run.Run ("wait 60\nfocus 1\nwindows\nshow");
 			Assert.Contains ("1* \"DravoTia Starter\" (MainWindowController)", output);
 			Assert.EndsWith ("hidden", Shown (output, "csvpnlLogin"));
+			Assert.EndsWith ("on", Shown (output, "nsUi_chkbxRemember"));
+			Assert.Equal ("me@user.test", Setting (run, "loginId"));
+			output = run.Run ("wait 60\nfocus 1\nwindows\nselect popupBtn 2\nclick nsUi_chkbxRemember\n" + Login ("me@user.test", "secret12") + "show");
+			Assert.Contains ("1* \"DravoTia Starter\" (MainWindowController)", output);
+			Assert.EndsWith ("hidden", Shown (output, "csvpnlLogin"));
+			Assert.Equal ("", Setting (run, "loginId"));
+		}
+
+		[Fact]
+		public void LogInRegistersAUserOnlyTheOldSiteHolds ()
+		{
+			var run = new ProgramRun ();
+			Directory.CreateDirectory (run.CloudFile ("company", "legacy-users"));
+			File.WriteAllText (run.CloudFile ("company", "legacy-users", "gina@old.test.json"), "{\"loginId\":\"gina@old.test\",\"password\":\"oldsite55\"}");
+			string output = run.Run ("wait\n" + Login ("gina@old.test", "oldsite55") + "windows\nshow");
+			Assert.True (File.Exists (run.CloudFile ("company", "users", "gina@old.test.json")));
+			Assert.Contains ("1* \"DravoTia Starter\" (MainWindowController)", output);
+			Assert.EndsWith ("hidden", Shown (output, "csvpnlLogin"));
 		}
 
 		[Fact]

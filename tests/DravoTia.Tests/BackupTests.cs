@@ -132,12 +132,19 @@ namespace DravoTia.Tests
 			byte[] jpg = Jpeg (Color.Gray, "2020:01:01 00:00:00");
 			for (int i = 0; i <= 1000; i++)
 				File.WriteAllBytes (Path.Combine (big, i + ".jpg"), jpg);
-			string output = run.Run (Login (run, "AMAZON:s3", "PCLOUD:pcloud", "FACEBOOK:facebook") + "action nsML_pbAddFolder_photo:\n" + media + "/photos\nwait 30\n"
+			// Amazon checks the names of the folders above the chosen one: letters only here, and "dravotia-test-<id>" above media.
+			string letters = Path.Combine (Path.GetTempPath (), "z" + new string (Guid.NewGuid ().ToString ("N").Select (c => (char)('a' + c % 26)).ToArray ()));
+			string summer = Directory.CreateDirectory (Path.Combine (letters, "Summer")).FullName;
+			File.WriteAllBytes (Path.Combine (summer, "s.jpg"), jpg);
+			string output = run.Run (Login (run, "AMAZON:s3", "PCLOUD:pcloud", "FACEBOOK:facebook") + "action nsML_pbAddFolder_photo:\n" + summer + "\nwait 30\n"
+				+ "click 12.chkbxAmazon\nclick 12.chkbxAmazon\nwait 10\naction nsML_pbAddFolder_photo:\n" + media + "/photos\nwait 30\nshow 12\n"
 				+ "click 12.chkbxpcloud\nwait 10\nclick 12.chkbxAmazon\n1\nwait 10\n"
 				+ "action nsML_pbAddFolder_photo:\n" + big + "\nwait 60\nclick 12.nschkbxFacebook\n1\nwait 10\n");
+			Directory.Delete (letters, true);
 			string row (string path) => Sql (run, "select uploadInPcloud||'|'||uploadInAmazon||'|'||uploadInFacebook from lPathPhoto where fullPath = '" + path + "'");
-			// Amazon's folder-name check splits paths on '\' only, so no macOS folder passes it.
-			Assert.Contains ("Can't add this folder for Amazon upload.", output);
+			Assert.Equal ("1|1|1", row (summer));
+			Assert.Single (System.Text.RegularExpressions.Regex.Matches (output, "Can't add this folder for Amazon upload."));
+			Assert.Contains ("nschkbxFacebook NSButton \"Facebook\" on", output.Substring (output.IndexOf ("> show 12")).Split (new[] { "\n> " }, StringSplitOptions.None) [0]);
 			Assert.Equal ("0|0|1", row (media + "/photos"));
 			Assert.Contains ("Can't add folder [" + big + "] for Facebook upload. Facebook only allows 1000 photos per album.", output);
 			Assert.Equal ("1|1|0", row (big));

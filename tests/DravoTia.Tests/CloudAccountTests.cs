@@ -47,7 +47,7 @@ namespace DravoTia.Tests
 				+ "click 12.nschkbxBox\nwait\nwait\n"
 				+ "click 12.nschkbxGoogleDrive\ntype googledrivecode " + Code (run, "googledrive", "g@gmail.test") + "\naction CompleteGoogleDriveAuth:\nwait\nshow 12");
 			Assert.Contains ("nschkbxFlickr NSButton \"Flickr\" off", After (output, "show 12", false));
-			foreach (string box in new[] { "Flickr\" on", "GooglePhotos\" on", "Skydrive\" on", "Box\" on", "GoogleDrive\" on" })
+			foreach (string box in new[] { "Flickr\" on", "GooglePhotos\" on", "Smugmug\" on", "Skydrive\" on", "Dropbox\" on", "Box\" on", "GoogleDrive\" on" })
 				Assert.Contains (box, After (output, "show 12"));
 			Assert.Equal (new[] { "BOX user1@box.test", "DROPBOX user1@dropbox.test", "FLICKR f@flickr.test", "GOOGLEDRIVE g@gmail.test",
 				"GOOGLEPHOTOS p@gmail.test", "SKYDRIVE user1@onedrive.test", "SMUGMUG user1@smugmug.test" }, Stored (run));
@@ -55,6 +55,8 @@ namespace DravoTia.Tests
 				db.Open ();
 				var cmd = new SqliteCommand ("select count(*) from lMigrate where pbmEmail = 'c@x.test'", db);
 				Assert.Equal (7L, (long)cmd.ExecuteScalar ());
+				cmd = new SqliteCommand ("select uploadInSmugmug || uploadInDropbox from lPathPhoto", db);
+				Assert.Equal ("11", cmd.ExecuteScalar ().ToString ());
 			}
 
 			File.Delete (run.CloudFile ("tokens", (string)Accounts (run).First (a => (string)a ["account_type"] == "DROPBOX") ["auth_token"]));
@@ -76,14 +78,17 @@ namespace DravoTia.Tests
 			string open (int row) => "action " + row + ".nspbAddNewAct_Click_1:\naction nspbAddNewAct_Click:\n";
 			string output = run.Run (register
 				+ open (1) + "action btnConnectFlickr:\ntype txbCode " + Code (run, "flickr", "f@flickr.test") + "\naction btnCompleteAuth:\nwait\nshow 1\nclose\n"
-				+ open (2) + "wait\nwait\nclose\n"
-				+ open (3) + "expect Enter this code into the app: (\\w+)\naction btnDone_Click:\n1\ntype txtCode $1\naction btnDone_Click:\nwait\nclose\n"
+				+ open (2) + "wait\nwait\nshow 1\nclose\n"
+				+ open (3) + "expect Enter this code into the app: (\\w+)\naction btnDone_Click:\n1\ntype txtCode $1\naction btnDone_Click:\nwait\nshow 1\nclose\n"
 				+ open (4) + "wait\nwait\nshow 1\nclose\n" + open (5) + "type googledrivecode " + Code (run, "googledrive", "user1@googledrive.test")
 				+ "\naction CompleteGoogleDriveAuth:\nwait\nclose\n" + open (6) + "wait\nwait\nclose\n"
 				+ open (7) + "type textBoxCode " + Code (run, "picasa", "p@gmail.test") + "\naction btnComplete_Click:\nwait\nclose\n"
 				+ "action 3.nspbStat_Click:\nwait\naction 4.nspbStat_Click:\nwait\naction 5.nspbStat_Click:\nwait\naction 6.nspbStat_Click:\nwait\nshow 7");
 			Assert.Contains ("Please enter verification code and complete authorization.", output);
-			Assert.Contains ("nslblActStatus NSTextField \"Connected\"", After (output, "show 1", false));
+			var shown = output.Split (new[] { "> show 1\n" }, StringSplitOptions.None).Select (t => t.Split (new[] { "\n> " }, StringSplitOptions.None) [0]).ToArray ();
+			Assert.Contains ("nslblActStatus NSTextField \"Connected\"", shown [1]);
+			Assert.Contains ("nslblActUser NSTextField \"user1\"", shown [2]);
+			Assert.Contains ("nslblActUser NSTextField \"user1@dropbox.test\"", shown [3]);
 			Assert.Contains ("nslblActUser NSTextField \"user1\"", output.Substring (output.IndexOf ("[window] (cwcSkydriveController)")));
 			Assert.Equal (new[] { "BOX user1@box.test", "DROPBOX user1@dropbox.test", "FLICKR f@flickr.test", "GOOGLEDRIVE user1@googledrive.test",
 				"GOOGLEPHOTOS p@gmail.test", "SKYDRIVE user1@onedrive.test", "SMUGMUG user1@smugmug.test" }, Stored (run));

@@ -83,23 +83,28 @@ namespace DravoTia.Tests
 		public void ChosenSourceAccountsAppearOnTheMigrateTabAndUntickedOnesLeaveIt ()
 		{
 			var run = new ProgramRun ();
-			string output = run.Run (Connect (run) + "action MigrateAction:\n" +
-				"action nspbAddAccount_photo_Click:\nshow\nclick nschkbxDropbox\nclick nschkbxSkydrive\naction nsbtnSave_Click:\nwait\nviews\nshow 13\nshow 14\n" +
-				"action nspbAddAccount_photo_Click:\nshow\nclick nschkbxSkydrive\naction nsbtnSave_Click:\nwait\nviews\n");
+			var f1 = Write (run.CloudFile ("facebook", "user1@facebook.test", "Party"), "f1.jpg");
+			string output = run.Run (Connect (run) + "click 12.nschkbxFacebook\nwait 30\naction MigrateAction:\n" +
+				"action nspbAddAccount_photo_Click:\nshow\nclick nschkbxDropbox\nclick nschkbxSkydrive\nclick nschkbxFacebook\naction nsbtnSave_Click:\nwait\nviews\nshow 13\nshow 14\n" +
+				"action nspbAddAccount_photo_Click:\nshow\nclick nschkbxSkydrive\naction nsbtnSave_Click:\nwait\nviews\naction nspbMigrate_Click:\nwait 120\n");
 			// Only connected services can be chosen; Google Photos is not connected.
 			Assert.Contains ("nschkbxPicasa NSButton \"GooglePhotos\" off disabled", output);
-			Assert.Contains ("nslblMigrateStatusLine1: 2 accounts added for migration.", output);
+			Assert.Contains ("nslblMigrateStatusLine1: 3 accounts added for migration.", output);
 			Assert.Contains ("nslblActualName NSTextField \" (user1@dropbox.test)\"", output);
 			Assert.Contains ("nslblActualName NSTextField \" (user1)\"", output);
 			// Each row offers the other connected service and My Computer, not its own service.
 			Assert.Contains ("nschkbxSkydrive NSButton \"Skydrive\" on", output);
 			Assert.Contains ("nschkbxDropbox NSButton \"Dropbox\" off disabled", output);
 			Assert.Contains ("nschkbxMycomputer NSButton \"MyComputer\" on", output);
-			// Reopened, the window shows both as chosen; unticking OneDrive removes its row.
-			Assert.Contains ("nschkbxSkydrive NSButton \"Skydrive\" on\n", output.Substring (output.LastIndexOf ("> action nspbAddAccount_photo_Click:")));
-			Assert.Contains ("nslblMigrateStatusLine1: 1 accounts added for migration.", output);
+			// Reopened, the window shows all three as chosen; unticking OneDrive removes its row.
+			string reopened = output.Substring (output.LastIndexOf ("> action nspbAddAccount_photo_Click:"));
+			Assert.Contains ("nschkbxSkydrive NSButton \"Skydrive\" on\n", reopened);
+			Assert.Contains ("nschkbxFacebook NSButton \"Facebook\" on\n", reopened);
+			Assert.Contains ("nslblMigrateStatusLine1: 2 accounts added for migration.", output);
 			Assert.Equal (1, Count (run, "select count(*) from lPathPhoto where FileFolderAccount = 'ACCOUNT' and fullPath = 'Dropbox'"));
 			Assert.Equal (0, Count (run, "select count(*) from lPathPhoto where FileFolderAccount = 'ACCOUNT' and fullPath = 'Skydrive'"));
+			// The Facebook source migrates its photo.
+			Assert.Equal (f1, File.ReadAllBytes (run.CloudFile ("onedrive", "user1@onedrive.test", "Party", "f1.jpg")));
 		}
 
 		[Fact]
@@ -150,8 +155,17 @@ namespace DravoTia.Tests
 			for (int i = 0; i < 3; i++)
 				Write (run.CloudFile ("dropbox", "user1@dropbox.test", "Trip"), "d" + i + ".jpg");
 			Write (run.CloudFile ("dropbox", "user1@dropbox.test", "Trip", "Day2"), "e.jpg");
-			string output = run.Run (Connect (run) + "action MigrateManAction:\nselect cmbxFrom 8\nselect cmbxTo 5\naction pictureBox2_click:\nwait\nshow\n" +
-				"action pictureBox3Click:\nwait\nwindows\n");
+			// OneDrive: two folders at the root, one with a subfolder; each is counted once.
+			Write (run.CloudFile ("onedrive", "user1@onedrive.test", "Alps"), "a1.jpg");
+			Write (run.CloudFile ("onedrive", "user1@onedrive.test", "Alps"), "a2.jpg");
+			Write (run.CloudFile ("onedrive", "user1@onedrive.test", "Rome"), "r.jpg");
+			Write (run.CloudFile ("onedrive", "user1@onedrive.test", "Rome", "Night"), "n.jpg");
+			string output = run.Run (Connect (run) + "action MigrateManAction:\nselect cmbxFrom 9\nselect cmbxTo 4\naction pictureBox2_click:\nwait\nshow\n" +
+				"select cmbxFrom 8\nselect cmbxTo 5\naction pictureBox2_click:\nwait\nshow\naction pictureBox3Click:\nwait\nwindows\n");
+			string onedrive = output.Substring (0, output.LastIndexOf ("> select cmbxFrom 8"));
+			Assert.Contains ("lblTotAlbum NSTextField \"3\"", onedrive);
+			Assert.Contains ("lblTotPhoto NSTextField \"4\"", onedrive);
+			output = output.Substring (onedrive.Length);
 			Assert.Contains ("lblTotAlbum NSTextField \"2\"", output);
 			Assert.Contains ("lblTotPhoto NSTextField \"4\"", output);
 			// 4 photos of 3 MB at 2.5 per GB round up to 1, plus the setup fee of 19 for fewer than 5000 items.

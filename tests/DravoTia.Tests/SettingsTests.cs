@@ -85,7 +85,7 @@ namespace DravoTia.Tests
 		{
 			var run = new ProgramRun ();
 			Paid (run);
-			string output = run.Run (SignUp + "action schedulebackupAction:\nclick chkbxMon\nclick chkbxFri\nclick chkbxEnableSchedule\n" +
+			string output = run.Run (SignUp + "action schedulebackupAction:\nclick chkbxMon\nclick chkbxFri\nclick chkbxEnableSchedule\nclick rbInclude\n" +
 				"type dtpStart 17:00\ntype dtpEnd 09:00\naction btnSave_Click:\n1\ntype dtpStart 09:00\ntype dtpEnd 17:30\naction btnSave_Click:\n1\nclose\n" +
 				"action schedulebackupAction:\nshow");
 			Assert.Contains ("Second date should be greater than first date", output);
@@ -95,9 +95,11 @@ namespace DravoTia.Tests
 			Assert.Contains ("chkbxFri NSButton \"\" on", reopened);
 			Assert.Contains ("chkbxTue NSButton \"\" off", reopened);
 			Assert.Contains ("chkbxEnableSchedule NSButton \"\" on", reopened);
+			Assert.Contains ("rbInclude NSButtonCell on", reopened);
+			Assert.Contains ("rbExclude NSButtonCell off", reopened);
 			Assert.Matches ("dtpStart NSDatePicker \"[0-9-]+ 09:00\"", reopened);
 			Assert.Matches ("dtpEnd NSDatePicker \"[0-9-]+ 17:30\"", reopened);
-			Assert.Equal (1, Query (run, "select loginEmail from lBackupSchedule").Split (';').Length);
+			Assert.Equal ("True", Query (run, "select includeExcludeTime from lBackupSchedule"));
 		}
 
 		[Fact]
