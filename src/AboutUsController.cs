@@ -45,7 +45,7 @@ namespace DravoTia
 			// font, line break mode and alignment.
 			NSMutableAttributedString str = new NSMutableAttributedString ("team@photovault.example");
 				NSRange strRange = new NSRange (0, str.Length);
-				NSUrl url = new NSUrl ("http://google.com/");
+				NSUrl url = new NSUrl ("mailto:" + str.Value);
 				NSFont plainFont = teampbm.Font;
 				NSMutableParagraphStyle paragraphStyle = new  NSMutableParagraphStyle ();
 				paragraphStyle.LineBreakMode = teampbm.Cell.LineBreakMode;
