@@ -351,6 +351,14 @@ namespace DravoTia
         {
             try
             {
+                if (e.Error != null || e.Cancelled)
+                {
+                    InvokeOnMainThread(() =>
+                    {
+                        NSAlert.WithMessage("Sorry, DravoTia update could not be downloaded.", "OK", "", "", string.Empty).RunModal();
+                    });
+                    return;
+                }
                 InvokeOnMainThread(() =>
                {
                 NSAlert.WithMessage("DravoTia latest Update download complete. Click 'OK' to install the update", "OK", "", "", string.Empty).RunModal();
