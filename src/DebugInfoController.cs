@@ -162,11 +162,11 @@ namespace DravoTia
                 Body = Body + "<br>Pbm Windows Version :" + DravoTia.belsaRen.pbmActivity.pbmVersion;
 
                 string sqlitepbmPath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), "dravotiaDb.sqlite");
-                // The current user object is read again here, so a null user throws at this point
-                // and ends in the failure alert.
-                string sqlitedestFileName = staticGlobalConst1.pbmUserObj.pbmLoginEmail + "_" +
+                // The current user object is read again here; without one, an empty name prefix and
+                // the system temp folder are used.
+                string sqlitedestFileName = (staticGlobalConst1.pbmUserObj == null ? "" : staticGlobalConst1.pbmUserObj.pbmLoginEmail) + "_" +
                     DateTime.Now.ToString().Replace(":", "_").Replace("-", "_").Replace("/", "_") + "_Mac_" + "dravotiaDb.sqlite";
-                string sqlitepbmAppBackupPath = System.IO.Path.Combine(staticGlobalConst1.pbmUserObj.myComputerSavePathTemp, sqlitedestFileName);
+                string sqlitepbmAppBackupPath = System.IO.Path.Combine(staticGlobalConst1.pbmUserObj == null ? System.IO.Path.GetTempPath() : staticGlobalConst1.pbmUserObj.myComputerSavePathTemp, sqlitedestFileName);
 
                 bool checkBoxState = false;
                 // The checkbox is read on the main thread into a local so the worker thread never
