@@ -41,7 +41,7 @@ namespace DravoTia
                 var full = await dbx.Users.GetSpaceUsageAsync();
                 Console.WriteLine("{0} - {1}", full.Used, full.Allocation);
                 quotadetails[0] = full.Used;
-                quotadetails[1] = full.Allocation.AsIndividual.Value.Allocated;
+                quotadetails[1] = full.Allocation.IsTeam ? full.Allocation.AsTeam.Value.Allocated : full.Allocation.AsIndividual.Value.Allocated;
 
             }
             return quotadetails;
@@ -106,7 +106,8 @@ namespace DravoTia
         }
         public async static Task<FileMetadata> Upload(string accessToken, string folder, string fileName, string fileContent)
         {
-            FileStream fs = new FileStream(fileContent, mode: System.IO.FileMode.Open, access: FileAccess.Read);
+            using (FileStream fs = new FileStream(fileContent, mode: System.IO.FileMode.Open, access: FileAccess.Read))
+            {
             Byte[] bytes = new Byte[fs.Length];
             using (var dbx = new DropboxClient(accessToken))
             {
@@ -116,6 +117,7 @@ namespace DravoTia
                     return await dbx.Files.UploadAsync("/" + folder + "/" + fileName, WriteMode.Overwrite.Instance, body: fs);
 
                 }
+            }
             }
         }
 

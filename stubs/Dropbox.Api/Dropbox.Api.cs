@@ -96,8 +96,15 @@ namespace Dropbox.Api.Users
 	public class SpaceAllocation
 	{
 		public Individual AsIndividual { get; internal set; }
+		public Team AsTeam { get; internal set; }
+		public bool IsTeam => AsTeam != null;
 
 		public class Individual
+		{
+			public IndividualSpaceAllocation Value { get; internal set; }
+		}
+
+		public class Team
 		{
 			public IndividualSpaceAllocation Value { get; internal set; }
 		}
