@@ -374,7 +374,7 @@ namespace DravoTia
                                 query = "SELECT count(*) from pbmHttpUrlDeduped where pbmUserEmail = '" + loginEmail + "' AND accountType ='FOLDER' AND deDuped = '1' AND sourceActUserId = '" + sqlQuote(accountDedupeObject.accountName) + "'";
                                 photosDedupedCount = pbmSqliteHelper.scalarQuery(query).ToString();
                                 folderText = photoCount + " photos found in " + folderCount + " albums. " + photosDedupedCount + " photos deduped.";
-                                
+                                accountDedupeObject.setLblUserName(folderText);
                             }
                     }
                 }

@@ -62,6 +62,7 @@ namespace DravoTia.Tests
 			Assert.Contains ("nslblDedupeStatusLine1: 4 of 4 photos processed for dedupe.", output);
 			Assert.Contains ("nslblDedupeStatusLine2: 1 photos deduped so far.", output);
 			Assert.Contains ("nslblDedupeStatusLine2: 2 photos deduped so far.", output);
+			Assert.Contains ("[label] nslblUsername: 3 photos found in 1 albums. 1 photos deduped.", output);
 			string moved = Path.Combine (pics, "DravoTia Dedupe");
 			Assert.Single (Names (moved));
 			Assert.Equal (new[] { "a.jpg", "b.jpg", "c.jpg" }, Names (pics).Concat (Names (moved)).OrderBy (n => n));
