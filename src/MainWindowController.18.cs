@@ -29,8 +29,9 @@ namespace DravoTia
 			public void SelectionDidChange (NSNotification notification) {
 				var comboBox = notification.Object as NSComboBox;
 				nint index = comboBox.SelectedIndex;
-				// Throws if the notification object is not an NSComboBox, or if nothing is
-				// selected and SelectedIndex is -1.
+				// Throws if the notification object is not an NSComboBox.
+				if (index < 0)
+					return;
 				System.Console.WriteLine (dataSource.ObjectValueForItem (comboBox, index));
 			}
 
@@ -45,6 +46,8 @@ namespace DravoTia
 			public void SelectionDidChange (NSNotification notification) {
 				var comboBox = notification.Object as NSComboBox;
 				nint index = comboBox.SelectedIndex;
+				if (index < 0)
+					return;
 				System.Console.WriteLine (dataSourceS3.ObjectValueForItem (comboBox, index));
 			}
 
@@ -280,10 +283,11 @@ namespace DravoTia
                                 }
                             });
                         }
-                        // From 9 rows on, one row's height is taken back off the document view.
+                        // When the views were re-added and there are 9 rows or more, one row's
+                        // height is taken back off the document view.
                         // objDedupe is the last view added and is only set when addRemovePath is
                         // true.
-                        if (dataSetFolders.Tables[0].Rows.Count >= 9)
+                        if (addRemovePath == true && dataSetFolders.Tables[0].Rows.Count >= 9)
                         {
                             this.InvokeOnMainThread(delegate
                             {
