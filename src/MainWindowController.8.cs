@@ -62,15 +62,18 @@ namespace DravoTia
 					else
 					{
 						// PEAK and STANDARD entries may end in "_<number>": when that last part
-						// parses as Int64 ticks, it is cut off so the key matches the plain name.
+						// parses as Int64 ticks with as many digits as the current ticks, it is cut
+						// off so the key matches the plain name.
 						// Example: "IMG_1234_636500000000000000" becomes "IMG_1234". Any entry
-						// whose last part is not a number is kept whole by the catch below.
+						// whose last part is not such a number is kept whole by the catch below.
 						var tempArr = itm_tempFailedFiles.Split('_');
 						var count = tempArr.Count();
 
 						var checkTicks = tempArr[count - 1];
 						try
 						{
+							if (checkTicks.Length != DateTime.Now.Ticks.ToString().Length)
+								throw new FormatException();
 							long unixTimeStampInTicks = Convert.ToInt64(checkTicks);
 							// The DateTime is built only to throw for out-of-range ticks, so an
 							// overlarge or negative number sends the entry to the catch and it is
@@ -130,6 +133,8 @@ namespace DravoTia
 						var checkTicks = tempArr[count - 1];
 						try
 						{
+							if (checkTicks.Length != DateTime.Now.Ticks.ToString().Length)
+								throw new FormatException();
 							long unixTimeStampInTicks = Convert.ToInt64(checkTicks);
 							var date = new DateTime(unixTimeStampInTicks);
 
