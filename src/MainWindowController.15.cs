@@ -437,9 +437,9 @@ namespace DravoTia
 
 						staticGlobalConst1.pbmUserObj.lipathVideo.Add(pPath);
 					}
-					// At this row count, one row height of the growth added above is taken back.
-					// objFolder is the last row added.
-					if (dsFolders.Tables[0].Rows.Count >= 13) 
+					// When rebuilding at this row count, one row height of the growth added above
+					// is taken back. objFolder is the last row added.
+					if (addRemovePath && dsFolders.Tables[0].Rows.Count >= 13) 
 					{
 						InvokeOnMainThread(delegate
 						{

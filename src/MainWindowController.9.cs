@@ -84,11 +84,11 @@ namespace DravoTia
 						staticGlobalConst1.pbmUserObj.lipathPhoto.Add (pPath);
 					}
 
-					// With 13 or more rows, the document view is shrunk once by the height of the
+					// When rebuilding with 13 or more rows, the document view is shrunk once by the height of the
 					// last row view created. The queued row callbacks run before this one on the
 					// main thread, so every growth step has already been applied when the shrink
 					// happens.
-					if (dspath.Tables [0].Rows.Count >= 13) {
+					if (addRemovePath && dspath.Tables [0].Rows.Count >= 13) {
 						InvokeOnMainThread (()=>{
 							this.docView.SetFrameSize (new CGSize (this.docView.Frame.Size.Width, this.docView.Frame.Size.Height - objFolder.View.Frame.Height));
 						});
