@@ -286,8 +286,9 @@ namespace DravoTia
 					}
 				}
 			} catch (Exception ex) {
-				// Any failure is shown as an alert; retunedInBetween keeps its current value, so
-				// completion decides what to log from that.
+				// Any failure is shown as an alert; retunedInBetween is set so completion hides the
+				// quote and logs no cost.
+				this.retunedInBetween = true;
 				this.InvokeOnMainThread (delegate {
 					NSAlert alert = NSAlert.WithMessage (ex.Message,
 						"OK", "", "", string.Empty);
