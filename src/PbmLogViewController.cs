@@ -444,7 +444,7 @@ namespace DravoTia
 				// logInfoWarnError controls whether they are written to the console.
 				if (staticGlobalConst1.exceptionFlag)
 				{
-					NSAlert.WithMessage (ex.ToString(), "OK", "", "", string.Empty).RunModal ();
+					InvokeOnMainThread (() => NSAlert.WithMessage (ex.ToString(), "OK", "", "", string.Empty).RunModal ());
 				}
 				if (staticGlobalConst1.logInfoWarnError)
 				{
@@ -496,6 +496,8 @@ namespace DravoTia
 
 
 
+				if (bgwPerformAction.IsBusy)
+					return;
 				// These fields are read by bgwPerformAction_DoWork on the worker thread, so they
 				// must be set before RunWorkerAsync. Here they select failed photos to copy.
 				photoOrVideo = true; //this is photo "True"
@@ -574,6 +576,8 @@ namespace DravoTia
 
 
 
+				if (bgwPerformAction.IsBusy)
+					return;
 				// Here the flags select failed videos to copy.
 				photoOrVideo = false; //this is photo "False"
 				copyMoveDelete = "COPY";//copy the failed files
@@ -643,6 +647,8 @@ namespace DravoTia
 
 
 
+				if (bgwPerformAction.IsBusy)
+					return;
 				// Here the flags select successful photos to copy.
 				photoOrVideo = true; //this is photo "True"
 				copyMoveDelete = "COPY";//copy the successful files
@@ -710,6 +716,8 @@ namespace DravoTia
 
 
 
+				if (bgwPerformAction.IsBusy)
+					return;
 				// Here the flags select successful videos to copy.
 				photoOrVideo = false; //this is photo "False"
 				copyMoveDelete = "COPY";//copy the successful files
