@@ -35,7 +35,7 @@ namespace DravoTia.belsaRen
                 {
                     if (pbmExceptionHandler.IsWebsiteUp("http://www.google.com"))
                     {
-                        if (pbmExceptionHandler.IsWebsiteUp("http://www.photobackup.example/api/?fn=authenticateUser&key=YOUR_API_KEY&loginemail=user@mail.example&psw=YOUR_PASSWORD"))
+                        if (!pbmExceptionHandler.IsWebsiteUp("http://www.photobackup.example/api/?fn=authenticateUser&key=YOUR_API_KEY&loginemail=user@mail.example&psw=YOUR_PASSWORD"))
                         {
                             staticGlobalConst1.openNetErrorForm("Trouble communicating with the server. Please wait.", true);
                             MainWindowController.SignInlogger.Fatal("DravoTia server error message shown:  > Trouble communicating with the server. Please wait. > " + pbmActivity.externalIP + " > " + staticGlobalConst1.pbmUserObj.pbmLoginEmail);
