@@ -516,8 +516,9 @@ namespace DravoTia.belsaRen
 
 				#endregion pbm logic
 
-				// httpRes was overwritten by the paging above, so the first response is parsed
-				// again before the next section.
+				// httpRes was overwritten by the paging above, so the video list is fetched and
+				// parsed before the next section.
+				httpRes1 = facebookClient1.Get("/me/videos?fields=source,id,created_time");
 				httpRes = JObject.Parse(httpRes1.ToString());
 
 				#region photos videos

@@ -91,12 +91,12 @@ namespace Facebook
 			if (parts.Length == 2 && parts [1] == "albums" && IsUser (parts [0], account)) {
 				foreach (var d in new DirectoryInfo (dir).GetDirectories ().Where (d => d.Name != videosAlbum).OrderBy (d => d.Name))
 					data.Add (new JsonObject { { "id", Id (d.Name) }, { "name", d.Name }, { "count", Files (d).Count () }, { "created_time", Time (d.CreationTimeUtc) } });
-			} else if (parts.Length == 2 && parts [1] == "photos" && !IsUser (parts [0], account)) {
-				string album = FromId (parts [0]);
+			} else if (parts.Length == 2 && (parts [1] == "photos" && !IsUser (parts [0], account) || parts [1] == "videos" && IsUser (parts [0], account))) {
+				string album = parts [1] == "videos" ? videosAlbum : FromId (parts [0]);
 				var d = new DirectoryInfo (Path.Combine (dir, album));
-				if (!d.Exists)
+				if (!d.Exists && parts [1] == "photos")
 					throw new Exception ("(GraphMethodException - #100) Unsupported get request: " + parts [0]);
-				foreach (var f in Files (d)) {
+				foreach (var f in d.Exists ? Files (d) : new FileInfo [0]) {
 					string source = "https://graph.facebook.com/files/" + Uri.EscapeDataString (account) + "/" + Uri.EscapeDataString (album) + "/" + Uri.EscapeDataString (f.Name);
 					data.Add (new JsonObject { { "id", Id (album + "/" + f.Name) }, { "source", source }, { "created_time", Time (f.LastWriteTimeUtc) },
 						{ "images", new List<object> { new JsonObject { { "source", source } } } } });

@@ -85,6 +85,7 @@ namespace DravoTia.Tests
 		{
 			var run = new ProgramRun ();
 			var f1 = Write (run.CloudFile ("facebook", "user1@facebook.test", "Party"), "f1.jpg");
+			Write (run.CloudFile ("facebook", "user1@facebook.test", "Videos"), "v1.mp4");
 			string output = run.Run (Connect (run) + "click 12.nschkbxFacebook\nwait 30\naction MigrateAction:\n" +
 				"action nspbAddAccount_photo_Click:\nshow\nclick nschkbxDropbox\nclick nschkbxSkydrive\nclick nschkbxFacebook\naction nsbtnSave_Click:\nwait\nviews\nshow 13\nshow 14\n" +
 				"action nspbAddAccount_photo_Click:\nshow\nclick nschkbxSkydrive\naction nsbtnSave_Click:\nwait\nviews\naction nspbMigrate_Click:\nwait 120\n");
@@ -104,7 +105,8 @@ namespace DravoTia.Tests
 			Assert.Contains ("nslblMigrateStatusLine1: 2 accounts added for migration.", output);
 			Assert.Equal (1, Count (run, "select count(*) from lPathPhoto where FileFolderAccount = 'ACCOUNT' and fullPath = 'Dropbox'"));
 			Assert.Equal (0, Count (run, "select count(*) from lPathPhoto where FileFolderAccount = 'ACCOUNT' and fullPath = 'Skydrive'"));
-			// The Facebook source migrates its photo.
+			// The Facebook source lists its video and migrates its photo.
+			Assert.Equal (1, Count (run, "select count(*) from pbmHttpUrl where accountType = 'FACEBOOK' and albumName = 'Videos'"));
 			Assert.Equal (f1, File.ReadAllBytes (run.CloudFile ("onedrive", "user1@onedrive.test", "Party", "f1.jpg")));
 		}
 
