@@ -79,10 +79,9 @@ namespace DravoTia.belsaRen
 
                 JObject o = JObject.Parse(jResult);
 
-                // The count is read from the response on every pass. If the count exceeds the
-                // items actually returned, indexing past the end throws. That error is logged and
-                // rethrown by the outer catch.
-                for (int i = 0; i < Convert.ToInt32(o["response"]["checkins"]["count"].ToString()) ; i++)
+                // The loop covers the items actually returned in the response. Any error is
+                // logged and rethrown by the outer catch.
+                for (int i = 0; i < o["response"]["checkins"]["items"].Count() ; i++)
                 {
                     if (staticGlobalConst1.pbmUserObj.pauseUpload)
                     {
@@ -139,7 +138,7 @@ namespace DravoTia.belsaRen
 
 
             
-                for (int i = 0; i < Convert.ToInt32(o["response"]["checkins"]["count"].ToString()) ; i++)
+                for (int i = 0; i < o["response"]["checkins"]["items"].Count() ; i++)
                 {
                     if (staticGlobalConst1.pbmUserObj.pauseUpload)
                     {
@@ -508,7 +507,10 @@ namespace DravoTia.belsaRen
             
                 ChildrenResource.ListRequest request = staticGlobalConst1.googleDs.Children.List(Id);
                 request.Oauth_token = tc.auth_Token;
-                    foreach (var child in request.Fetch().Items)
+                do
+                {
+                    var children = request.Fetch();
+                    foreach (var child in children.Items)
                     {
                         var gfile = staticGlobalConst1.googleDs.Files.Get(child.Id).Fetch();
                         // MimeType is read before the null check below, so a null file would throw
@@ -535,6 +537,9 @@ namespace DravoTia.belsaRen
                             }
                         }
                     }
+                    request.PageToken = children.NextPageToken;
+                }
+                while (!String.IsNullOrEmpty(request.PageToken));
               
 
         }
@@ -739,9 +744,9 @@ namespace DravoTia.belsaRen
                     {
                         Google.Apis.Drive.v2.Data.FileList files = request.Fetch();
 
-                        try
+                        for (int i = 0; i < files.Items.Count; i++)
                         {
-                            for (int i = 0; i < files.Items.Count; i++)
+                            try
                             {
                                 Google.Apis.Drive.v2.Data.File f = files.Items[i];
 
@@ -749,18 +754,18 @@ namespace DravoTia.belsaRen
                                 {
                                     dictIdNCap.Add(f.Id, f.Title);
                                     // Only the first parent is used. A folder with no parents
-                                    // throws, and the empty catch then drops the rest of that
-                                    // page.
+                                    // throws, and the empty catch then skips only that
+                                    // folder.
                                     arAlbums.Add(new pbmAlbums(f.Title.ToString(), f.Id.ToString(), f.Parents[0].Id, f.Parents[0].IsRoot.ToString(), false, ""));
                                     dictChildParent.Add((f.Id).ToString(), (f.Parents[0].Id.ToString()));
                                 }
 
                             }
-                        }
-                        catch (Exception ex1)
-                        {
+                            catch (Exception ex1)
+                            {
 
 
+                            }
                         }
                         liFiles.AddRange(files.Items);
 
@@ -837,7 +842,7 @@ namespace DravoTia.belsaRen
                                     // Only root-level folders are added here. Deeper folders are
                                     // reached through getFilesByParrentId. Keys are upper-cased,
                                     // so titles that differ only in case map to one entry.
-                                    if (f.Parents[0].IsRoot.ToString().ToUpper().Equals("TRUE") == true)
+                                    if (f.Parents != null && f.Parents.Count > 0 && f.Parents[0].IsRoot.ToString().ToUpper().Equals("TRUE") == true)
                                     {
                                         iwowRoot++;
                                         if (!tc.dictlAlbums.ContainsKey(f.Title.ToString().ToUpper()))
@@ -847,7 +852,14 @@ namespace DravoTia.belsaRen
                                             // children are not walked.
                                             if (f.Title != "Google Photos")
                                             {
-                                                getFilesByParrentId(f.Id, f.Title.ToUpper(), tc);
+                                                try
+                                                {
+                                                    getFilesByParrentId(f.Id, f.Title.ToUpper(), tc);
+                                                }
+                                                catch (Exception ex2)
+                                                {
+                                                    Console.WriteLine("An error occurred: " + ex2.Message);
+                                                }
                                             }
                                         }
                                     }

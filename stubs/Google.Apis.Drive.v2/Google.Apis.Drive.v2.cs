@@ -41,6 +41,7 @@ namespace Google.Apis.Drive.v2.Data
 	public class ChildList
 	{
 		public IList<ChildReference> Items { get; internal set; }
+		public string NextPageToken { get; internal set; }
 	}
 
 	public class ChildReference
@@ -234,11 +235,19 @@ namespace Google.Apis.Drive.v2
 			}
 
 			public string Oauth_token { get; set; }
+			public int MaxResults { get; set; } = 100;
+			public string PageToken { get; set; }
 
+			// The page token is the offset of the next page, as in the files list.
 			public ChildList Fetch ()
 			{
 				string root = service.Root (Oauth_token);
-				return new ChildList { Items = Directory.EnumerateFileSystemEntries (DriveService.Local (root, folderId)).OrderBy (p => p, StringComparer.Ordinal).Select (p => new ChildReference { Id = DriveService.Describe (root, p).Id }).ToList () };
+				var all = Directory.EnumerateFileSystemEntries (DriveService.Local (root, folderId)).OrderBy (p => p, StringComparer.Ordinal).ToList ();
+				int offset = string.IsNullOrEmpty (PageToken) ? 0 : int.Parse (PageToken), next = Math.Min (offset + MaxResults, all.Count);
+				return new ChildList {
+					Items = all.Skip (offset).Take (next - offset).Select (p => new ChildReference { Id = DriveService.Describe (root, p).Id }).ToList (),
+					NextPageToken = next < all.Count ? next.ToString () : null
+				};
 			}
 		}
 	}
