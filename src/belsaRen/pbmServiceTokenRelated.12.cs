@@ -16,6 +16,7 @@ namespace DravoTia.belsaRen
     using System.Net.Sockets;
     using System.Security.Cryptography.X509Certificates;
     using System.Text;
+    using System.Text.RegularExpressions;
     using System.Web;
     using System.Web.Util;
 
@@ -111,14 +112,14 @@ namespace DravoTia.belsaRen
         #region PHOTOBUCKET FOLDER RELATED (CREATE, LOADALBUM, LOADPHOTO)
 
         /// <summary>
-        /// Creates an album at the base, reloads the album lists, then looks the album up in
-        /// dictlAlbums by its upper-cased name and makes it private.
+        /// Creates an album at the base, reloads the album lists, then looks the album up by
+        /// its name and makes it private.
         /// </summary>
         private static void createPhotobucketAlbum(TokenCl tc, string albumName, pbmFiles pbmFile)
         {
             staticGlobalConst1._photobucket.CreateNewAlbumAtBase(albumName);
             loadPhotobucketAlbumNew(tc);
-            PhotobucketNet.Album album = staticGlobalConst1._photobucket.GetCurrentUsersAlbum(tc.dictlAlbums[albumName.ToUpper()].ToString());
+            PhotobucketNet.Album album = staticGlobalConst1._photobucket.GetCurrentUsersAlbum(albumName);
             staticGlobalConst1._photobucket.MakeAlbumPrivate(album, "");
         }
 
@@ -197,7 +198,7 @@ namespace DravoTia.belsaRen
                 {
                     staticGlobalConst1._photobucket.CreateNewAlbumAtBase(albumName);
                     loadPhotobucketAlbumNew(tc);
-                    PhotobucketNet.Album album = staticGlobalConst1._photobucket.GetCurrentUsersAlbum(tc.dictlAlbums[albumName.ToUpper()].ToString());
+                    PhotobucketNet.Album album = staticGlobalConst1._photobucket.GetCurrentUsersAlbum(albumName);
                     staticGlobalConst1._photobucket.MakeAlbumPrivate(album, "");
                 }
 
@@ -213,7 +214,7 @@ namespace DravoTia.belsaRen
                         {
                             staticGlobalConst1._photobucket.CreateNewAlbumAtBase(path1[j].ToString());
                             loadPhotobucketAlbumNew(tc);
-                            PhotobucketNet.Album album = staticGlobalConst1._photobucket.GetCurrentUsersAlbum(tc.dictlAlbums[path1[j].ToUpper()].ToString());
+                            PhotobucketNet.Album album = staticGlobalConst1._photobucket.GetCurrentUsersAlbum(path1[j]);
                             staticGlobalConst1._photobucket.MakeAlbumPrivate(album, "");
                         }
                     }
@@ -247,10 +248,10 @@ namespace DravoTia.belsaRen
 
             try
             {
-                PhotobucketNet.Album parentAlbum = staticGlobalConst1._photobucket.GetCurrentUsersAlbum(tc.dictlAlbums[parentname.ToUpper()].ToString());
+                PhotobucketNet.Album parentAlbum = staticGlobalConst1._photobucket.GetCurrentUsersAlbum(parentname);
                 staticGlobalConst1._photobucket.CreateNewAlbumInAlbum(childname, parentAlbum);
                 loadPhotobucketAlbumNew(tc);
-                PhotobucketNet.Album album = staticGlobalConst1._photobucket.GetCurrentUsersAlbum(tc.dictlAlbums[(parentname + "/" + childname).ToUpper()].ToString());
+                PhotobucketNet.Album album = staticGlobalConst1._photobucket.GetCurrentUsersAlbum(parentname + "/" + childname);
                 staticGlobalConst1._photobucket.MakeAlbumPrivate(album, "");
 
             }
@@ -570,7 +571,7 @@ namespace DravoTia.belsaRen
             // bucket matches.
             request.BucketName = tc.dictlAlbums[pbmFile.uploadInFolder.ToUpper()].ToString();
             request.Key = pbmFile.imageName;
-            request.FilePath = pbmFile.fullPath;
+            request.FilePath = (pbmFile.fileOrUrl) ? pbmFile.fullPath : pbmFile.fullPathIfUrl;
             Amazon.S3.Model.PutObjectResponse response = staticGlobalConst1.s3Client.PutObject(request);
             pbmFile.uploadStatusPassOrFail = true;
             return response.ETag;
@@ -634,6 +635,7 @@ namespace DravoTia.belsaRen
                 request.AppendLine("POST /o/oauth2/token HTTP/1.1");
                 request.AppendLine("Host: accounts.google.com");
                 request.AppendLine("Content-Type: application/x-www-form-urlencoded");
+                request.AppendLine("Connection: close");
                 // Content-Length must equal the byte count of the ASCII body, otherwise the server
                 // reads a short body or waits for more.
                 request.AppendLine("Content-Length: " + sentMessage.Length);
@@ -659,9 +661,9 @@ namespace DravoTia.belsaRen
                     }
                     else if (helper.Contains("access_token"))
                     {
-                        // Strips the key, quotes and commas from the JSON line. For example,
-                        // "access_token" : "abc", becomes abc after the Trim below.
-                        response = helper.Replace("\"access_token\" :", "");
+                        // Takes the value from the JSON line, with or without spaces around the
+                        // colon. For example, "access_token" : "abc", becomes abc.
+                        response = Regex.Match(helper, "\"access_token\"\\s*:\\s*\"([^\"]*)\"").Groups[1].Value;
                         response = response.Replace("\"", "");
                         response = response.Replace(",", "");
                     }
@@ -672,6 +674,8 @@ namespace DravoTia.belsaRen
 
                 } while (true);
 
+                if (response.Trim() == "")
+                    throw new Exception("No access_token in token response.");
                 tc.auth_Token = response.Trim();
                 Dictionary<string, string> myCollections1 = new Dictionary<string, string>();
 
