@@ -277,7 +277,7 @@ namespace DravoTia
 			string returnToken = "TOKEN DETAILS ";
 			try
 			{
-				returnToken += tc.userId + " " + tc.userName + " " + tc.accountType + " " + tc.auth_Token + " " + tc.defaultAccount + " " + tc.tokenExpired;
+				returnToken += tc.userId + " " + tc.userName + " " + tc.accountType + " " + tc.defaultAccount + " " + tc.tokenExpired;
 
 			}
 			catch (Exception ex)

@@ -23,7 +23,7 @@ namespace DravoTia.belsaRen
         /// </summary>
         public static void loadPhotoHttpUrls(TokenCl tc,String migrateDedupe)
         {
-            staticGlobalConst1.log.Info("loadPhotoHttpUrls called  > " + tc.accountType + " > " + tc.defaultAccount.ToString() + " > " + tc.auth_Token + " > " + tc.userId + " > " + tc.userName 
+            staticGlobalConst1.log.Info("loadPhotoHttpUrls called  > " + tc.accountType + " > " + tc.defaultAccount.ToString() + " > " + tc.userId + " > " + tc.userName 
                 + " > " + tc.liPhotos.Count.ToString() + " > " + tc.dictlAlbums.Count.ToString());
             try
             {
