@@ -192,6 +192,8 @@ namespace DravoTia.belsaRen
             }
                 catch (Exception ex)
             {
+                utilityFn.pushExeptionDataToLogentires(ex.Message.ToString() + " > " + ex.ToString() + " > " + ex.StackTrace.ToString(), ex);
+                throw;
             }
         }
 
@@ -200,7 +202,7 @@ namespace DravoTia.belsaRen
             try
             {
 
-                string postData1 = "path=" + subfolderpath;
+                string postData1 = "path=" + Uri.EscapeDataString(subfolderpath);
                 HttpWebRequest subfolderrequest = (HttpWebRequest)WebRequest.Create("https://api.pcloud.com/listfolder?access_token=" + tc.auth_Token);
                 subfolderrequest.Method = "POST";
                 subfolderrequest.ContentType = "application/x-www-form-urlencoded";
@@ -251,7 +253,7 @@ namespace DravoTia.belsaRen
                             {
                                 // Builds the form body with the file's fileid and the folder path
                                 // being walked.
-                                string postData2 = "fileid=" + item["fileid"] + "&path=" + subfolderpath + "" ?? "";
+                                string postData2 = "fileid=" + item["fileid"] + "&path=" + Uri.EscapeDataString(subfolderpath) + "" ?? "";
                                 HttpWebRequest getfilelink = (HttpWebRequest)WebRequest.Create("https://api.pcloud.com/getfilepublink?access_token=" + tc.auth_Token);
                                 getfilelink.Method = "POST";
                                 getfilelink.ContentType = "application/x-www-form-urlencoded";
@@ -628,7 +630,7 @@ namespace DravoTia.belsaRen
                 if (checkFolderExistsNewWOPbmFile(tc, prefixPlusNewFolder.TrimEnd('/'), true, false) == false)
                 {
                        // The leading "/" makes the path absolute from the pCloud root.
-                       string postData1 = "path=" + "/" + prefixPlusNewFolder.TrimEnd('/');
+                       string postData1 = "path=" + Uri.EscapeDataString("/" + prefixPlusNewFolder.TrimEnd('/'));
                     HttpWebRequest createfolderrequest = (HttpWebRequest)WebRequest.Create("https://api.pcloud.com/createfolder?access_token=" + tc.auth_Token);
                     createfolderrequest.Method = "POST";
                     createfolderrequest.ContentType = "application/x-www-form-urlencoded";
@@ -680,7 +682,7 @@ namespace DravoTia.belsaRen
                 ArrayList subfoldr;
                 ArrayList temglist;
 
-                string postData1 = "path=" + folderpath;
+                string postData1 = "path=" + Uri.EscapeDataString(folderpath);
                 HttpWebRequest rootfolderrequest = (HttpWebRequest)WebRequest.Create("https://api.pcloud.com/listfolder?access_token=" + accesstoken);
                 rootfolderrequest.Method = "POST";
                 rootfolderrequest.ContentType = "application/x-www-form-urlencoded";
@@ -771,7 +773,7 @@ namespace DravoTia.belsaRen
                 string fullPath = pbmFile.fullPathForUploadPcloud1;
                 // The target folder and the file name are passed as query parameters of the upload
                 // URL.
-                var path = "path=" + "/" + fullPath + "&filename=" + pcloudPathName +"" ?? "";
+                var path = "path=" + Uri.EscapeDataString("/" + fullPath) + "&filename=" + Uri.EscapeDataString(pcloudPathName) +"" ?? "";
 
                 FileStream fileStreamLoadPathPhoto = new FileStream(pbmFile.fileOrUrl ? pbmFile.fullPath : pbmFile.fullPathIfUrl, FileMode.Open, FileAccess.Read);
                 BinaryReader binaryReader = new BinaryReader(fileStreamLoadPathPhoto);
