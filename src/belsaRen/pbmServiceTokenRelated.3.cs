@@ -161,9 +161,8 @@ namespace DravoTia.belsaRen
             var outerArray = new JArray();
 
             int countalbums = 1;
-            // Count is taken before the null check below, so a feed with no "entry" throws a
-            // NullReferenceException here and the check never guards anything.
-            int totalAlbums = json.SelectToken("entry").Children().Count();
+            // A feed with no "entry" counts as zero albums, and the check below skips the loop.
+            int totalAlbums = json.SelectToken("entry") != null ? json.SelectToken("entry").Children().Count() : 0;
 
             if (json.SelectToken("entry") != null)
             {
