@@ -429,7 +429,7 @@ namespace DravoTia.belsaRen
             string nameUrl = nameTemp1;
 
             //ensure url name starts with capital letter
-            if (!Char.IsLetter(nameUrl[0])) { nameUrl = "A" + nameUrl; }
+            if (!((nameUrl[0] >= 'a' && nameUrl[0] <= 'z') || (nameUrl[0] >= 'A' && nameUrl[0] <= 'Z'))) { nameUrl = "A" + nameUrl; }
             nameUrl = Char.ToUpper(nameUrl[0]) + nameUrl.Substring(1);
 
             // Any character other than letters, digits, space or hyphen becomes a hyphen, then
