@@ -112,7 +112,7 @@ namespace DravoTia.belsaRen
                 }
                 catch (Exception e)
                 {
-
+                    utilityFn.pushExeptionDataToLogentires(e.Message.ToString() + " > " + e.ToString() + " > " + e.StackTrace.ToString(), e);
                 }
             } while (jom["Response"]["Pages"] is not null);
         }
