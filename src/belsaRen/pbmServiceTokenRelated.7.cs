@@ -165,6 +165,7 @@ namespace DravoTia.belsaRen
                 sb.AppendLine("POST /o/oauth2/token HTTP/1.1");
                 sb.AppendLine("Host: accounts.google.com");
                 sb.AppendLine("Content-Type: application/x-www-form-urlencoded");
+                sb.AppendLine("Connection: close");
                 sb.AppendLine("Content-Length: " + cl.Length);
                 sb.AppendLine();
                 bytes = Encoding.ASCII.GetBytes(sb.ToString());
@@ -181,7 +182,7 @@ namespace DravoTia.belsaRen
 
                     if (line.Contains("access_token"))
                     {
-                        resultToken = line.Replace("\"access_token\" :", "");
+                        resultToken = Regex.Match(line, "\"access_token\"\\s*:\\s*\"([^\"]*)\"").Groups[1].Value;
                         resultToken = resultToken.Replace("\"", "");
                         resultToken = resultToken.Replace(",", "");
                     }
@@ -192,6 +193,8 @@ namespace DravoTia.belsaRen
                     }
                 }
 
+                if (resultToken.Trim() == "")
+                    throw new Exception("No access_token in token response.");
                 tc.auth_Token = resultToken.Trim();
 
 
@@ -574,7 +577,7 @@ namespace DravoTia.belsaRen
                 HttpWebRequest requestSkydriveAlbumChild = WebRequest.Create("https://graph.microsoft.com/v1.0/me/drive/items/" + id + "/children?filter=folder%20ne%20null") as HttpWebRequest;
                 requestSkydriveAlbumChild.Headers.Add("Authorization", " Bearer " + tc.auth_Token);
                 requestSkydriveAlbumChild.Method = "GET";
-                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls;
+                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                 using (HttpWebResponse responseSkydriveAlbumChild = requestSkydriveAlbumChild.GetResponse() as HttpWebResponse)
                 {
                     who = JObject.Parse(new StreamReader(responseSkydriveAlbumChild.GetResponseStream()).ReadToEnd());
@@ -610,7 +613,7 @@ namespace DravoTia.belsaRen
                                         string name = who["value"][i]["name"].ToString().Trim('"');
                                         tc.dictlAlbums.Add(parent.ToUpper() + "/" + name.ToUpper(), who["value"][i]["parentReference"]["path"].ToString().Trim('"'));
                                         tc.SkyId.Add(parent.ToUpper() + "/" + name.ToUpper(), who["value"][i]["id"].ToString().Trim('"'));
-                                        FindSkydriveChildAlbumNew(tc, who["value"][i]["id"].ToString(), who["value"][i]["name"].ToString(), migrateDedupe);
+                                        FindSkydriveChildAlbumNew(tc, who["value"][i]["id"].ToString(), parent + "/" + name, migrateDedupe);
                                     }
                                     #endregion
                                 }
@@ -657,7 +660,7 @@ namespace DravoTia.belsaRen
                 HttpWebRequest requestSkydriveAlbumChild = WebRequest.Create(url) as HttpWebRequest;
                 requestSkydriveAlbumChild.Headers.Add("Authorization", " Bearer " + tc.auth_Token);
                 requestSkydriveAlbumChild.Method = "GET";
-                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls;
+                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
 
                 using (HttpWebResponse responseSkydriveAlbumChild = requestSkydriveAlbumChild.GetResponse() as HttpWebResponse)
                 {
@@ -742,7 +745,7 @@ namespace DravoTia.belsaRen
                 HttpWebRequest requestSkydriveAlbumChild = WebRequest.Create("https://graph.microsoft.com/v1.0/me/drive/items/" + id + "/children?filter=folder%20ne%20null") as HttpWebRequest;
                 requestSkydriveAlbumChild.Headers.Add("Authorization", " Bearer " + tc.auth_Token);
                 requestSkydriveAlbumChild.Method = "GET";
-                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls;
+                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                 using (HttpWebResponse responseSkydriveAlbumChild = requestSkydriveAlbumChild.GetResponse() as HttpWebResponse)
                 {
                     who = JObject.Parse(new StreamReader(responseSkydriveAlbumChild.GetResponseStream()).ReadToEnd());
