@@ -165,7 +165,7 @@ namespace DravoTia.belsaRen
 		private static void checkChild(string id, string parentnm, TokenCl tc)
 		{
 			Folder folder1 = staticGlobalConst1.boxManager.GetFolder(id);
-			int count = folder1.ItemCollection.TotalCount;
+			int count = folder1.ItemCollection.Entries.Count();
 			if (count != 0)
 			{
 				for (int j = 0; j < count; j++)
@@ -191,7 +191,7 @@ namespace DravoTia.belsaRen
 		private static void checkChildClass(string id, string parentnm, TokenCl tc, System.Collections.ArrayList pth)
 		{
 			Folder folder1 = staticGlobalConst1.boxManager.GetFolder(id);
-			int count = folder1.ItemCollection.TotalCount;
+			int count = folder1.ItemCollection.Entries.Count();
 			if (count != 0)
 			{
 				int i = 1;
@@ -233,7 +233,7 @@ namespace DravoTia.belsaRen
 			try
 			{
 				Folder folder1 = staticGlobalConst1.boxManager.GetFolder(id);
-				int count = folder1.ItemCollection.TotalCount;
+				int count = folder1.ItemCollection.Entries.Count();
 				if (count != 0)
 				{
 					for (int j = 0; j < count; j++)
@@ -337,7 +337,7 @@ namespace DravoTia.belsaRen
 			tc.dictlAlbumsNonCap.Clear();
 
 			Folder folder1 = staticGlobalConst1.boxManager.GetFolder("0");
-			int count = folder1.ItemCollection.TotalCount;
+			int count = folder1.ItemCollection.Entries.Count();
 			for (int i = 0; i < count; i++)
 			{
 				if (folder1.ItemCollection.Entries[i].Type == ResourceType.Folder)
@@ -357,7 +357,7 @@ namespace DravoTia.belsaRen
 			{
 				tc.objAlbums.Clear();
 				Folder folder1 = staticGlobalConst1.boxManager.GetFolder("0");
-				int count = folder1.ItemCollection.TotalCount;
+				int count = folder1.ItemCollection.Entries.Count();
 				int j = 1;
 				int tot = count;
 				for (int k = 0; k < count; k++)
@@ -385,7 +385,7 @@ namespace DravoTia.belsaRen
 			try
 			{
 				Folder folder1 = staticGlobalConst1.boxManager.GetFolder("0");
-				int count = folder1.ItemCollection.TotalCount;
+				int count = folder1.ItemCollection.Entries.Count();
 				for (int i = 0; i < count; i++)
 				{
 					if (folder1.ItemCollection.Entries[i].Type == ResourceType.Folder)
@@ -433,11 +433,21 @@ namespace DravoTia.belsaRen
 			{
 
 			}
-			// Any non-empty response, including an error body from Box, marks the upload as
+			// A non-empty JSON response that is not an error body from Box marks the upload as
 			// passed.
 			if (strTemp != "")
 			{
-				pbmFile.uploadStatusPassOrFail = true;
+				try
+				{
+					JObject jUploadRes = JObject.Parse(strTemp);
+					if ((string)jUploadRes["type"] != "error")
+					{
+						pbmFile.uploadStatusPassOrFail = true;
+					}
+				}
+				catch (Exception)
+				{
+				}
 			}
 			pbmFile.responseString = pbmFile.responseString + System.DateTime.Now.ToString() + " > " + strTemp;
 			return strTemp;

@@ -218,6 +218,20 @@ namespace DravoTia.Tests
 		}
 
 		[Fact]
+		public void AFolderNamedWithAnAmpersandReachesPcloudAndARefusedBoxUploadStaysFailed ()
+		{
+			var run = new ProgramRun ();
+			string folder = Path.Combine (run.Home, "Tom & Jerry");
+			Directory.CreateDirectory (folder);
+			File.WriteAllBytes (Path.Combine (folder, "a.jpg"), Jpeg (Color.Red, "2019:05:04 10:11:12"));
+			string login = Login (run, "PCLOUD:pcloud", "BOX:box");
+			File.WriteAllText (Path.Combine (Account (run, "box"), ".refuse"), "jpg");
+			run.Run (login + "action nsML_pbAddFolder_photo:\n" + folder + "\nwait 30\naction NSpbUpload_click:\nwait 120\n");
+			Assert.True (File.Exists (Path.Combine (Account (run, "pcloud"), "Tom & Jerry", "a.jpg")));
+			Assert.Equal ("0", Sql (run, "select max(uploadStatusPassOrFail) from lUpload where uploadedTo = 'BOX'"));
+		}
+
+		[Fact]
 		public void VideosGoToEveryTickedDestinationOnceAndPauseStopsARun ()
 		{
 			var run = new ProgramRun ();
