@@ -620,7 +620,7 @@ namespace DravoTia.belsaRen
                             {
                                 return;
                             }
-                            else if (migrateDedupe == "MIGRATE")
+                            else if (migrateDedupe == "MIGRATE" || staticGlobalConst1.pbmUserObj.pauseDedupe)
                             {
                                 if (staticGlobalConst1.pbmUserObj.pauseMigrate)
                                 {
@@ -661,7 +661,7 @@ namespace DravoTia.belsaRen
                                         {
                                             return;
                                         }
-                                        else if (migrateDedupe == "MIGRATE")
+                                        else if (migrateDedupe == "MIGRATE" || staticGlobalConst1.pbmUserObj.pauseDedupe)
                                         {
                                             if (staticGlobalConst1.pbmUserObj.pauseMigrate)
                                             {
@@ -677,11 +677,8 @@ namespace DravoTia.belsaRen
                                         string newTitle = "";
                                         try
                                         {
-                                            // Location data is removed from the photo on the
-                                            // service before its info is read; if that removal
-                                            // throws, the info is still fetched so the item is not
-                                            // lost.
-                                            staticGlobalConst1.myFlickr.PhotosGeoRemoveLocation(p.PhotoId);
+                                            // The photo's info is read; if that read throws, it
+                                            // is fetched once more so the item is not lost.
                                             pInfo = staticGlobalConst1.myFlickr.PhotosGetInfo(p.PhotoId);
                                         }
                                         catch (Exception)

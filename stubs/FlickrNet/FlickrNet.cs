@@ -162,11 +162,6 @@ namespace FlickrNet
 			FindPhoto (Root, photoId);
 		}
 
-		public void PhotosGeoRemoveLocation (string photoId)
-		{
-			FindPhoto (Root, photoId);
-		}
-
 		public void PhotosDelete (string photoId)
 		{
 			File.Delete (FindPhoto (Root, photoId));
