@@ -51,8 +51,8 @@ namespace DravoTia
         public override void AwakeFromNib()
         {
             base.AwakeFromNib();
-            // The support page is loaded over plain HTTP.
-            webview.MainFrameUrl = "http://livesupport.example/CheckIP/LiveSupport.html";
+            // The support page is loaded over HTTPS.
+            webview.MainFrameUrl = "https://livesupport.example/CheckIP/LiveSupport.html";
         }
 
         public override void WindowDidLoad()

@@ -165,8 +165,8 @@ namespace DravoTia.Tests
 			string first = run.Run (SignUp.Replace ("close\n", "") + "windows\nshow\nclick nschkbxlearnPbm\nclose");
 			Assert.Contains ("2* (learnPbmChatController)", first);
 			Assert.Contains ("nschkbxlearnPbm NSButton \"\" on", first);
-			Assert.Contains ("webview WebView http://livesupport.example/CheckIP/LiveSupport.html", first);
-			Assert.Contains ("GET http://livesupport.example/CheckIP/LiveSupport.html -> 200", File.ReadAllText (run.CloudFile ("server.log")));
+			Assert.Contains ("webview WebView https://livesupport.example/CheckIP/LiveSupport.html", first);
+			Assert.Contains ("GET https://livesupport.example/CheckIP/LiveSupport.html -> 200", File.ReadAllText (run.CloudFile ("server.log")));
 			Assert.Equal ("False", Query (run, "select showHelpOnStart from pbmIndividualSetting"));
 
 			string second = run.Run (LogIn.Replace ("close\n", "") + "windows");
