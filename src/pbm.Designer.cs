@@ -691,7 +691,7 @@ namespace DravoTia
 		const int kTextHeightAdjust = 4;
 		
 		[System.Runtime.InteropServices.DllImport("/System/Library/Frameworks/Foundation.framework/Foundation")]
-		public extern static void NSDivideRect(CGRect inRect, ref CGRect slice, ref CGRect rem, float amount, NSRectEdge edge);
+		public extern static void NSDivideRect(CGRect inRect, ref CGRect slice, ref CGRect rem, nfloat amount, NSRectEdge edge);
 		
 		public ImageAndTextCell (IntPtr handle) : base (handle)
 		{
@@ -737,7 +737,7 @@ namespace DravoTia
 		public override CGRect TitleRectForBounds(CGRect theRect)
 		{
 		    CGRect labelRect = new CGRect();
-		    CGSize imageSize = MyImage.Size;
+		    CGSize imageSize = MyImage != null ? MyImage.Size : CGSize.Empty;
 			CGRect imageRect = CGRect.Empty;
 
 			NSDivideRect(theRect, ref imageRect, ref theRect, kImageOriginXOffset + (float)imageSize.Width, NSRectEdge.MinXEdge);

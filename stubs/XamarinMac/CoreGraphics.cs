@@ -36,6 +36,7 @@ namespace CoreGraphics
 	public struct CGSize
 	{
 		public nfloat Width, Height;
+		public static readonly CGSize Empty;
 		public CGSize(nfloat width, nfloat height) { Width = width; Height = height; }
 		public CGSize(float width, float height) : this((nfloat)width, (nfloat)height) { }
 		public override string ToString() => "{" + Width + ", " + Height + "}";

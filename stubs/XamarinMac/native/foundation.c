@@ -9,7 +9,7 @@ const char *NSHomeDirectory(void)
 	return h ? h : "/";
 }
 
-void NSDivideRect(CGRect in, CGRect *slice, CGRect *rem, float amount, unsigned long edge)
+void NSDivideRect(CGRect in, CGRect *slice, CGRect *rem, double amount, unsigned long edge)
 {
 	double a = amount < 0 ? 0 : amount;
 	double lim = (edge & 1) ? in.h : in.w;
