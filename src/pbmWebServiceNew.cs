@@ -443,7 +443,7 @@ namespace DravoTia
 
                 string json = JsonConvert.SerializeObject(lc, Formatting.Indented);
 
-                var EndPoint = "http://apilog.mediavault.example/addlog/";
+                var EndPoint = "https://apilog.mediavault.example/addlog/";
                 var request = (HttpWebRequest)WebRequest.Create(EndPoint);
                 request.Method = "POST";
                 request.ContentType = "application/json; charset=utf-8";
