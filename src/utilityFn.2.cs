@@ -19,6 +19,7 @@ namespace DravoTia
 
 		public static void DownloadImageAsynch(pbmFiles pbmF, string path, bool photoOrVideo, System.Threading.Thread thrd, System.Net.WebClient wc)
 		{
+			bool downloadStarted = false;
 			try
 			{
 				wc = new WebClient();
@@ -48,7 +49,8 @@ namespace DravoTia
 				if (File.Exists(path))
 				{
 					pbmF.responseString = pbmF.responseString + System.DateTime.Now.ToString() + " > " + pbmF.fullPath + " already exists. adding timestamp to file name";					
-					path = path.Substring(0, path.LastIndexOf(Path.AltDirectorySeparatorChar)) + Path.AltDirectorySeparatorChar + System.DateTime.Now.Ticks.ToString() + "_" + path.Substring(path.LastIndexOf(Path.AltDirectorySeparatorChar) + 1, path.Length - path.LastIndexOf(Path.AltDirectorySeparatorChar) -1);
+					int sepIdx = path.LastIndexOfAny(new char[] { '/', '\\' });
+					path = path.Substring(0, sepIdx + 1) + System.DateTime.Now.Ticks.ToString() + "_" + path.Substring(sepIdx + 1);
 				}
 
 				if (pbmF.isMigrate && pbmF.urlOfAccount == "DROPBOX")
@@ -147,10 +149,12 @@ namespace DravoTia
 				if (pbmF.urlOfAccount == "SMUGMUG")
 				{
 					downloadSmugmugPhoto(pbmF.fullPath, path, pbmF, wc);
+					downloadStarted = true;
 				}
 				else if(pbmF.urlOfAccount != "DROPBOX")
 				{
 					wc.DownloadFileAsync(new System.Uri(pbmF.fullPath), path, (Object)pbmF);
+					downloadStarted = true;
 				}
 
 				return;
@@ -162,7 +166,7 @@ namespace DravoTia
 			}
 			finally
 			{
-				if (pbmF.isMigrate && pbmF.urlOfAccount != "DROPBOX")
+				if (pbmF.isMigrate && pbmF.urlOfAccount != "DROPBOX" && downloadStarted)
 				{
 					stopWaitHandle.WaitOne();
 				}
