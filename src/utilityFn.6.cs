@@ -197,10 +197,10 @@ namespace DravoTia
                         }
                     }
 
-                    // This is an if, not an else if, after the .photoslibrary block. So the else
-                    // if branches below (autoAddSubfolder and uploadSubfolders) are skipped only
-                    // for ".photolibrary" paths. A ".photoslibrary" path can still reach them.
-                    if (pbmpath.fullPath.Contains(".photolibrary"))
+                    // This is an else if after the .photoslibrary block. So the else if branches
+                    // below (autoAddSubfolder and uploadSubfolders) are skipped for both
+                    // ".photoslibrary" and ".photolibrary" paths.
+                    else if (pbmpath.fullPath.Contains(".photolibrary"))
                     {
                         if (liFileData.Count >= staticGlobalConst1.pbmUserObj.maxUploadCount && staticGlobalConst1.pbmUserObj.maxUploadCount != -1)
                         {
@@ -954,8 +954,9 @@ namespace DravoTia
 
             }
             // This removes the trailing ", " from the last member. An element with no attributes
-            // or children would lose the "{" instead.
-            sbJSON.Remove(sbJSON.Length - 2, 2);
+            // or children has no trailing ", " and keeps its "{".
+            if (childNodeNames.Count > 0)
+                sbJSON.Remove(sbJSON.Length - 2, 2);
             sbJSON.Append(" }");
         }
 
