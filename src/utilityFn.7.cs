@@ -42,9 +42,9 @@ namespace DravoTia
                 // framework albums instead, keyed by album title.
                 try
                 {
-                    // The task is not awaited, so the fetches below run under whatever
-                    // authorization status is already in place.
-                    Photos.PHPhotoLibrary.RequestAuthorizationAsync();
+                    // The request is waited on, so the fetches below run only after the
+                    // authorization status has been decided.
+                    Photos.PHPhotoLibrary.RequestAuthorizationAsync().Wait();
                     var va = Photos.PHPhotoLibrary.AuthorizationStatus;
                     var photoAssets = Photos.PHAsset.FetchAssets(Photos.PHAssetMediaType.Image, null);
                     var items = new Foundation.NSObject();
