@@ -181,7 +181,7 @@ namespace DravoTia
 				{
 
 					//For antializing the thread
-					if (bgwGetFilesToUpload.CancellationPending == true)//for suspending thread when dowork is busy
+					if ((photoOrVideo ? bgwGetFilesToUpload : bgwGetFilesToUploadVideo).CancellationPending == true)//for suspending thread when dowork is busy
 					{
 						// When cancelled, the third flag is set to true and null is returned
 						// instead of the partial list, so callers must check for null.

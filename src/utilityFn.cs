@@ -110,7 +110,7 @@ namespace DravoTia
 		public static bool iPhotoFolderExistNew ()
 		{
 			// Returns true as soon as the iApps defaults domain lists recent iPhoto databases.
-			foreach (var k in NSUserDefaults.StandardUserDefaults.PersistentDomainForName("com.apple.iApps")) {
+			foreach (var k in NSUserDefaults.StandardUserDefaults.PersistentDomainForName("com.apple.iApps") ?? new NSDictionary ()) {
 				if (k.Key.ToString () == "iPhotoRecentDatabases") {
 					var str = k.Value.ToString ();
 					return true;
@@ -202,7 +202,7 @@ namespace DravoTia
 			if (urls != null) {
 				foreach (string[] tAlUurl in urls) {
 					
-					if (bgwGetFilesToUpload.CancellationPending) {
+					if ((photoOrVideo ? bgwGetFilesToUpload : bgwGetFilesToUploadVideo).CancellationPending) {
 						e.Result = new bool[]{ photoOrVideo, fullscan, true };
 						return;
 					}
