@@ -3,6 +3,7 @@ using System.IO;
 using System.Net.Security;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 
 using Foundation;
 using AppKit;
@@ -207,6 +208,7 @@ namespace DravoTia
                     sb.AppendLine("POST /o/oauth2/token HTTP/1.1");
                     sb.AppendLine("Host: accounts.google.com");
                     sb.AppendLine("Content-Type: application/x-www-form-urlencoded");
+                    sb.AppendLine("Connection: close");
                     // Content-Length counts the ASCII bytes of the body, which matches the string
                     // length only while the body is plain ASCII.
                     sb.AppendLine("Content-Length: " + data.Length);
@@ -230,10 +232,9 @@ namespace DravoTia
                         if (line.Contains("refresh_token"))
                         {
                             //refresh token
-                            refreshTokenTemp = line.Replace("\"refresh_token\" :", "");
-                            // For a line like   "refresh_token" : "1/abc",  removing the key, the
-                            // quotes and the comma leaves " 1/abc", and Trim below turns it into
-                            // "1/abc".
+                            refreshTokenTemp = Regex.Match(line, "\"refresh_token\"\\s*:\\s*\"([^\"]*)\"").Groups[1].Value;
+                            // For a line like   "refresh_token" : "1/abc",  or "refresh_token":"1/abc"
+                            // the value 1/abc is taken, with or without spaces around the colon.
                             refreshTokenTemp = refreshTokenTemp.Replace("\"", "");
                             refreshTokenTemp = refreshTokenTemp.Replace(",", "");
                             break;
@@ -242,7 +243,7 @@ namespace DravoTia
                         if (line.Contains("access_token"))
                         {
                             //access token
-                            auth_TokenTemp = line.Replace("\"access_token\" :", "");
+                            auth_TokenTemp = Regex.Match(line, "\"access_token\"\\s*:\\s*\"([^\"]*)\"").Groups[1].Value;
                             auth_TokenTemp = auth_TokenTemp.Replace("\"", "");
                             auth_TokenTemp = auth_TokenTemp.Replace(",", "");
                         }
