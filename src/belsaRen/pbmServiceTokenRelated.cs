@@ -289,7 +289,7 @@ namespace DravoTia.belsaRen
                     albumName = albumName.Replace(@"/", "");
                     albumName = albumName.Replace(@":", "");
                     albumName = albumName.Replace(@"*", "");
-                    albumName = albumName.Replace(@"?", "");            // issue #73 ? is omitted.
+                    albumName = albumName.Replace(@"?", "");            // ? is omitted.
                     albumName = albumName.Replace("\"", "");
                     albumName = albumName.Replace(@"<", "");
                     albumName = albumName.Replace(@"|", "");

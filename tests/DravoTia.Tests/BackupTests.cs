@@ -1,4 +1,4 @@
-// Backing up photo and video folders (issue 7): each job driven from the start command as a user does, logged in as a
+// Backing up photo and video folders: each job driven from the start command as a user does, logged in as a
 // free user whose cloud accounts were connected earlier (linked on the company service, tokens in the cloud folder).
 using System;
 using System.Collections.Generic;
