@@ -740,7 +740,7 @@ namespace DravoTia
 		    CGSize imageSize = MyImage != null ? MyImage.Size : CGSize.Empty;
 			CGRect imageRect = CGRect.Empty;
 
-			NSDivideRect(theRect, ref imageRect, ref theRect, kImageOriginXOffset + (float)imageSize.Width, NSRectEdge.MinXEdge);
+			NSDivideRect(theRect, ref imageRect, ref theRect, kImageOriginXOffset + imageSize.Width, NSRectEdge.MinXEdge);
 			imageRect.X += kImageOriginXOffset;
 			imageRect.Y -= kImageOriginYOffset;
 			imageRect.Size = imageSize;
@@ -775,7 +775,7 @@ namespace DravoTia
 				CGRect imageFrame = new CGRect();
 				CGSize imageSize = MyImage.Size;
 				
-				NSDivideRect(r, ref imageFrame, ref r, (float)(imageSize.Width + 6), NSRectEdge.MinXEdge);
+				NSDivideRect(r, ref imageFrame, ref r, imageSize.Width + 6, NSRectEdge.MinXEdge);
 				if(this.DrawsBackground) {
 				    this.BackgroundColor.Set();
 				    NSGraphics.RectFill(imageFrame);
