@@ -108,16 +108,16 @@ namespace DravoTia
         {
             using (FileStream fs = new FileStream(fileContent, mode: System.IO.FileMode.Open, access: FileAccess.Read))
             {
-            Byte[] bytes = new Byte[fs.Length];
-            using (var dbx = new DropboxClient(accessToken))
-            {
-                using (var mem = new MemoryStream(bytes))
+                Byte[] bytes = new Byte[fs.Length];
+                using (var dbx = new DropboxClient(accessToken))
                 {
+                    using (var mem = new MemoryStream(bytes))
+                    {
 
-                    return await dbx.Files.UploadAsync("/" + folder + "/" + fileName, WriteMode.Overwrite.Instance, body: fs);
+                        return await dbx.Files.UploadAsync("/" + folder + "/" + fileName, WriteMode.Overwrite.Instance, body: fs);
 
+                    }
                 }
-            }
             }
         }
 
