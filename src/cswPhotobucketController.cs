@@ -146,11 +146,9 @@ namespace DravoTia
 				// A page under the callback host closes the window; it counts as success only when
 				// it carries a token and no error query.
 				if (strWebBrowserPageURL.ToUpper ().Contains (("http://www.dravotia.com/").ToUpper ())) {
-					string[] urlParts = strWebBrowserPageURL.Split ('?');
-					string[] pair = urlParts.Length > 1 ? urlParts [1].Split ('=') : new string[0];
-					bool hasError = urlParts.Length > 1 && urlParts [1].Split ('&').Any (p => p.Split ('=') [0].Equals ("error", StringComparison.OrdinalIgnoreCase));
-					if (pair.Length > 1 && !hasError) {
-						accessToken = pair [1];
+					string query = strWebBrowserPageURL.Contains ("?") ? strWebBrowserPageURL.Split ('?') [1] : "";
+					if (query.Contains ("=") && !("&" + query).Contains ("&error=")) {
+						accessToken = query.Split ('=') [1];
 						authenticated = true;
 					}
 					// Close is marshalled to the main thread because it touches the window.

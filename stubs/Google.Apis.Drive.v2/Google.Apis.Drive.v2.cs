@@ -235,15 +235,14 @@ namespace Google.Apis.Drive.v2
 			}
 
 			public string Oauth_token { get; set; }
-			public int MaxResults { get; set; } = 100;
 			public string PageToken { get; set; }
 
-			// The page token is the offset of the next page, as in the files list.
+			// Pages of 100 children; the page token is the offset of the next page, as in the files list.
 			public ChildList Fetch ()
 			{
 				string root = service.Root (Oauth_token);
 				var all = Directory.EnumerateFileSystemEntries (DriveService.Local (root, folderId)).OrderBy (p => p, StringComparer.Ordinal).ToList ();
-				int offset = string.IsNullOrEmpty (PageToken) ? 0 : int.Parse (PageToken), next = Math.Min (offset + MaxResults, all.Count);
+				int offset = string.IsNullOrEmpty (PageToken) ? 0 : int.Parse (PageToken), next = Math.Min (offset + 100, all.Count);
 				return new ChildList {
 					Items = all.Skip (offset).Take (next - offset).Select (p => new ChildReference { Id = DriveService.Describe (root, p).Id }).ToList (),
 					NextPageToken = next < all.Count ? next.ToString () : null
