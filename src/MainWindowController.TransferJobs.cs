@@ -618,6 +618,8 @@ namespace DravoTia
             {
                 DataSet ds = pbmSqliteHelper.readerQuery("select loginId, loginPwd FROM pbmSetting WHERE pbmSettingId=1");
                 string[] a = { ds.Tables[0].Rows[0]["loginId"].ToString(), ds.Tables[0].Rows[0]["loginPwd"].ToString() };
+                if (a[1] != "")
+                    a[1] = System.Text.Encoding.UTF8.GetString(System.Security.Cryptography.ProtectedData.Unprotect(Convert.FromBase64String(a[1]), null, System.Security.Cryptography.DataProtectionScope.CurrentUser));
                 InvokeOnMainThread(() =>
                    {
                        nstxtbxEmail.StringValue = a[0];
@@ -640,7 +642,7 @@ namespace DravoTia
             try
             {
                 string safeUserid = (userid ?? "").Replace("'", "''");
-                string safePwd = (pwd ?? "").Replace("'", "''");
+                string safePwd = Convert.ToBase64String(System.Security.Cryptography.ProtectedData.Protect(System.Text.Encoding.UTF8.GetBytes(pwd ?? ""), null, System.Security.Cryptography.DataProtectionScope.CurrentUser));
                 pbmSqliteHelper.insertDeleteUpdateQuery("update pbmSetting set loginId ='" + safeUserid + "' , loginPwd ='" + safePwd + "' WHERE pbmSettingId=1");
             }
             catch (Exception ex)

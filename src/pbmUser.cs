@@ -638,7 +638,7 @@ namespace DravoTia
 
                 if (queryDataSet.Tables[0].Rows.Count == 0)
                 {
-                    pbmSqliteHelper.insertDeleteUpdateQuery("insert INTO pbmIndividualSetting(uploadOnIdle,defaultLanguage, allowDuplicate,pauseUpload, pbmLoginId, pbmPwd, pbmLoginEmail, myComputerSavePath, retryFailedUpload, loadOnStartup, throttleSpeed, uploadSpeedKbMb,uploadSpeed,uploadDuration,maxUploadCount,enableActualStructure,enableSFUpload,enableReUploadWhenMetaDataChanges,firstLogin,firstUpload,firstPaid ) VALUES ('0','ENGLISH','0','0','" + pbmLoginId + "','" + sqlSafe(pwd) + "','" + sqlSafe(pbmLoginEmail) + "','" + sqlSafe(staticGlobalConst1.myComputerSavePath) + "','0','1','0','Kbps','50',1800000,5000,'1','1','1','0','0','0')");
+                    pbmSqliteHelper.insertDeleteUpdateQuery("insert INTO pbmIndividualSetting(uploadOnIdle,defaultLanguage, allowDuplicate,pauseUpload, pbmLoginId, pbmPwd, pbmLoginEmail, myComputerSavePath, retryFailedUpload, loadOnStartup, throttleSpeed, uploadSpeedKbMb,uploadSpeed,uploadDuration,maxUploadCount,enableActualStructure,enableSFUpload,enableReUploadWhenMetaDataChanges,firstLogin,firstUpload,firstPaid ) VALUES ('0','ENGLISH','0','0','" + pbmLoginId + "','','" + sqlSafe(pbmLoginEmail) + "','" + sqlSafe(staticGlobalConst1.myComputerSavePath) + "','0','1','0','Kbps','50',1800000,5000,'1','1','1','0','0','0')");
                     loadUserDetails();
                 }
                 else

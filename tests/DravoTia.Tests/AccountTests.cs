@@ -45,6 +45,7 @@ namespace DravoTia.Tests
 			Assert.DoesNotContain ("hidden", Shown (output, "nspnlAccount"));
 			Assert.EndsWith ("hidden", Shown (output, "csvpnlLogin"));
 			Assert.Equal ("me@user.test", Setting (run, "loginId"));
+			Assert.NotEqual ("secret12", Setting (run, "loginPwd"));
 			output = run.Run ("wait 60\nfocus 1\nwindows\nshow");
 			Assert.Contains ("1* \"DravoTia Starter\" (MainWindowController)", output);
 			Assert.EndsWith ("hidden", Shown (output, "csvpnlLogin"));
@@ -62,10 +63,11 @@ namespace DravoTia.Tests
 			var run = new ProgramRun ();
 			Directory.CreateDirectory (run.CloudFile ("company", "legacy-users"));
 			File.WriteAllText (run.CloudFile ("company", "legacy-users", "gina@old.test.json"), "{\"loginId\":\"gina@old.test\",\"password\":\"oldsite55\"}");
-			string output = run.Run ("wait\n" + Login ("gina@old.test", "oldsite55") + "windows\nshow");
+			string output = run.Run ("wait\nclick nsUi_chkbxRemember\n" + Login ("gina@old.test", "oldsite55") + "windows\nshow");
 			Assert.True (File.Exists (run.CloudFile ("company", "users", "gina@old.test.json")));
 			Assert.Contains ("1* \"DravoTia Starter\" (MainWindowController)", output);
 			Assert.EndsWith ("hidden", Shown (output, "csvpnlLogin"));
+			Assert.Equal ("gina@old.test|", Setting (run, "(select group_concat (pbmLoginEmail || '|' || pbmPwd) from pbmIndividualSetting)"));
 		}
 
 		[Fact]
