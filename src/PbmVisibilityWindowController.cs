@@ -523,6 +523,15 @@ namespace DravoTia
                     {
                         rbFacebookPhotoPrivSelf.State = NSCellStateValue.Off;
                     }
+                    //flickr: Self is on when none of public, friend and family is stored
+                    aleevery.State = utilityFn.convertBoolToNscellState(Convert.ToBoolean(dt["flickrAlbumIsPublic"].ToString()));
+                    alAF.State = utilityFn.convertBoolToNscellState(Convert.ToBoolean(dt["flickrAlbumIsFriend"].ToString()));
+                    alff.State = utilityFn.convertBoolToNscellState(Convert.ToBoolean(dt["flickrAlbumIsFamily"].ToString()));
+                    alSF.State = utilityFn.convertBoolToNscellState(aleevery.State == NSCellStateValue.Off && alAF.State == NSCellStateValue.Off && alff.State == NSCellStateValue.Off);
+                    phevery.State = utilityFn.convertBoolToNscellState(Convert.ToBoolean(dt["flickrPhotoIsPublic"].ToString()));
+                    phAF.State = utilityFn.convertBoolToNscellState(Convert.ToBoolean(dt["flickrPhotoIsFriend"].ToString()));
+                    phff.State = utilityFn.convertBoolToNscellState(Convert.ToBoolean(dt["flickrPhotoIsFamily"].ToString()));
+                    phSF.State = utilityFn.convertBoolToNscellState(phevery.State == NSCellStateValue.Off && phAF.State == NSCellStateValue.Off && phff.State == NSCellStateValue.Off);
                 }
                 pbmSqliteHelper.scalarQuery("select uploadInFolder from lUploadInFolder where lPathPhotoId = " + pathT.lPathPhotoId.ToString());
             }
@@ -688,8 +697,6 @@ namespace DravoTia
                 bool smugmugAlbumIsPublic = false;
                 bool smugmugAlbumIsProtected = false;
                 bool smugmugAlbumIsSearchable = false;
-                // The Flickr photo and album public/family/friend flags are never read from the
-                // controls, so they are always stored as 0.
                 bool flickrPhotoIsPublic = false;
                 bool flickrPhotoIsFamily = false;
                 bool flickrPhotoIsFriend = false;
@@ -715,6 +722,14 @@ namespace DravoTia
                 skydriveAlbumDesc = txtbxSkydriveAlbumDesc.StringValue;
                 gdriveAlbumDesc = txtbxGdriveAlbumDesc.StringValue;
                 pbucketPhotoDesc = txtbxPbucketPhotoDesc.StringValue;
+
+                // Flickr buttons: Everyone sets public, AF friend, ff family; Self sets none.
+                flickrAlbumIsPublicbit = aleevery.State == NSCellStateValue.On;
+                flickrAlbumIsFriendbit = alAF.State == NSCellStateValue.On;
+                flickrAlbumIsFamilybit = alff.State == NSCellStateValue.On;
+                flickrPhotoIsPublic = phevery.State == NSCellStateValue.On;
+                flickrPhotoIsFriend = phAF.State == NSCellStateValue.On;
+                flickrPhotoIsFamily = phff.State == NSCellStateValue.On;
 
                 if (rbPicasaAlbumIsPublic.State == NSCellStateValue.On)
                 {

@@ -62,9 +62,9 @@ namespace DravoTia.belsaRen
                     bool flickrPhotoIsFamily = Convert.ToBoolean(visibilityDR["flickrPhotoIsFamily"].ToString());
                     bool flickrPhotoIsFriend = Convert.ToBoolean(visibilityDR["flickrPhotoIsFriend"].ToString());
                     bool flickrPhotoIsPublic = Convert.ToBoolean(visibilityDR["flickrPhotoIsPublic"].ToString());
-                    // The stored description and tags are sent with this upload, while the public,
-                    // friend and family flags passed to it are always false.
-                    photoId = staticGlobalConst1.myFlickr.UploadPicture(sah1, "", flickrPhotoDesc, flickrPhotoTag, false, false, false);
+                    // The stored description, tags and public, family and friend flags are sent
+                    // with this upload.
+                    photoId = staticGlobalConst1.myFlickr.UploadPicture(sah1, "", flickrPhotoDesc, flickrPhotoTag, flickrPhotoIsPublic, flickrPhotoIsFamily, flickrPhotoIsFriend);
                 }
                 else
                 {

@@ -168,7 +168,7 @@ namespace DravoTia.Tests
 		}
 
 		[Fact]
-		public void AFreeUserIsOfferedTheUpgradeForFolderVisibility ()
+		public void AFreeUserIsOfferedTheUpgradeForFolderVisibilityAndAnEliteUserKeepsTheFlickrPrivacy ()
 		{
 			var run = new ProgramRun ();
 			string media = Media (run);
@@ -177,6 +177,12 @@ namespace DravoTia.Tests
 			Assert.Contains ("[window] (PbmVisibilityWindowController)", output);
 			Assert.Contains ("This is Elite Plan feature. Would you like to Upgrade?", output);
 			Assert.Equal ("0|1", Sql (run, "select smugmugAlbumIsPublic||'|'||smugmugAlbumIsProtected from lVisibility"));
+			Directory.CreateDirectory (run.CloudFile ("company", "paid"));
+			File.WriteAllText (run.CloudFile ("company", "paid", Email + ".json"), "{}");
+			output = run.Run (Login (run, "AMAZON:s3") + "action 12.pbmVisibilityAction:\nclick aleevery\nclick phAF\naction btnSave_Click:\naction 12.pbmVisibilityAction:\nshow\n");
+			Assert.Equal ("1|0|0|0|1|0", Sql (run, "select flickrAlbumIsPublic||'|'||flickrAlbumIsFriend||'|'||flickrAlbumIsFamily||'|'||flickrPhotoIsPublic||'|'||flickrPhotoIsFriend||'|'||flickrPhotoIsFamily from lVisibility"));
+			Assert.Contains ("  aleevery NSButton \"\" on\n", output);
+			Assert.Contains ("  phAF NSButton \"\" on\n", output);
 		}
 
 		[Fact]
