@@ -564,7 +564,7 @@ namespace DravoTia
 		{
 			try
 			{
-				bgwLoadFlickr.RunWorkerAsync();
+				bgwLoadFlickr.RunWorkerAsync("FLICKR");
 			}
 			catch (Exception ex)
 			{
