@@ -100,28 +100,28 @@ namespace DravoTia.belsaRen
                 switch (tc.accountType)
                 {
                     case "GOOGLEPHOTOS":
-                        // The threshold is in seconds, so 600000 is about 6.9 days, not 10
-                        // minutes. The timestamp is reset even when the refresh throws, so a
-                        // failed refresh is not tried again until the same interval has passed.
-                        if (DateTime.Now.Subtract(staticGlobalConst1.picasaRefreshCounterDt).TotalSeconds > 600000)
+                        // The threshold is in milliseconds, so 600000 is 10 minutes. The timestamp
+                        // is reset even when the refresh throws, so a failed refresh is not tried
+                        // again until the same interval has passed.
+                        if (DateTime.Now.Subtract(staticGlobalConst1.picasaRefreshCounterDt).TotalMilliseconds > 600000)
                         { try { refreshPicasaAccessTokenDuringUpload(tc); } catch (Exception) { } staticGlobalConst1.picasaRefreshCounterDt = DateTime.Now; }
                         break;
                     case "SKYDRIVE":
-                        if (DateTime.Now.Subtract(staticGlobalConst1.skydriveRefreshCounterDt).TotalSeconds > 600000)
+                        if (DateTime.Now.Subtract(staticGlobalConst1.skydriveRefreshCounterDt).TotalMilliseconds > 600000)
                         { try { refreshSkydriveAccessTokenDuringUpload(tc); } catch (Exception) { } staticGlobalConst1.skydriveRefreshCounterDt = DateTime.Now; }
                         break;
                     case "BOX":
-                        if (DateTime.Now.Subtract(staticGlobalConst1.boxRefreshCounterDt).TotalSeconds > 600000)
+                        if (DateTime.Now.Subtract(staticGlobalConst1.boxRefreshCounterDt).TotalMilliseconds > 600000)
                         { try { refreshBoxAccessTokenDuringUpload(tc); } catch (Exception) { } staticGlobalConst1.boxRefreshCounterDt = DateTime.Now; }
                         break;
                     // Google Drive uses the same refresh routine as Google Photos but keeps its
                     // own timestamp, so the two accounts are throttled separately.
                     case "GOOGLEDRIVE":
-                        if (DateTime.Now.Subtract(staticGlobalConst1.gdriveRefreshCounterDt).TotalSeconds > 600000)
+                        if (DateTime.Now.Subtract(staticGlobalConst1.gdriveRefreshCounterDt).TotalMilliseconds > 600000)
                         { try { refreshPicasaAccessTokenDuringUpload(tc); } catch (Exception) { } staticGlobalConst1.gdriveRefreshCounterDt = DateTime.Now; }
                         break;
                     case "YOUTUBE":
-                        if (DateTime.Now.Subtract(staticGlobalConst1.youtubeRefreshCounterDt).TotalSeconds > 600000)
+                        if (DateTime.Now.Subtract(staticGlobalConst1.youtubeRefreshCounterDt).TotalMilliseconds > 600000)
                         { try { refreshYoutubeAccessTokenDuringUpload(tc); } catch (Exception) { } staticGlobalConst1.youtubeRefreshCounterDt = DateTime.Now; }
                         break;
                 }
