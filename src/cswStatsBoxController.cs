@@ -79,7 +79,10 @@ namespace DravoTia
 					});
 
 
-			}catch(Exception r1){}
+			}catch(Exception r1){
+				utilityFn.errorLogging(r1);
+				this.InvokeOnMainThread (delegate { this.tmpnspbBusy.Hidden = true; });
+			}
 		}//bgwRetrieveStats_DoWork
 
 		public override void AwakeFromNib ()

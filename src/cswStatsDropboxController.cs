@@ -58,8 +58,8 @@ namespace DravoTia
 				// Index 0 holds the bytes used and index 1 the allocation, as read below.
 				Task<double[]> dTask = DropboxV2Calls.GetSpaceUsage(tc.auth_Token);
 					// Blocking here is acceptable because this runs on the worker thread; a
-					// faulted task throws from Wait and the catch swallows it, leaving the busy
-					// indicator up.
+					// faulted task throws from Wait and the catch logs it and hides the busy
+					// indicator.
 					dTask.Wait();
 					var spaceUsage = dTask.Result;
 					this.InvokeOnMainThread (delegate {
@@ -72,7 +72,10 @@ namespace DravoTia
 					});
 
 
-			}catch(Exception r1){}
+			}catch(Exception r1){
+				utilityFn.errorLogging(r1);
+				this.InvokeOnMainThread (delegate { this.tmpnspbBusy.Hidden = true; });
+			}
 		}//bgwRetrieveStats_DoWork
 
 		public override void AwakeFromNib ()

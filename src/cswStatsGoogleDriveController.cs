@@ -74,8 +74,8 @@ namespace DravoTia
 				string request = "https://www.googleapis.com/drive/v2/about?access_token=" + tc.auth_Token;
 				var wrGETURL = WebRequest.Create(new Uri(request));
 
-				// GetResponse throws on a failing status; the catch absorbs it and the busy
-				// indicator stays visible.
+				// GetResponse throws on a failing status; the catch logs it and hides the busy
+				// indicator.
 				StreamReader objReader = new StreamReader(wrGETURL.GetResponse().GetResponseStream());
 				string sLine = objReader.ReadToEnd();
 				objReader.Close();
@@ -90,7 +90,10 @@ namespace DravoTia
 				});
 
 
-			}catch(Exception r1){}
+			}catch(Exception r1){
+				utilityFn.errorLogging(r1);
+				this.InvokeOnMainThread (delegate { this.tmpnspbBusy.Hidden = true; });
+			}
 		}//bgwRetrieveStats_DoWork
 	}
 }

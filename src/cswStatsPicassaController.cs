@@ -120,6 +120,8 @@ namespace DravoTia
 					tmpnsflowLayoutPanel1.Hidden = false;
 				});
 			} catch (Exception ex) {
+				utilityFn.errorLogging (ex);
+				InvokeOnMainThread (delegate { tmpnspbBusy.Hidden = true; });
 			}
 		}
 

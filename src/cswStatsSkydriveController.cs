@@ -71,6 +71,7 @@ namespace DravoTia
 				}
 			} catch (Exception ex) {
 				utilityFn.errorLogging (ex);
+				InvokeOnMainThread (delegate { tmpnspbBusy.Hidden = true; });
 			}
 		}
 
