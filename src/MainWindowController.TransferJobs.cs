@@ -17,6 +17,7 @@ using NLog;
 using System.Linq;
 using Mixpanel;
 using System.ComponentModel;
+using System.Security.Cryptography;
 
 namespace DravoTia
 {
@@ -619,7 +620,7 @@ namespace DravoTia
                 DataSet ds = pbmSqliteHelper.readerQuery("select loginId, loginPwd FROM pbmSetting WHERE pbmSettingId=1");
                 string[] a = { ds.Tables[0].Rows[0]["loginId"].ToString(), ds.Tables[0].Rows[0]["loginPwd"].ToString() };
                 if (a[1] != "")
-                    a[1] = System.Text.Encoding.UTF8.GetString(System.Security.Cryptography.ProtectedData.Unprotect(Convert.FromBase64String(a[1]), null, System.Security.Cryptography.DataProtectionScope.CurrentUser));
+                    a[1] = System.Text.Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(a[1]), null, DataProtectionScope.CurrentUser));
                 InvokeOnMainThread(() =>
                    {
                        nstxtbxEmail.StringValue = a[0];
@@ -642,7 +643,7 @@ namespace DravoTia
             try
             {
                 string safeUserid = (userid ?? "").Replace("'", "''");
-                string safePwd = Convert.ToBase64String(System.Security.Cryptography.ProtectedData.Protect(System.Text.Encoding.UTF8.GetBytes(pwd ?? ""), null, System.Security.Cryptography.DataProtectionScope.CurrentUser));
+                string safePwd = Convert.ToBase64String(ProtectedData.Protect(System.Text.Encoding.UTF8.GetBytes(pwd ?? ""), null, DataProtectionScope.CurrentUser));
                 pbmSqliteHelper.insertDeleteUpdateQuery("update pbmSetting set loginId ='" + safeUserid + "' , loginPwd ='" + safePwd + "' WHERE pbmSettingId=1");
             }
             catch (Exception ex)
